@@ -1,0 +1,7 @@
+public class BuildCurrent
+{
+    /// <summary>
+    /// Static and mutable, so any code can change the target at runtime.
+    /// </summary>
+    public static BuildPlatform platform = BuildPlatform.Android;
+}

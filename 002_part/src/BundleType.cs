@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of content bundles.
+/// </summary>
+public enum BundleType
+{
+	Level,
+	Assets,
+	Music
+}

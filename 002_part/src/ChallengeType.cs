@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether an entry counts as a challenge or an achievement.
+/// </summary>
+public enum ChallengeType
+{
+	Challenge,
+	Achievement
+}

@@ -1,0 +1,3007 @@
+using System;
+using UnityEngine;
+
+// Token: 0x02000140 RID: 320
+public class Jumping : MonoBehaviour
+{
+	// Token: 0x0400073F RID: 1855
+	public bool debug;
+
+	// Token: 0x0400074A RID: 1866
+	public float aerialDrag = 0.001f;
+
+	// Token: 0x0400074B RID: 1867
+	public bool floatRampJumps = true;
+
+	// Token: 0x0400074C RID: 1868
+	public float jumpLaunchSpeedY = 2.25f;
+
+	// Token: 0x0400074E RID: 1870
+	public float vertJumpPreWindow = 0.3f;
+
+	// Token: 0x0400074F RID: 1871
+	public float vertJumpTrickWindow = 0.2f;
+
+	// Token: 0x0400074D RID: 1869
+	public float vertLaunchSpeed = 5f;
+
+	// Token: 0x04000750 RID: 1872
+	public float maxVertSpeedLevel1 = 10f;
+
+	// Token: 0x04000751 RID: 1873
+	public float maxVertSpeedLevel100 = 30f;
+
+	// Token: 0x04000752 RID: 1874
+	public float jumpThrustLevel1 = 1f;
+
+	// Token: 0x04000753 RID: 1875
+	public float jumpThrustLevel100 = 4f;
+
+	// Token: 0x04000754 RID: 1876
+	public float airTurnSpeed = 200f;
+
+	// Token: 0x04000755 RID: 1877
+	public float ollieTurnSpeed = 400f;
+
+	// Token: 0x04000756 RID: 1878
+	public float vertTurnSpeed = 180f;
+
+	// Token: 0x04000757 RID: 1879
+	internal float ollieMinTime = 0.46f;
+
+	// Token: 0x04000758 RID: 1880
+	internal float ollieMaxTime = 0.46f;
+
+	// Token: 0x04000759 RID: 1881
+	public float shoveItMaxTime = 0.3f;
+
+	// Token: 0x0400075C RID: 1884
+	public float flipRate = 180f;
+
+	// Token: 0x0400075D RID: 1885
+	public float flipTrickCrouchTime = 0.2f;
+
+	// Token: 0x0400075E RID: 1886
+	public float trickDebounceTime = 0.2f;
+
+	// Token: 0x0400075F RID: 1887
+	public float maxLandingSpeedLevel1 = 15f;
+
+	// Token: 0x04000760 RID: 1888
+	public float maxLandingSpeedLevel100 = 60f;
+
+	// Token: 0x04000761 RID: 1889
+	public float acidDropPredictTime = 1f;
+
+	// Token: 0x0400076E RID: 1902
+	public float spinMultiplierLevel1 = 0.8f;
+
+	// Token: 0x0400076F RID: 1903
+	public float spinMultiplierLevel100 = 1.2f;
+
+	// Token: 0x04000770 RID: 1904
+	public int maxSpin = 1440;
+
+	// Token: 0x04000771 RID: 1905
+	public int maxFlip = 1080;
+
+	// Token: 0x04000772 RID: 1906
+	public float edgeDownSeek = 0.5f;
+
+	// Token: 0x04000773 RID: 1907
+	public float acidDropVelModTolerance = 0.75f;
+
+	// Token: 0x04000738 RID: 1848
+	internal float postCrouchTimer;
+
+	// Token: 0x04000739 RID: 1849
+	internal bool trickAdded;
+
+	// Token: 0x0400073A RID: 1850
+	internal float flipAngle;
+
+	// Token: 0x0400073B RID: 1851
+	internal bool flipping;
+
+	// Token: 0x0400073C RID: 1852
+	internal bool flippable;
+
+	// Token: 0x04000762 RID: 1890
+	internal Vector3 preJumpVel;
+
+	internal Vector3 addedJumpVel;
+
+	// Token: 0x04000764 RID: 1892
+	internal bool transferOut;
+
+	// Token: 0x04000765 RID: 1893
+	internal bool acidDrop;
+
+	// Token: 0x04000766 RID: 1894
+	internal bool acidDropLastFrame;
+
+	// Token: 0x04000767 RID: 1895
+	internal bool transferAccident;
+
+	// Token: 0x04000768 RID: 1896
+	internal bool vertAirBack;
+
+	// Token: 0x0400076A RID: 1898
+	internal float transferTime;
+
+	// Token: 0x0400076B RID: 1899
+	internal float timeInTransfer;
+
+	// Token: 0x0400076C RID: 1900
+	internal Vector3 landPos;
+
+	// Token: 0x0400076D RID: 1901
+	internal Vector3 landNorm;
+
+	internal Vector3 landForward;
+
+	// Token: 0x04000774 RID: 1908
+	internal float airTime;
+
+	// Token: 0x0400077B RID: 1915
+	internal bool jumpLaunch;
+
+	// Token: 0x0400077D RID: 1917
+	internal float postReleaseTimer;
+
+	// Token: 0x04000780 RID: 1920
+	internal bool vertJumpLaunch;
+
+	// Token: 0x04000781 RID: 1921
+	internal float postVertReleaseTimer;
+
+	// Token: 0x04000782 RID: 1922
+	internal Vector3 stateVector;
+
+	// Token: 0x04000783 RID: 1923
+	internal bool bTrickReleasedUp;
+
+	// Token: 0x04000784 RID: 1924
+	internal bool bTrickReleasedDown;
+
+	// Token: 0x04000785 RID: 1925
+	internal bool bTrickReleasedLeft;
+
+	// Token: 0x04000786 RID: 1926
+	internal bool bTrickReleasedRight;
+
+	// Token: 0x04000787 RID: 1927
+	internal Jump jumpBox;
+
+	// Token: 0x0400073D RID: 1853
+	private Skater skater;
+
+	// Token: 0x04000792 RID: 1938
+	private Vector3 lastGroundPos = default(Vector3);
+
+	// Token: 0x04000793 RID: 1939
+	public bool bDebugLines;
+
+	// Token: 0x04000796 RID: 1942
+	internal bool blowLeft;
+
+	// Token: 0x04000797 RID: 1943
+	internal bool blowRight;
+
+	// Token: 0x04000798 RID: 1944
+	private float spinInAir;
+
+	// Token: 0x04000799 RID: 1945
+	private float lastVelY;
+
+	// Token: 0x0400079A RID: 1946
+	private Jump lastBox;
+
+	// Token: 0x0400079B RID: 1947
+	private float lastFacing;
+
+	// Token: 0x0400079C RID: 1948
+	internal float landingImpact;
+
+	// Token: 0x0400079E RID: 1950
+	internal Vector3 landingVel;
+
+	// Token: 0x0400079F RID: 1951
+	public float idealSpins;
+
+	// Token: 0x040007A0 RID: 1952
+	internal int flips;
+
+	// Token: 0x040007A1 RID: 1953
+	internal bool backFlip;
+
+	// Token: 0x040007A2 RID: 1954
+	private bool isFakey;
+
+	// Token: 0x040007A3 RID: 1955
+	internal Vector3 unblownVel;
+
+	// Token: 0x040007A4 RID: 1956
+	private Ray probeDown;
+
+	// Token: 0x040007A5 RID: 1957
+	private Ray probeParallel;
+
+	// Token: 0x040007A6 RID: 1958
+	private Ray probeAcross;
+
+	// Token: 0x040007A7 RID: 1959
+	private RaycastHit hit;
+
+	// Token: 0x040007A8 RID: 1960
+	private RaycastHit hit1;
+
+	// Token: 0x1700010E RID: 270
+	// (get) Token: 0x06000A32 RID: 2610 RVA: 0x0002E5A0 File Offset: 0x0002C7A0
+	// (set) Token: 0x06000A33 RID: 2611 RVA: 0x0002E5AD File Offset: 0x0002C7AD
+	private Skater.TrickType trickType
+	{
+		get
+		{
+			return this.skater.trickType;
+		}
+		set
+		{
+			this.skater.trickType = value;
+		}
+	}
+
+	// Token: 0x1700010F RID: 271
+	// (get) Token: 0x06000A34 RID: 2612 RVA: 0x0002E5BB File Offset: 0x0002C7BB
+	// (set) Token: 0x06000A35 RID: 2613 RVA: 0x0002E5C8 File Offset: 0x0002C7C8
+	private Skater.TrickType lastTrick
+	{
+		get
+		{
+			return this.skater.lastTrick;
+		}
+		set
+		{
+			this.skater.lastTrick = value;
+		}
+	}
+
+	// Token: 0x17000110 RID: 272
+	// (get) Token: 0x06000A36 RID: 2614 RVA: 0x0002E5D6 File Offset: 0x0002C7D6
+	// (set) Token: 0x06000A37 RID: 2615 RVA: 0x0002E5E3 File Offset: 0x0002C7E3
+	private Vector3 velocity
+	{
+		get
+		{
+			return this.skater.velocity;
+		}
+		set
+		{
+			this.skater.velocity = value;
+		}
+	}
+
+	// Token: 0x17000111 RID: 273
+	// (get) Token: 0x06000A38 RID: 2616 RVA: 0x0002E5F1 File Offset: 0x0002C7F1
+	// (set) Token: 0x06000A39 RID: 2617 RVA: 0x0002E5FE File Offset: 0x0002C7FE
+	private Quaternion idealRotation
+	{
+		get
+		{
+			return this.skater.idealRotation;
+		}
+		set
+		{
+			this.skater.idealRotation = value;
+		}
+	}
+
+	// Token: 0x17000112 RID: 274
+	// (get) Token: 0x06000A3A RID: 2618 RVA: 0x0002E60C File Offset: 0x0002C80C
+	// (set) Token: 0x06000A3B RID: 2619 RVA: 0x0002E619 File Offset: 0x0002C819
+	private bool turnLeft
+	{
+		get
+		{
+			return this.skater.turnLeft;
+		}
+		set
+		{
+			this.skater.turnLeft = value;
+		}
+	}
+
+	// Token: 0x17000113 RID: 275
+	// (get) Token: 0x06000A3C RID: 2620 RVA: 0x0002E627 File Offset: 0x0002C827
+	// (set) Token: 0x06000A3D RID: 2621 RVA: 0x0002E634 File Offset: 0x0002C834
+	private bool turnRight
+	{
+		get
+		{
+			return this.skater.turnRight;
+		}
+		set
+		{
+			this.skater.turnRight = value;
+		}
+	}
+
+	// Token: 0x17000114 RID: 276
+	// (get) Token: 0x06000A3E RID: 2622 RVA: 0x0002E642 File Offset: 0x0002C842
+	// (set) Token: 0x06000A3F RID: 2623 RVA: 0x0002E64F File Offset: 0x0002C84F
+	private bool grindJump
+	{
+		get
+		{
+			return this.skater.grindJump;
+		}
+		set
+		{
+			this.skater.grindJump = value;
+		}
+	}
+
+	// Token: 0x17000115 RID: 277
+	// (get) Token: 0x06000A40 RID: 2624 RVA: 0x0002E65D File Offset: 0x0002C85D
+	// (set) Token: 0x06000A41 RID: 2625 RVA: 0x0002E66A File Offset: 0x0002C86A
+	private SkateBoard board
+	{
+		get
+		{
+			return this.skater.board;
+		}
+		set
+		{
+			this.skater.board = value;
+		}
+	}
+
+	// Token: 0x17000116 RID: 278
+	// (get) Token: 0x06000A42 RID: 2626 RVA: 0x0002E678 File Offset: 0x0002C878
+	// (set) Token: 0x06000A43 RID: 2627 RVA: 0x0002E685 File Offset: 0x0002C885
+	private Skater.Loco state
+	{
+		get
+		{
+			return this.skater.lState;
+		}
+		set
+		{
+			this.skater.lState = value;
+		}
+	}
+
+	// Token: 0x17000117 RID: 279
+	// (get) Token: 0x06000A44 RID: 2628 RVA: 0x0002E693 File Offset: 0x0002C893
+	// (set) Token: 0x06000A45 RID: 2629 RVA: 0x0002E6A0 File Offset: 0x0002C8A0
+	private float timer
+	{
+		get
+		{
+			return this.skater.locoTimer;
+		}
+		set
+		{
+			this.skater.locoTimer = value;
+		}
+	}
+
+	// Token: 0x17000118 RID: 280
+	// (get) Token: 0x06000A46 RID: 2630 RVA: 0x0002E6AE File Offset: 0x0002C8AE
+	// (set) Token: 0x06000A47 RID: 2631 RVA: 0x0002E6BB File Offset: 0x0002C8BB
+	private float minTime
+	{
+		get
+		{
+			return this.skater.locoMinTime;
+		}
+		set
+		{
+			this.skater.locoMinTime = value;
+		}
+	}
+
+	// Token: 0x17000119 RID: 281
+	// (get) Token: 0x06000A48 RID: 2632 RVA: 0x0002E6C9 File Offset: 0x0002C8C9
+	// (set) Token: 0x06000A49 RID: 2633 RVA: 0x0002E6D6 File Offset: 0x0002C8D6
+	private float maxTime
+	{
+		get
+		{
+			return this.skater.locoMaxTime;
+		}
+		set
+		{
+			this.skater.locoMaxTime = value;
+		}
+	}
+
+	// Token: 0x1700011A RID: 282
+	// (get) Token: 0x06000A4A RID: 2634 RVA: 0x0002E6E4 File Offset: 0x0002C8E4
+	// (set) Token: 0x06000A4B RID: 2635 RVA: 0x0002E6F1 File Offset: 0x0002C8F1
+	private float gravity
+	{
+		get
+		{
+			return this.skater.gravity;
+		}
+		set
+		{
+			this.skater.gravity = value;
+		}
+	}
+
+	// Token: 0x1700011B RID: 283
+	// (get) Token: 0x06000A4C RID: 2636 RVA: 0x0002E6FF File Offset: 0x0002C8FF
+	private float originalGravity
+	{
+		get
+		{
+			return this.skater.originalGravity;
+		}
+	}
+
+	// Token: 0x1700011C RID: 284
+	// (get) Token: 0x06000A4D RID: 2637 RVA: 0x0002E70C File Offset: 0x0002C90C
+	// (set) Token: 0x06000A4E RID: 2638 RVA: 0x0002E719 File Offset: 0x0002C919
+	private float dT
+	{
+		get
+		{
+			return this.skater.dT;
+		}
+		set
+		{
+			this.skater.dT = value;
+		}
+	}
+
+	// Token: 0x1700011D RID: 285
+	// (get) Token: 0x06000A4F RID: 2639 RVA: 0x0002E727 File Offset: 0x0002C927
+	// (set) Token: 0x06000A50 RID: 2640 RVA: 0x0002E734 File Offset: 0x0002C934
+	private bool iTrickUpReleased
+	{
+		get
+		{
+			return this.skater.iTrickUpReleased;
+		}
+		set
+		{
+			this.skater.iTrickUpReleased = value;
+		}
+	}
+
+	// Token: 0x1700011E RID: 286
+	// (get) Token: 0x06000A51 RID: 2641 RVA: 0x0002E742 File Offset: 0x0002C942
+	// (set) Token: 0x06000A52 RID: 2642 RVA: 0x0002E74F File Offset: 0x0002C94F
+	private bool iTrickDownReleased
+	{
+		get
+		{
+			return this.skater.iTrickDownReleased;
+		}
+		set
+		{
+			this.skater.iTrickDownReleased = value;
+		}
+	}
+
+	// Token: 0x1700011F RID: 287
+	// (get) Token: 0x06000A53 RID: 2643 RVA: 0x0002E75D File Offset: 0x0002C95D
+	// (set) Token: 0x06000A54 RID: 2644 RVA: 0x0002E76A File Offset: 0x0002C96A
+	private bool iTrickLeftReleased
+	{
+		get
+		{
+			return this.skater.iTrickLeftReleased;
+		}
+		set
+		{
+			this.skater.iTrickLeftReleased = value;
+		}
+	}
+
+	// Token: 0x17000120 RID: 288
+	// (get) Token: 0x06000A55 RID: 2645 RVA: 0x0002E778 File Offset: 0x0002C978
+	// (set) Token: 0x06000A56 RID: 2646 RVA: 0x0002E785 File Offset: 0x0002C985
+	private bool iTrickRightReleased
+	{
+		get
+		{
+			return this.skater.iTrickRightReleased;
+		}
+		set
+		{
+			this.skater.iTrickRightReleased = value;
+		}
+	}
+
+	// Token: 0x17000121 RID: 289
+	// (get) Token: 0x06000A57 RID: 2647 RVA: 0x0002E793 File Offset: 0x0002C993
+	// (set) Token: 0x06000A58 RID: 2648 RVA: 0x0002E7A0 File Offset: 0x0002C9A0
+	private bool iJumpHeld
+	{
+		get
+		{
+			return this.skater.iJumpHeld;
+		}
+		set
+		{
+			this.skater.iJumpHeld = value;
+		}
+	}
+
+	// Token: 0x17000122 RID: 290
+	// (get) Token: 0x06000A59 RID: 2649 RVA: 0x0002E7AE File Offset: 0x0002C9AE
+	// (set) Token: 0x06000A5A RID: 2650 RVA: 0x0002E7BB File Offset: 0x0002C9BB
+	private bool iTweakHeld
+	{
+		get
+		{
+			return this.skater.iTweakHeld;
+		}
+		set
+		{
+			this.skater.iTweakHeld = value;
+		}
+	}
+
+	// Token: 0x17000123 RID: 291
+	// (get) Token: 0x06000A5B RID: 2651 RVA: 0x0002E7C9 File Offset: 0x0002C9C9
+	// (set) Token: 0x06000A5C RID: 2652 RVA: 0x0002E7D6 File Offset: 0x0002C9D6
+	private bool iJumpReleased
+	{
+		get
+		{
+			return this.skater.iJumpReleased;
+		}
+		set
+		{
+			this.skater.iJumpReleased = value;
+		}
+	}
+
+	// Token: 0x17000124 RID: 292
+	// (get) Token: 0x06000A5D RID: 2653 RVA: 0x0002E7E4 File Offset: 0x0002C9E4
+	// (set) Token: 0x06000A5E RID: 2654 RVA: 0x0002E7F1 File Offset: 0x0002C9F1
+	private bool iSpinPressedThisState
+	{
+		get
+		{
+			return this.skater.iSpinHeldThisState;
+		}
+		set
+		{
+			this.skater.iSpinHeldThisState = value;
+		}
+	}
+
+	// Token: 0x17000125 RID: 293
+	// (get) Token: 0x06000A5F RID: 2655 RVA: 0x0002E7FF File Offset: 0x0002C9FF
+	// (set) Token: 0x06000A60 RID: 2656 RVA: 0x0002E80C File Offset: 0x0002CA0C
+	private float facingSpeed
+	{
+		get
+		{
+			return this.skater.facingSpeed;
+		}
+		set
+		{
+			this.skater.facingSpeed = value;
+		}
+	}
+
+	// Token: 0x17000126 RID: 294
+	// (get) Token: 0x06000A61 RID: 2657 RVA: 0x0002E81A File Offset: 0x0002CA1A
+	// (set) Token: 0x06000A62 RID: 2658 RVA: 0x0002E827 File Offset: 0x0002CA27
+	private float pitchSpeed
+	{
+		get
+		{
+			return this.skater.pitchSpeed;
+		}
+		set
+		{
+			this.skater.pitchSpeed = value;
+		}
+	}
+
+	// Token: 0x17000127 RID: 295
+	// (get) Token: 0x06000A63 RID: 2659 RVA: 0x0002E835 File Offset: 0x0002CA35
+	// (set) Token: 0x06000A64 RID: 2660 RVA: 0x0002E842 File Offset: 0x0002CA42
+	private float rollSpeed
+	{
+		get
+		{
+			return this.skater.rollSpeed;
+		}
+		set
+		{
+			this.skater.rollSpeed = value;
+		}
+	}
+
+	// Token: 0x06000A65 RID: 2661 RVA: 0x0002E850 File Offset: 0x0002CA50
+	private void Awake()
+	{
+		this.skater = base.GetComponent<Skater>();
+	}
+
+	// Token: 0x06000A66 RID: 2662 RVA: 0x0000EA88 File Offset: 0x0000CC88
+	private void Start()
+	{
+	}
+
+	// Token: 0x06000A67 RID: 2663 RVA: 0x0002E85E File Offset: 0x0002CA5E
+	public void Reset()
+	{
+		this.flipAngle = 0f;
+	}
+
+	// Token: 0x06000A68 RID: 2664 RVA: 0x0002E86C File Offset: 0x0002CA6C
+	public void UpdateSenses()
+	{
+		if (this.skater.groundSnapping)
+		{
+			if (this.vertJumpLaunch)
+			{
+				if (this.postVertReleaseTimer > 0f)
+				{
+					// Trick releases count only from 0.05 s into the window onward, so the jump
+					// release itself is not read as a trick swipe.
+					if (this.postVertReleaseTimer < this.vertJumpTrickWindow - 0.05f)
+					{
+						this.UpdateTrickReleases();
+					}
+					this.postVertReleaseTimer -= dT;
+				}
+				else
+				{
+					this.postVertReleaseTimer = 0f;
+					this.vertJumpLaunch = false;
+				}
+			}
+			else if ((this.iJumpReleased || this.iTrickDownReleased) && (this.skater.iLipApproach && this.skater.iUpward))
+			{
+				this.vertJumpLaunch = true;
+				this.postVertReleaseTimer = this.vertJumpTrickWindow;
+				this.trickType = Skater.TrickType.Ollie;
+			}
+			this.transferOut = false;
+			this.acidDropLastFrame = this.acidDrop;
+			this.acidDrop = false;
+			this.transferAccident = false;
+			this.timeInTransfer = 0f;
+			this.vertAirBack = false;
+			this.grindJump = false;
+			this.skater.grinding.dismounted = false;
+		}
+		else
+		{
+			// Checks the wheels on the leading end, front when moving forward and back when moving
+			// backward. Both set iFrontWheelCollide.
+			if (Vector3.Dot(this.velocity, this.skater.myTransform.forward) >= 0f)
+			{
+				if (this.board.FrontCollided())
+				{
+					this.skater.iFrontWheelCollide = true;
+				}
+			}
+			else if (this.board.BackCollided())
+			{
+				this.skater.iFrontWheelCollide = true;
+			}
+		}
+	}
+
+	// Token: 0x06000A69 RID: 2665 RVA: 0x0002E9DB File Offset: 0x0002CBDB
+	public float JumpThrustFromCrouchTime()
+	{
+		return jumpLaunchSpeedY;
+	}
+
+	// Token: 0x06000A6A RID: 2666 RVA: 0x0002E9E3 File Offset: 0x0002CBE3
+	public void StateEnter()
+	{
+		this.flippable = false;
+		this.flipping = false;
+		this.trickAdded = false;
+		this.jumpLaunch = false;
+	}
+
+	// Token: 0x06000A6B RID: 2667 RVA: 0x0002EA00 File Offset: 0x0002CC00
+	public void JumpFromGround(Skater.TrickType jump)
+	{
+		this.jumpLaunch = false;
+		if (!this.grindJump)
+		{
+			this.velocity += this.skater.myTransform.up * this.JumpThrustFromCrouchTime();
+		}
+		this.stateVector = this.skater.myTransform.up;
+		this.OllieEnterCommon(false);
+	}
+
+	// Token: 0x06000A6C RID: 2668 RVA: 0x0002EA60 File Offset: 0x0002CC60
+	public void JumpFromGrind(Skater.TrickType jump)
+	{
+		this.trickType = jump;
+		Vector3 rhs = Vector3.Cross(Vector3.up, this.skater.grinding.grindVect);
+		if (this.turnLeft)
+		{
+			float magnitude = this.velocity.magnitude;
+			this.velocity = (this.velocity.normalized - rhs).normalized * magnitude;
+		}
+		if (this.turnRight)
+		{
+			float magnitude2 = this.velocity.magnitude;
+			this.velocity = (this.velocity.normalized + rhs).normalized * magnitude2;
+		}
+		if (!this.grindJump)
+		{
+			this.velocity += Vector3.up * this.JumpThrustFromCrouchTime();
+			this.stateVector = Vector3.up;
+		}
+		this.bTrickReleasedUp = false;
+		this.bTrickReleasedDown = false;
+		this.bTrickReleasedLeft = false;
+		this.bTrickReleasedRight = false;
+		this.iTrickDownReleased = false;
+		this.iTrickUpReleased = false;
+		this.OllieEnterCommon(this.turnLeft || this.turnRight);
+	}
+
+	// Token: 0x06000A6D RID: 2669 RVA: 0x0002EB80 File Offset: 0x0002CD80
+	public void OllieEnterCommon(bool b)
+	{
+		this.grindJump = false;
+		this.iTrickDownReleased = false;
+		this.iTrickUpReleased = false;
+		if (this.debug)
+		{
+			GeneratedPlugin.DebugLog(string.Concat(new object[]
+			{
+				"jump with vel ",
+				this.velocity,
+				" timer ",
+				this.postCrouchTimer,
+				" norm ",
+				this.board.GetGroundNormal()
+			}));
+		}
+		if (this.iJumpReleased)
+		{
+			this.FlushTrickInputs();
+		}
+		this.lastGroundPos = this.skater.myTransform.position;
+		this.jumpLaunch = false;
+		// The HUD trick input appears only for local player skaters whose predicted air time is
+		// above 2 s. This call is repeated after prediction, which may change airTime.
+		if (this.airTime > 2f && (this.skater == GameManager.skater || this.skater == GameManager.skaterP2))
+		{
+			GUIHudScreen.instance.ActivateTrickInput();
+		}
+		bool flag = this.TrajectoryPrediction(false, Vector3.zero);
+		if (flag)
+		{
+			this.SetVelToJumpBox();
+		}
+		else
+		{
+			GeneratedPlugin.DebugLog("jump trajectory failed");
+		}
+		if (this.airTime > 2f && (this.skater == GameManager.skater || this.skater == GameManager.skaterP2))
+		{
+			GUIHudScreen.instance.ActivateTrickInput();
+		}
+		this.blowLeft = false;
+		this.blowRight = false;
+	}
+
+	// Token: 0x06000A6E RID: 2670 RVA: 0x0002ED30 File Offset: 0x0002CF30
+	public void OllieExit()
+	{
+		// Enum order matters here: types before Kickflip count as jump types and are cleared on
+		// exit.
+		if (this.trickType < Skater.TrickType.Kickflip)
+		{
+			this.trickType = Skater.TrickType.NumTricks;
+		}
+		this.gravity = this.skater.originalGravity;
+		this.FlushTrickInputs();
+	}
+
+	// Token: 0x06000A6F RID: 2671 RVA: 0x0002ED68 File Offset: 0x0002CF68
+	public void OllieUpdate()
+	{
+		this.flipAngle = 0f;
+		if (this.timer > 0.25)
+		{
+			this.skater.interpBoardRot = false;
+			this.postCrouchTimer = 0f;
+		}
+		if (this.skater.iWheelCollided)
+		{
+			this.skater.interpBoardRot = false;
+		}
+		if (!this.grindJump && this.timer < this.maxTime)
+		{
+			float num = this.timer - this.dT;
+			if (num > 0f)
+			{
+				// Undoes last frame's pop offset and applies this frame's, so the total offset
+				// follows √(2t) and is not summed frame by frame.
+				this.skater.myTransform.position -= this.board.GetGroundNormal() * Mathf.Sqrt(num * 2f);
+			}
+			this.skater.myTransform.position += this.board.GetGroundNormal() * Mathf.Sqrt(this.timer * 2f);
+		}
+		if (!this.skater.iLeft && !this.skater.iRight)
+		{
+			this.skater.noTurnInput = false;
+		}
+	}
+
+	// Token: 0x06000A70 RID: 2672 RVA: 0x0002EE70 File Offset: 0x0002D070
+	public void CurbPopEnter()
+	{
+		this.velocity += this.skater.myTransform.up * this.skater.riding.curbPopBoost;
+		Vector3 vector = Util.ProjectOntoPlane(this.velocity, this.skater.myTransform.up);
+		// Enforces a minimum 3 units/s of planar speed after a curb pop. The new vector keeps the
+		// pre-pop vertical value.
+		if (vector.magnitude < 3f)
+		{
+			vector = vector.normalized * 3f;
+			vector.y = this.velocity.y;
+			this.velocity = vector;
+		}
+		this.jumpLaunch = false;
+		this.skater.onBackWheels = true;
+	}
+
+	// Token: 0x06000A71 RID: 2673 RVA: 0x0002EF1C File Offset: 0x0002D11C
+	public void CurbPopUpdate()
+	{
+		if (this.timer > this.maxTime && !this.jumpLaunch)
+		{
+			// Cancels the boost plus gravity's effect over maxTime. This runs every frame after
+			// maxTime until jumpLaunch is set, and jumpLaunch is never set true in this class.
+			this.velocity -= this.skater.myTransform.up * (this.skater.riding.curbPopBoost + this.gravity * this.maxTime);
+		}
+	}
+
+	// Token: 0x06000A72 RID: 2674 RVA: 0x0002EF9C File Offset: 0x0002D19C
+	public void CapVertByStat()
+	{
+		Vector3 vector = this.velocity;
+		// Caps upward speed by stat on a square-root curve. airStat 100 gives the full
+		// maxVertSpeedLevel100 (30); airStat 25 gives 10 + 20·5/10 = 20.
+		float num = this.maxVertSpeedLevel1 + (this.maxVertSpeedLevel100 - this.maxVertSpeedLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
+		vector.y = Mathf.Min(num, this.velocity.y);
+		this.velocity = vector;
+	}
+
+	// Token: 0x06000A73 RID: 2675 RVA: 0x0002EFF1 File Offset: 0x0002D1F1
+	public void VertPreFallEnter()
+	{
+		this.idealRotation = Quaternion.LookRotation(this.velocity, this.board.myTransform.up);
+		this.skater.idealRotLerpSpeed = 2f;
+		this.ConvertVelocityToVertical();
+	}
+
+	// Token: 0x06000A74 RID: 2676 RVA: 0x0002F028 File Offset: 0x0002D228
+	public void VertLaunch()
+	{
+		this.skater.animFlag = false;
+		this.jumpLaunch = false;
+		if (this.vertJumpLaunch && this.postVertReleaseTimer > 0f)
+		{
+			// A vert jump adds half the ground jump thrust.
+			this.velocity += this.skater.myTransform.up * this.JumpThrustFromCrouchTime() / 2f;
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog("VERT JUMP START Launch " + this.trickType);
+			}
+		}
+		else if (this.debug)
+		{
+			GeneratedPlugin.DebugLog("VERT Launch no jump " + this.vertJumpLaunch + " timer " + this.postVertReleaseTimer);
+		}
+		this.ConvertVelocityToVertical();
+		this.CapVertByStat();
+		Vector3 vector = this.velocity;
+		// Guarantees at least vertLaunchSpeed upward, applied after the stat cap, so the floor
+		// overrides a lower cap.
+		vector.y = Mathf.Max(this.vertLaunchSpeed, this.velocity.y);
+		this.velocity = vector;
+		if (this.debug)
+		{
+			GeneratedPlugin.DebugLog("VERT Launch pretransfer " + this.velocity);
+		}
+		this.DetermineTransfer();
+		if (this.transferOut)
+		{
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog(string.Concat(new object[]
+				{
+					"VERT Launch transfer out ",
+					this.velocity,
+					" normY ",
+					this.landNorm.y
+				}));
+			}
+		}
+		else if (this.debug)
+		{
+			GeneratedPlugin.DebugLog("VERT Launch ! transfer out " + this.velocity);
+		}
+	}
+
+	// Token: 0x06000A75 RID: 2677 RVA: 0x0002F1F0 File Offset: 0x0002D3F0
+	public void VertLaunchUpdate()
+	{
+		if (this.vertJumpLaunch && this.postVertReleaseTimer > 0f)
+		{
+			if (this.postVertReleaseTimer < this.vertJumpTrickWindow - 0.05f)
+			{
+				this.UpdateTrickReleases();
+			}
+			this.postVertReleaseTimer -= dT;
+		}
+		else if ((this.iJumpReleased || this.iTrickDownReleased) && this.postCrouchTimer > 0.1f)
+		{
+			this.vertJumpLaunch = true;
+			this.FlushTrickInputs();
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog("temp - Jump released in vert launch");
+			}
+			this.postVertReleaseTimer = this.vertJumpTrickWindow;
+			this.velocity += this.skater.myTransform.up * this.JumpThrustFromCrouchTime() / 2f;
+			this.CapVertByStat();
+			this.DetermineTransfer();
+			if (this.transferOut)
+			{
+				if (this.debug)
+				{
+					GeneratedPlugin.DebugLog("temp - Jump released in vert launch - transfer out");
+				}
+				// The result is discarded. The call runs for its side effects on landPos, landNorm
+				// and the timing fields.
+				bool flag = this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
+			}
+			else
+			{
+				if (this.debug)
+				{
+					GeneratedPlugin.DebugLog("temp - Jump released in vert launch - ! transfer out");
+				}
+				this.stateVector = this.velocity;
+				if (this.skater.iLeftUp)
+				{
+					this.ConvertVelocityToVertical();
+				}
+				// stateVector becomes the velocity removed by straightening onto the wall (zero
+				// unless iLeftUp).
+				this.stateVector -= this.velocity;
+			}
+			this.trickType = Skater.TrickType.Ollie;
+		}
+		else
+		{
+			this.DetermineGrab(this.trickType);
+		}
+		this.timeInTransfer += dT;
+	}
+
+	// Token: 0x06000A76 RID: 2678 RVA: 0x0000EA88 File Offset: 0x0000CC88
+	public void VertLaunchExit()
+	{
+	}
+
+	// Token: 0x06000A77 RID: 2679 RVA: 0x0002F394 File Offset: 0x0002D594
+	public void VertAirEnter()
+	{
+		this.jumpLaunch = false;
+		// Prediction runs only when arriving from the ground; chaining air states keeps the
+		// existing landing.
+		if (!this.skater.AirState(this.skater.lastState))
+		{
+			this.blowLeft = false;
+			this.blowRight = false;
+			bool flag = this.TrajectoryPrediction(false, Vector3.zero);
+			if (flag)
+			{
+				this.SetVelToJumpBox();
+			}
+			else
+			{
+				GeneratedPlugin.DebugLog("jump trajectory failed");
+			}
+			if (this.airTime > 2f && (this.skater == GameManager.skater || this.skater == GameManager.skaterP2))
+			{
+				GUIHudScreen.instance.ActivateTrickInput();
+			}
+		}
+	}
+
+	// Token: 0x06000A78 RID: 2680 RVA: 0x0002F444 File Offset: 0x0002D644
+	public void VertAirUpdate()
+	{
+		this.DetermineGrab(Skater.TrickType.NumTricks);
+		if (this.debug)
+		{
+			Util.DrawCross(this.landPos, Color.blue);
+		}
+		// Stops board interpolation 0.2 s after a vert launch.
+		if (this.timer > 0.2f && this.skater.lastState == Skater.Loco.VertLaunch)
+		{
+			this.skater.interpBoardRot = false;
+		}
+		if (this.skater.iWheelCollided)
+		{
+			this.skater.stopIK = false;
+		}
+		if (!this.skater.iSpinHeldThisState && !this.skater.iFlipPressedThisState)
+		{
+			this.skater.idealRotation = Quaternion.LookRotation(this.velocity, this.landNorm);
+		}
+		this.AcidDrop();
+		this.UpdateAirControl();
+		// Raises the land-ahoy flag 0.25 s before the predicted landing.
+		if (this.airTime - 0.25f < this.skater.timeInAir)
+		{
+			this.skater.iLandAhoy = true;
+		}
+	}
+
+	// Token: 0x06000A79 RID: 2681 RVA: 0x0002F53C File Offset: 0x0002D73C
+	public void VertAirExit()
+	{
+		if (this.state != Skater.Loco.Falling && this.state != Skater.Loco.VertSwitchFeet)
+		{
+			this.trickType = Skater.TrickType.NumTricks;
+		}
+		this.FlushTrickInputs();
+	}
+
+	// Token: 0x06000A7A RID: 2682 RVA: 0x0002F55A File Offset: 0x0002D75A
+	public void VertPrelandingEnter()
+	{
+		this.AlignWithPredicted();
+		this.skater.idealRotLerpSpeed = 5f;
+		if (this.skater == GameManager.skater || this.skater == GameManager.skaterP2)
+		{
+			GUIHudScreen.instance.DeactivateTrickInput();
+		}
+	}
+
+	// Token: 0x06000A7B RID: 2683 RVA: 0x0002F598 File Offset: 0x0002D798
+	public void VertPrelandingUpdate()
+	{
+		if (!this.transferOut && this.velocity.y <= 0f)
+		{
+			Vector3 b = this.landPos - this.skater.myTransform.position;
+			b.y = 0f;
+			b.Normalize();
+			// Divides a unit horizontal direction by the remaining time, so this speed ignores the
+			// actual distance to landPos. The remaining time is floored at 0.1 s to avoid dividing
+			// by zero.
+			b /= Mathf.Max(0.1f, this.transferTime - this.timeInTransfer);
+			Vector3 velocity = this.velocity;
+			velocity.x = b.x;
+			velocity.z = b.z;
+			this.velocity = velocity;
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog(string.Concat(new object[]
+				{
+					"temp move to land pos ",
+					this.landPos,
+					" me ",
+					base.transform.position,
+					" vel ",
+					velocity,
+					" time ",
+					this.transferTime - this.timeInTransfer
+				}));
+			}
+		}
+		this.AcidDrop();
+	}
+
+	// Token: 0x06000A7C RID: 2684 RVA: 0x0002F6E8 File Offset: 0x0002D8E8
+	public void VertPrelandingExit()
+	{
+		// The quarter-pipe exit speed boost uses the same square-root stat curve as CapVertByStat.
+		float num = this.skater.riding.quarterPipeBoostLevel1 + (this.skater.riding.quarterPipeBoostLevel100 - this.skater.riding.quarterPipeBoostLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
+		this.velocity *= 1f + num;
+		this.trickType = Skater.TrickType.NumTricks;
+		this.FlushTrickInputs();
+	}
+
+	// Token: 0x06000A7D RID: 2685 RVA: 0x0002F774 File Offset: 0x0002D974
+	public void FallEnter()
+	{
+		this.jumpLaunch = false;
+		this.lastFacing = base.transform.rotation.eulerAngles.y;
+		this.spinInAir = 0f;
+		if (this.vertJumpLaunch && this.postVertReleaseTimer > 0f)
+		{
+			this.postVertReleaseTimer -= dT;
+		}
+		if (!this.skater.AirState(this.skater.lastState))
+		{
+			this.blowLeft = false;
+			this.blowRight = false;
+			bool flag = this.TrajectoryPrediction(false, Vector3.zero);
+			if (flag)
+			{
+				this.SetVelToJumpBox();
+			}
+			else
+			{
+				GeneratedPlugin.DebugLog("jump trajectory failed");
+			}
+			if (this.airTime > 2f && (this.skater == GameManager.skater || this.skater == GameManager.skaterP2))
+			{
+				GUIHudScreen.instance.ActivateTrickInput();
+			}
+		}
+		this.jumpLaunch = false;
+		this.lastVelY = this.velocity.y;
+	}
+
+	// Token: 0x06000A7E RID: 2686 RVA: 0x0002F88C File Offset: 0x0002DA8C
+	private void ClampLandPosToJumpBox()
+	{
+		BoxCollider component = this.jumpBox.landingZone.GetComponent<BoxCollider>();
+		Vector3 center = component.center;
+		Vector3 size = component.size;
+		// Works in the landing zone's local space so the clamp follows the box's rotation. Only x
+		// and z are clamped; local y is replaced later by the ground raycast.
+		Vector3 vector = this.jumpBox.landingZone.transform.InverseTransformPoint(this.landPos);
+		vector.x = Mathf.Clamp(vector.x, center.x - size.x / 2f, center.x + size.x / 2f);
+		vector.z = Mathf.Clamp(vector.z, center.z - size.z / 2f, center.z + size.z / 2f);
+		this.landPos = this.jumpBox.landingZone.transform.TransformPoint(vector);
+		Util.DrawCross(this.landPos, Color.green);
+		Transform transform = this.jumpBox.landingZone.transform;
+		Vector3 vector2 = this.landPos - transform.position;
+		vector2.y = 0f;
+		float num = Vector3.Dot(transform.forward, vector2);
+		// num is landPos's forward offset from the zone's origin. Adding the scaled half length
+		// gives the distance back to the near end of the zone along its forward axis.
+		float num2 = component.extents.z * transform.localScale.z + num;
+		Vector3 vector3 = this.landPos + transform.forward * -num2;
+		// vector3 is the near end and vector4 the far end, one full scaled length further along
+		// the zone's forward axis.
+		Vector3 vector4 = vector3 + transform.forward * component.extents.z * transform.localScale.z * 2f;
+		Util.DrawCross(vector3, Color.cyan);
+		Util.DrawCross(vector4, Color.gray);
+		if (this.skater.speed < this.jumpBox.minSpeed)
+		{
+			this.landPos = vector3;
+		}
+		else if (this.skater.speed > this.jumpBox.maxSpeed)
+		{
+			this.landPos = vector4;
+		}
+		else
+		{
+			// Maps speed linearly between minSpeed and maxSpeed onto near to far. For min 10, max
+			// 20 and speed 15, the spot is halfway. If minSpeed equals maxSpeed the branch is
+			// never reached, because speed must then fall outside the range to pass the two tests
+			// before it.
+			this.landPos = vector3 + (vector4 - vector3) * (this.skater.speed - this.jumpBox.minSpeed) / (this.jumpBox.maxSpeed - this.jumpBox.minSpeed);
+		}
+		Util.DrawCross(this.landPos, Color.blue);
+		// Casts from 1000 units above, downward over 2000 units, so the spot snaps to the ground
+		// below or above the clamped point. The layer mask is the same one every cast in this
+		// class uses.
+		if (Physics.Raycast(this.landPos + Vector3.up * 1000f, Vector3.down, out this.hit, 2000f, -16645))
+		{
+			this.landPos = this.hit.point;
+			this.landNorm = this.hit.normal;
+			Vector3 vector5 = Util.ProjectOntoPlane(this.landPos - base.transform.position, this.landNorm);
+			// Below half a unit of horizontal travel the direction would be unstable, so the
+			// rider's current forward, flattened onto the landing plane, is used instead.
+			if (vector5.magnitude > 0.5f)
+			{
+				this.landForward = vector5.normalized;
+			}
+			else
+			{
+				this.landForward = Util.ProjectOntoPlane(this.skater.myTransform.forward, this.landNorm);
+			}
+		}
+		else
+		{
+			GeneratedPlugin.DebugLog("FAILED: to place clamped pos on ground");
+		}
+	}
+
+	// Token: 0x06000A7F RID: 2687 RVA: 0x0002FBBC File Offset: 0x0002DDBC
+	public void SetVelToJumpBox()
+	{
+		if (this.jumpBox != null)
+		{
+			this.ClampLandPosToJumpBox();
+			Vector3 velocity = this.velocity;
+			velocity.y = 0f;
+			float num = this.skater.speed;
+			Vector3 vector = this.landPos - base.transform.position;
+			float num2 = Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z);
+			float magnitude = velocity.magnitude;
+			float num3 = Mathf.Atan2(this.velocity.y, magnitude);
+			// Ballistic time of flight squared: for launch angle θ, horizontal distance d and
+			// height change dy, t² = (2·d·tanθ − 2·dy) / g. With d = 10, θ = 45° (tan 1), dy = 0
+			// and g = 9.81, t² ≈ 2.04 and t ≈ 1.43 s.
+			float num4 = (2f * num2 * Mathf.Tan(num3) - vector.y * 2f) / -Physics.gravity.y;
+			// A negative t² means the box cannot be reached at this launch angle, so velocity,
+			// airTime and jumpBox are left untouched and the box stays set.
+			if (num4 < 0f)
+			{
+				return;
+			}
+			float num5 = Mathf.Sqrt(num4);
+			this.SetAirTime(num5);
+			// Solves the launch speed from the fixed angle: horizontal speed × t = d, so speed = d
+			// / (t·cosθ). This replaces skater.speed.
+			num = num2 / (num5 * Mathf.Cos(num3));
+			vector.y = 0f;
+			// Keeps the launch angle but points the horizontal part straight at landPos, so the
+			// jump always lands on the clamped spot.
+			this.velocity = vector.normalized * num * Mathf.Cos(num3) + Vector3.up * Mathf.Sin(num3) * num;
+			this.lastBox = this.jumpBox;
+			// The box is used up for this jump. lastBox keeps it so Landing can report the jump
+			// goal and log containment.
+			this.jumpBox = null;
+		}
+		else
+		{
+			GeneratedPlugin.DebugLog("jumped with no box");
+		}
+	}
+
+	// Token: 0x06000A80 RID: 2688 RVA: 0x0002FD04 File Offset: 0x0002DF04
+	public void FallingUpdate()
+	{
+		// Wraps the yaw delta into [−180, 180] so crossing 0/360 does not register as a near-full
+		// turn.
+		float num = base.transform.rotation.eulerAngles.y - this.lastFacing;
+		if (num < -180f)
+		{
+			num += 360f;
+		}
+		if (num > 180f)
+		{
+			num -= 360f;
+		}
+		this.spinInAir += num;
+		this.lastFacing = base.transform.rotation.eulerAngles.y;
+		if (this.debug)
+		{
+			Util.DrawCross(this.landPos, Color.blue);
+		}
+		if (this.minTime < this.timer || !this.skater.killGrinding)
+		{
+			this.DetermineGrab(this.skater.trickType);
+		}
+		if (this.skater.iWheelCollided)
+		{
+			this.skater.stopIK = false;
+		}
+		// When the apex is passed (vertical speed turns negative), the rider aligns to the landing
+		// unless a flip is in progress.
+		if (this.lastVelY >= 0f && this.velocity.y < 0f && !this.skater.iFlipPressedThisState)
+		{
+			this.AlignWithPredicted();
+		}
+		if (this.airTime - 0.25f < this.skater.timeInAir)
+		{
+			this.skater.iLandAhoy = true;
+		}
+		this.lastVelY = this.velocity.y;
+	}
+
+	// Token: 0x06000A81 RID: 2689 RVA: 0x0002FE70 File Offset: 0x0002E070
+	public void FallingExit()
+	{
+		if (this.state != Skater.Loco.VertAir)
+		{
+			this.trickType = Skater.TrickType.NumTricks;
+		}
+		this.FlushTrickInputs();
+	}
+
+	// Token: 0x06000A82 RID: 2690 RVA: 0x0002FE90 File Offset: 0x0002E090
+	public void Landing()
+	{
+		GameSounds.PlayClip(GameSounds.instance.jumpLanded);
+		if (this.lastBox != null)
+		{
+			GoalEntry.ObjectHit(GoalTrickObjectType.Jumps);
+			GeneratedPlugin.DebugLog(string.Concat(new object[]
+			{
+				"Land Pos ",
+				base.transform.position,
+				" box center ",
+				this.lastBox.landingZone.bounds.center,
+				" box bounds ",
+				this.lastBox.landingZone.transform.localScale,
+				" IN BOX ",
+				this.lastBox.landingZone.bounds.Contains(base.transform.position)
+			}));
+		}
+		else
+		{
+			GeneratedPlugin.DebugLog("landed with no jumpbox");
+		}
+		GeneratedPlugin.DebugLog(string.Concat(new object[]
+		{
+			Time.frameCount,
+			"landing - air time ",
+			this.airTime,
+			" facingSpeed ",
+			this.facingSpeed,
+			" flipRate ",
+			this.flipRate,
+			" timeInAir ",
+			this.skater.timeInAir,
+			" pitchSpeed ",
+			this.pitchSpeed
+		}));
+		this.jumpLaunch = false;
+		if (this.skater == GameManager.skater || this.skater == GameManager.skaterP2)
+		{
+			GUIHudScreen.instance.DeactivateTrickInput();
+		}
+		// Impact is the speed into the ground. The velocity then keeps only its component along
+		// the surface.
+		this.landingImpact = Vector3.Dot(this.velocity, -this.board.GetGroundNormal());
+		this.velocity = Util.ProjectOntoPlane(this.velocity, this.board.GetGroundNormal());
+		this.landingVel = this.velocity;
+		if (this.skater == GameManager.skater)
+		{
+			GUIHudScreen.instance.JumpLanded(this.isFakey, this.idealSpins, this.flips, !this.backFlip);
+		}
+		if (this.trickType >= Skater.TrickType.Kickflip)
+		{
+			this.trickType = Skater.TrickType.NumTricks;
+		}
+		// Snapping is forced high on landing so the board sticks to the ground.
+		this.skater.board.magicFactorOfGroundSnapping = 100f;
+	}
+
+	// Token: 0x06000A83 RID: 2691 RVA: 0x000300E8 File Offset: 0x0002E2E8
+	public void BadLanding()
+	{
+		if (this.skater.AirState(this.skater.lastFrameLstate))
+		{
+			SoundManager.data.clip = GameSounds.instance.jumpLanded;
+			SoundManager.data.pos = Camera.main.transform.position;
+			SoundManager.data.minDistance = 499f;
+			SoundManager.data.maxDistance = 500f;
+			SoundManager.data.bypassFx = true;
+			SoundManager.PlayOneShot();
+			this.landingImpact = Vector3.Dot(this.velocity, -this.board.GetGroundNormal());
+			Vector3 velocity = this.velocity;
+			// A bad landing keeps half the surface-parallel speed.
+			this.velocity = Util.ProjectOntoPlane(this.velocity, this.board.GetGroundNormal()) / 2f;
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog(string.Concat(new object[]
+				{
+					"Landing vel ",
+					this.velocity,
+					" last ",
+					velocity,
+					" boardNorm ",
+					this.board.GetGroundNormal(),
+					" state ",
+					this.state,
+					" impact ",
+					this.landingImpact
+				}));
+			}
+			if (this.trickType >= Skater.TrickType.Kickflip)
+			{
+				this.trickType = Skater.TrickType.NumTricks;
+			}
+		}
+	}
+
+	// Token: 0x06000A84 RID: 2692 RVA: 0x00030248 File Offset: 0x0002E448
+	public void PrelandingEnter()
+	{
+		if (this.skater == GameManager.skater || this.skater == GameManager.skaterP2)
+		{
+			GUIHudScreen.instance.DeactivateTrickInput();
+		}
+		this.jumpLaunch = false;
+		this.skater.input.touchVelAvg = Vector2.zero;
+		bool flag = this.TrajectoryPrediction(false, Vector3.zero);
+		if (flag && !this.AlignWithPredicted())
+		{
+			GeneratedPlugin.DebugLog("preland could not align with predicted landing normal");
+		}
+		this.facingSpeed = 0f;
+		// This overwrites the inspector flipRate field, which SetAirTime recomputes for every
+		// jump.
+		this.flipRate = 0f;
+		GeneratedPlugin.DebugLog(string.Concat(new object[]
+		{
+			"preland - air time ",
+			this.airTime,
+			" facingSpeed ",
+			this.facingSpeed,
+			" flipRate ",
+			this.flipRate,
+			" timeInAir ",
+			this.skater.timeInAir
+		}));
+	}
+
+	// Token: 0x06000A85 RID: 2693 RVA: 0x0000EA88 File Offset: 0x0000CC88
+	public void PrelandingUpdate()
+	{
+	}
+
+	// Token: 0x06000A86 RID: 2694 RVA: 0x00030364 File Offset: 0x0002E564
+	public bool TrajectoryPrediction(bool notVelBased, Vector3 offset)
+	{
+		bool flag = this.skater.OllieState(this.state);
+		Vector3 vector = this.velocity;
+		// Starts 0.1 units off the ground along its normal so the first segment does not hit the
+		// surface the rider is standing on.
+		Vector3 a = this.skater.myTransform.position + offset + this.board.GetGroundNormal() * 0.1f;
+		Vector3 vector2 = a;
+		float num = 0f;
+		// Steps of 0.1 s up to 20 s of flight, at most 200 raycasts. Changing either value trades
+		// accuracy against cost.
+		float num2 = 0.1f;
+		bool flag2 = true;
+		while (num < 20f)
+		{
+			// During the ollie pop the state's pop direction adds extra displacement, twice
+			// stateVector per second, to match the height the rider gains while ollieing.
+			if (flag && num < this.ollieMaxTime)
+			{
+				vector2 += this.stateVector * 2f * num2;
+			}
+			vector2 += vector * num2;
+			if (this.debug)
+			{
+				Debug.DrawLine(a, vector2);
+			}
+			RaycastHit raycastHit;
+			// Casts each segment from the previous sample point to the new one, so the swept path
+			// stays continuous between samples.
+			if (Physics.Raycast(a, (vector2 - a).normalized, out raycastHit, (vector2 - a).magnitude, -16645))
+			{
+				// Returns false without touching landPos, so the caller keeps its last prediction
+				// and reports that the trajectory failed.
+				if (TagComponent.IsNoRide(raycastHit.collider.gameObject))
+				{
+					GeneratedPlugin.DebugLog("trajectory goes into no ride ob " + raycastHit.collider.gameObject);
+					return false;
+				}
+				if (this.debug)
+				{
+					Debug.DrawLine(a, vector2, Color.red);
+				}
+				this.landPos = raycastHit.point;
+				this.landNorm = raycastHit.normal;
+				Vector3 vector3 = Util.ProjectOntoPlane(vector, this.landNorm);
+				if (vector3.magnitude > 0.5f)
+				{
+					this.landForward = vector3.normalized;
+				}
+				else
+				{
+					this.landForward = Util.ProjectOntoPlane(this.skater.myTransform.forward, this.landNorm);
+				}
+				// airTime counts the whole flight, including time already spent in the air.
+				// transferTime counts only what remains from now.
+				this.SetAirTime(num + this.skater.timeInAir);
+				this.timeInTransfer = 0f;
+				this.transferTime = num;
+				// A hit on the very first segment means the rider is pressed against a wall or
+				// ramp face. The current ground normal replaces the hit normal so the landing
+				// orientation does not snap toward the wall.
+				if (flag2)
+				{
+					this.landNorm = this.board.GetGroundNormal();
+					if (this.debug)
+					{
+						GeneratedPlugin.DebugLog("temp trajectory first segment in wall " + raycastHit.collider.name);
+					}
+				}
+				return true;
+			}
+			else
+			{
+				num += num2;
+				// Gravity is applied after the step (explicit Euler), so the predicted arc runs
+				// slightly higher and longer than a closed-form arc.
+				vector += this.gravity * num2 * Vector3.up;
+				a = vector2;
+				flag2 = false;
+			}
+		}
+		GeneratedPlugin.DebugLog("Trajectory fail " + this.airTime);
+		if (this.debug)
+		{
+			// In debug builds the editor pauses whenever no landing is found within 20 s.
+			Debug.Break();
+		}
+		return false;
+	}
+
+	// Token: 0x06000A87 RID: 2695 RVA: 0x0000ED23 File Offset: 0x0000CF23
+	public bool AlignWithPredicted()
+	{
+		if (!this.grindJump)
+		{
+			Vector3 normalized = Util.ProjectOntoPlane(this.skater.myTransform.forward, this.landNorm).normalized;
+			Vector3 vector = this.landForward;
+			// Flips landForward when it points away from the rider, so the aligned rotation never
+			// asks for a 180° turn on landing.
+			if (Vector3.Dot(normalized, this.landForward) < 0f)
+			{
+				vector *= -1f;
+			}
+			Vector3 rhs = Vector3.Cross(this.landNorm, vector);
+			// Re-orthogonalises forward against landNorm so LookRotation gets a forward exactly
+			// perpendicular to up.
+			Vector3 forward = Vector3.Cross(rhs, this.landNorm);
+			Quaternion quaternion = Quaternion.LookRotation(forward, this.landNorm);
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog(string.Concat(new object[]
+				{
+					"AlignWithPredicted ideal Rot set ",
+					this.idealRotation.eulerAngles,
+					" newRot ",
+					quaternion.eulerAngles,
+					" landNorm ",
+					this.landNorm.y
+				}));
+			}
+			this.idealRotation = quaternion;
+			this.skater.idealRotLerpSpeed = 5f;
+			return true;
+		}
+		return false;
+	}
+
+	// Token: 0x06000A88 RID: 2696 RVA: 0x0000ED35 File Offset: 0x0000CF35
+	internal Skater.TrickType TrickInInventory(TrickSlot controlSlot)
+	{
+		return Skater.TrickType.NumTricks;
+	}
+
+	// Token: 0x06000A89 RID: 2697 RVA: 0x00030660 File Offset: 0x0002E860
+	public void DetermineGrab(Skater.TrickType t)
+	{
+		if (GameManager.instance.IsGameplay())
+		{
+			Skater.TrickType trickType = Skater.TrickType.NumTricks;
+			// Priority runs: tweaked double grabs, then double grabs, then tweaked single grabs,
+			// then single grabs. The first match wins.
+			if (this.skater.iGrab1 && this.skater.iGrab4 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L3_R3_Tweaked);
+			}
+			else if (this.skater.iGrab1 && this.skater.iGrab5 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L3_R2_Tweaked);
+			}
+			else if (this.skater.iGrab1 && this.skater.iGrab6 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L3_R1_Tweaked);
+			}
+			else if (this.skater.iGrab2 && this.skater.iGrab4 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L2_R3_Tweaked);
+			}
+			else if (this.skater.iGrab2 && this.skater.iGrab5 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L2_R2_Tweaked);
+			}
+			else if (this.skater.iGrab2 && this.skater.iGrab6 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L2_R1_Tweaked);
+			}
+			else if (this.skater.iGrab3 && this.skater.iGrab4 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L1_R3_Tweaked);
+			}
+			else if (this.skater.iGrab3 && this.skater.iGrab5 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L1_R2_Tweaked);
+			}
+			else if (this.skater.iGrab3 && this.skater.iGrab6 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L1_R1_Tweaked);
+			}
+			if (trickType != Skater.TrickType.NumTricks)
+			{
+				this.trickType = trickType;
+				return;
+			}
+			if (this.skater.iGrab1 && this.skater.iGrab4)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L3_R3);
+			}
+			else if (this.skater.iGrab1 && this.skater.iGrab5)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L3_R2);
+			}
+			else if (this.skater.iGrab1 && this.skater.iGrab6)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L3_R1);
+			}
+			else if (this.skater.iGrab2 && this.skater.iGrab4)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L2_R3);
+			}
+			else if (this.skater.iGrab2 && this.skater.iGrab5)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L2_R2);
+			}
+			else if (this.skater.iGrab2 && this.skater.iGrab6)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L2_R1);
+			}
+			else if (this.skater.iGrab3 && this.skater.iGrab4)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L1_R3);
+			}
+			else if (this.skater.iGrab3 && this.skater.iGrab5)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L1_R2);
+			}
+			else if (this.skater.iGrab3 && this.skater.iGrab6)
+			{
+				trickType = this.TrickInInventory(TrickSlot.Double_L1_R1);
+			}
+			if (trickType != Skater.TrickType.NumTricks)
+			{
+				this.trickType = trickType;
+				return;
+			}
+			if (this.skater.iGrab1 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.L3_Tweaked);
+			}
+			else if (this.skater.iGrab2 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.L2_Tweaked);
+			}
+			else if (this.skater.iGrab3 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.L1_Tweaked);
+			}
+			else if (this.skater.iGrab4 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.R3_Tweaked);
+			}
+			else if (this.skater.iGrab5 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.R2_Tweaked);
+			}
+			else if (this.skater.iGrab6 && this.iTweakHeld)
+			{
+				trickType = this.TrickInInventory(TrickSlot.R1_Tweaked);
+			}
+			if (trickType != Skater.TrickType.NumTricks)
+			{
+				this.trickType = trickType;
+				return;
+			}
+			if (this.skater.iGrab1)
+			{
+				trickType = this.TrickInInventory(TrickSlot.L3);
+			}
+			else if (this.skater.iGrab2)
+			{
+				trickType = this.TrickInInventory(TrickSlot.L2);
+			}
+			else if (this.skater.iGrab3)
+			{
+				trickType = this.TrickInInventory(TrickSlot.L1);
+			}
+			else if (this.skater.iGrab4)
+			{
+				trickType = this.TrickInInventory(TrickSlot.R3);
+			}
+			else if (this.skater.iGrab5)
+			{
+				trickType = this.TrickInInventory(TrickSlot.R2);
+			}
+			else if (this.skater.iGrab6)
+			{
+				trickType = this.TrickInInventory(TrickSlot.R1);
+			}
+			if (trickType != Skater.TrickType.NumTricks)
+			{
+				this.trickType = trickType;
+				return;
+			}
+			// With no grab input, air tricks in the Kickflip to NumAirTricks range are cleared.
+			// Other trick types pass through.
+			if (t >= Skater.TrickType.Kickflip && t < Skater.TrickType.NumAirTricks)
+			{
+				this.trickType = Skater.TrickType.NumTricks;
+				return;
+			}
+			this.trickType = t;
+		}
+	}
+
+	// Token: 0x06000A8A RID: 2698 RVA: 0x00030C77 File Offset: 0x0002EE77
+	private void SetAirTime(float t)
+	{
+		// This check reads airTime before it is assigned, so it tests the previous value and not
+		// t.
+		if (this.airTime < 0f)
+		{
+			GeneratedPlugin.DebugLogError("negative setair time");
+		}
+		this.airTime = t;
+		int num = 0;
+		this.idealSpins = 0f;
+		this.isFakey = this.skater.fakey;
+		// A non-positive swipeAngle means no swipe was captured yet. Input is translated once more
+		// in case a swipe happened during the jump.
+		bool flag = this.skater.input.swipeAngle <= 0f;
+		if (flag)
+		{
+			this.skater.input.TranslateTouchAndVelToSkaterInputsWhileJumping();
+		}
+		if (this.skater.input.swipeAngle > 0f)
+		{
+			float num2 = this.airTime - 0.25f;
+			this.flips = 0;
+			this.flipRate = 180f * Upgrades.GetUpgradeValue(UpgradeTypes.RotationSpeed);
+			// The extra flip angle is the tilt between the rider's up and the landing normal. It
+			// is signed by whether the rider faces into the slope and by the vertical swipe
+			// direction, so flips finish aligned with the slope.
+			float num3 = Vector3.Angle(this.skater.myTransform.up, this.landNorm);
+			if (Vector3.Dot(base.transform.forward, this.landNorm) < 0f)
+			{
+				num3 *= -1f;
+			}
+			if (this.skater.input.GetTouchVelBest(2).y < 0f)
+			{
+				num3 *= -1f;
+			}
+			Vector3 forward = this.skater.myTransform.forward;
+			forward.y = 0f;
+			Vector3 velocity = this.velocity;
+			velocity.y = 0f;
+			this.facingSpeed = 180f * Upgrades.GetUpgradeValue(UpgradeTypes.RotationSpeed);
+			// The extra spin angle is the yaw offset between facing and travel, signed by side and
+			// by the horizontal swipe direction, so spins finish facing along the velocity.
+			float num4 = Vector3.Angle(forward, velocity);
+			if (Vector3.Dot(this.board.transform.right, this.velocity) < 0f)
+			{
+				num4 *= -1f;
+			}
+			if (this.skater.input.GetTouchVelBest(2).x < 0f)
+			{
+				num4 *= -1f;
+			}
+			// The swipe circle is split into eight 45° sectors centred on 0, 45, 90 and so on.
+			// Pure up or down (about 0° or 180°) keeps spin but no flip, diagonals scale both by
+			// 0.66, and pure sideways (about 90° or 270°) flips without spinning. Angles exactly
+			// on a boundary such as 67.5 match no sector and keep full rates.
+			if (this.skater.input.swipeAngle >= 22.5f && this.skater.input.swipeAngle <= 337.5f)
+			{
+				this.facingSpeed *= -1f;
+			}
+			if (this.skater.input.swipeAngle < 22.5f || this.skater.input.swipeAngle > 337.5f)
+			{
+				this.flipRate = 0f;
+			}
+			else if (this.skater.input.swipeAngle > 157.5f && this.skater.input.swipeAngle < 202.5f)
+			{
+				this.flipRate = 0f;
+			}
+			else if (this.skater.input.swipeAngle > 22.5f && this.skater.input.swipeAngle < 67.5f)
+			{
+				this.flipRate *= 0.66f;
+				this.facingSpeed *= 0.66f;
+			}
+			else if (this.skater.input.swipeAngle > 112.5f && this.skater.input.swipeAngle < 157.5f)
+			{
+				this.facingSpeed *= 0.66f;
+				this.flipRate *= 0.66f;
+			}
+			else if (this.skater.input.swipeAngle > 202.5f && this.skater.input.swipeAngle < 247.5f)
+			{
+				this.flipRate *= 0.66f;
+				this.facingSpeed *= 0.66f;
+				// backFlip is only ever set true here and is never cleared in this class, so it
+				// carries over to later jumps.
+				this.backFlip = true;
+			}
+			else if (this.skater.input.swipeAngle > 292.5f && this.skater.input.swipeAngle < 337.5f)
+			{
+				this.flipRate *= 0.66f;
+				this.facingSpeed *= 0.66f;
+				this.backFlip = true;
+			}
+			else if (this.skater.input.swipeAngle > 67.5f && this.skater.input.swipeAngle < 112.5f)
+			{
+				this.facingSpeed = 0f;
+			}
+			else if (this.skater.input.swipeAngle > 247.5f && this.skater.input.swipeAngle < 292.5f)
+			{
+				this.facingSpeed = 0f;
+				this.backFlip = true;
+			}
+			// Rounds the rotation that fits in the air time down to whole 360° flips, capped at
+			// maxFlip. With flipRate 180, airTime 2.5 and extra 0: 450 → 1 flip.
+			this.flips = Mathf.Max(0, Mathf.Min((int)(this.flipRate * this.airTime - num3), this.maxFlip) / 360);
+			// Recomputes the rate so exactly the whole flips plus the correction angle finish in
+			// airTime. For 1 flip in 2.5 s that is 144°/s.
+			this.flipRate = ((float)this.flips * 360f + num3) / this.airTime;
+			if (this.flips == 0)
+			{
+				this.skater.iFlipForward = false;
+				this.skater.iFlipPressedThisState = false;
+				this.skater.iFlipBack = false;
+				this.skater.flipForward = false;
+				this.skater.flipBack = false;
+				this.flipRate = 0f;
+			}
+			// flips counts whole rotations while maxFlip is in degrees, so this equality only
+			// holds when both are 0.
+			if (this.flips == this.maxFlip && !GameManager.activeCharacter.IsSammyCarlson())
+			{
+				// Spins are rounded to half turns (180°) over airTime minus 0.25 s, leaving a
+				// quarter second to settle before landing. With facingSpeed 180, num2 1.0 and
+				// extra 0: 180 → 1 half spin.
+				num = Mathf.Min((int)Mathf.Abs(this.facingSpeed * num2 - num4), this.maxSpin) / 180;
+			}
+			else
+			{
+				num = Mathf.Min((int)Mathf.Abs(this.facingSpeed * num2 - num4), 1440) / 180;
+			}
+			// num2 is airTime − 0.25. For an airTime of 0.25 or less it is zero or negative, which
+			// gives a division by zero or a reversed spin rate.
+			this.facingSpeed = ((float)num * 180f + num4) / num2;
+			this.idealSpins = (float)num;
+			GeneratedPlugin.DebugLog(string.Concat(new object[]
+			{
+				"air time ",
+				this.airTime,
+				" facingSpeed ",
+				this.facingSpeed,
+				" flipRate ",
+				this.flipRate,
+				" extraFlip ",
+				num3,
+				" extra spin ",
+				num4,
+				" flips ",
+				this.flips,
+				" spins ",
+				num,
+				" timeinair ",
+				this.skater.timeInAir,
+				" swipe ",
+				this.skater.input.swipeAngle
+			}));
+		}
+		else
+		{
+			this.flips = 0;
+			this.flipRate = 0f;
+			this.facingSpeed = 0f;
+			GeneratedPlugin.DebugLog("no swipe angle " + this.skater.input.swipeAngle + " time " + t);
+		}
+	}
+
+	// Token: 0x06000A8C RID: 2700 RVA: 0x00031470 File Offset: 0x0002F670
+	public void Turn()
+	{
+		this.pitchSpeed = 0f;
+		this.rollSpeed = 0f;
+		if (!this.acidDrop && !this.transferOut)
+		{
+			if (this.state != Skater.Loco.Prelanding)
+			{
+				if (this.skater.flipForward)
+				{
+					this.pitchSpeed = this.flipRate;
+				}
+				if (this.skater.flipBack)
+				{
+					this.pitchSpeed = -this.flipRate;
+				}
+				if (this.skater.input.swipeAngle < 0f)
+				{
+					this.facingSpeed = 0f;
+				}
+			}
+			else
+			{
+				this.pitchSpeed = 0f;
+			}
+		}
+		else
+		{
+			GeneratedPlugin.DebugLog("acid " + this.acidDrop + " transferOut " + this.transferOut);
+		}
+	}
+
+	// Token: 0x06000A8D RID: 2701 RVA: 0x00031538 File Offset: 0x0002F738
+	private void UpdateAirControl()
+	{
+		if (this.skater.cam != null && !this.skater.cam.bigAirMode)
+		{
+			if (this.skater.landLeft && this.skater.landRight)
+			{
+				return;
+			}
+			// The sideways axis is perpendicular to travel on the horizontal plane. When moving
+			// almost straight up or down, the predicted landing direction stands in for velocity.
+			Vector3 vector = Vector3.Cross(this.velocity.normalized, Vector3.up);
+			if (vector.magnitude < 0.1f)
+			{
+				vector = Vector3.Cross(this.landForward, Vector3.up);
+			}
+			vector.Normalize();
+			bool flag = false;
+			bool flag2 = false;
+			// Device tilt past ±0.3 g on the y axis, or the D/A keys, pushes the rider sideways.
+			// Each side is edge-triggered by blowRight or blowLeft, so the push happens once per
+			// hold.
+			if (Input.acceleration.y < -0.3f)
+			{
+				flag = true;
+			}
+			else if (Input.acceleration.y > 0.3f)
+			{
+				flag2 = true;
+			}
+			if (flag || Input.GetKey(KeyCode.D))
+			{
+				if (!this.blowRight)
+				{
+					this.blowRight = true;
+					// Saves the horizontal velocity before the push so releasing the tilt restores
+					// the original heading. The vertical part is kept live.
+					this.unblownVel = this.velocity;
+					this.unblownVel.y = 0f;
+					float y = this.velocity.y;
+					Vector3 vector2 = this.unblownVel;
+					float magnitude = vector2.magnitude;
+					if (this.skater.speed < 100f)
+					{
+						vector2 += Util.ProjectOntoPlane(-vector, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * vector2.magnitude;
+						// The push changes only direction: horizontal speed is renormalised to its
+						// value before the push.
+						vector2 = vector2.normalized * magnitude;
+						this.velocity = vector2 + Vector3.up * y;
+						bool flag3 = this.TrajectoryPrediction(false, Vector3.zero);
+					}
+				}
+			}
+			else if (this.blowRight)
+			{
+				this.blowRight = false;
+				float y2 = this.velocity.y;
+				// On release the saved horizontal velocity returns and the prediction is rerun to
+				// move the landing spot back.
+				this.velocity = this.unblownVel + Vector3.up * y2;
+				bool flag4 = this.TrajectoryPrediction(false, Vector3.zero);
+			}
+			if (flag2 || Input.GetKey(KeyCode.A))
+			{
+				if (!this.blowLeft)
+				{
+					this.blowLeft = true;
+					this.unblownVel = this.velocity;
+					this.unblownVel.y = 0f;
+					float y3 = this.velocity.y;
+					Vector3 vector3 = this.unblownVel;
+					float magnitude2 = vector3.magnitude;
+					if (this.skater.speed < 100f)
+					{
+						vector3 += Util.ProjectOntoPlane(vector, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * vector3.magnitude;
+						vector3 = vector3.normalized * magnitude2;
+						this.velocity = vector3 + Vector3.up * y3;
+					}
+					bool flag5 = this.TrajectoryPrediction(false, Vector3.zero);
+				}
+			}
+			else if (this.blowLeft)
+			{
+				this.blowLeft = false;
+				float y4 = this.velocity.y;
+				this.velocity = this.unblownVel + Vector3.up * y4;
+				bool flag6 = this.TrajectoryPrediction(false, Vector3.zero);
+			}
+		}
+	}
+
+	// Token: 0x06000A8E RID: 2702 RVA: 0x00031844 File Offset: 0x0002FA44
+	public void UpdateTrickReleases()
+	{
+		if (this.iTrickLeftReleased)
+		{
+			this.bTrickReleasedLeft = true;
+		}
+		if (this.iTrickRightReleased)
+		{
+			this.bTrickReleasedRight = true;
+		}
+		if (this.iTrickDownReleased)
+		{
+			this.bTrickReleasedDown = true;
+		}
+		if (this.iTrickUpReleased)
+		{
+			this.bTrickReleasedUp = true;
+		}
+		if (this.debug)
+		{
+			if (this.bTrickReleasedLeft || this.bTrickReleasedRight || this.bTrickReleasedDown || this.bTrickReleasedUp)
+			{
+				GeneratedPlugin.DebugLog(string.Concat(new object[]
+				{
+					"UpdateTrickReleases timer ",
+					this.timer,
+					" ",
+					this.bTrickReleasedDown,
+					" ",
+					this.bTrickReleasedLeft,
+					" ",
+					this.bTrickReleasedUp,
+					" ",
+					this.bTrickReleasedRight,
+					" state ",
+					this.state
+				}));
+			}
+		}
+	}
+
+	// Token: 0x06000A8F RID: 2703 RVA: 0x0003195A File Offset: 0x0002FB5A
+	public void FlushTrickInputs()
+	{
+		this.bTrickReleasedUp = false;
+		this.bTrickReleasedDown = false;
+		this.bTrickReleasedLeft = false;
+		this.bTrickReleasedRight = false;
+	}
+
+	// Token: 0x06000A90 RID: 2704 RVA: 0x00031978 File Offset: 0x0002FB78
+	private void AcidDrop()
+	{
+		this.timeInTransfer += dT;
+		if (this.acidDrop)
+		{
+			Vector3 b = this.landPos - this.skater.myTransform.position;
+			b.y = 0f;
+			if (Vector3.Dot(b, this.velocity) >= 0f)
+			{
+				Vector3 velocity = this.velocity;
+				velocity.y = 0f;
+				float magnitude = velocity.magnitude;
+				float num = this.transferTime - this.timeInTransfer;
+				float d = num * magnitude;
+				// Scales horizontal speed so the remaining distance is covered 10% early. When the
+				// remaining time reaches zero, d is 0 and the division produces infinity or NaN.
+				float num2 = 1.1f * b.magnitude / d;
+				b.Normalize();
+				b *= magnitude * num2;
+				Vector3 velocity2 = this.velocity;
+				velocity2.x = b.x;
+				velocity2.z = b.z;
+				this.velocity = velocity2;
+			}
+			else
+			{
+				// Once past the target, the rider is slowed to half horizontal speed and that
+				// speed is added to the downward fall.
+				Vector3 velocity3 = this.velocity / 2f;
+				velocity3.y = 0f;
+				velocity3.y = this.velocity.y - velocity3.magnitude;
+				this.velocity = velocity3;
+			}
+		}
+	}
+
+	// Token: 0x06000A91 RID: 2705 RVA: 0x00031AC4 File Offset: 0x0002FCC4
+	private void ConvertVelocityToVertical()
+	{
+		Vector3 vector = this.velocity;
+		// Averages the first two wheels' ground normals; with only two wheels the first is used
+		// alone. The board must have at least two wheels or the indexing throws.
+		Vector3 a = (this.board.wheel[0].groundNorm + this.board.wheel[1].groundNorm) / 2f;
+		if (this.board.wheel.Length == 2)
+		{
+			a = this.board.wheel[0].groundNorm;
+		}
+		a.y = 0f;
+		a.Normalize();
+		// Nudges the rider 0.01 units off the ramp wall horizontally so the next frame does not
+		// start in contact with it.
+		this.skater.myTransform.position += 0.01f * a;
+		// Removes the velocity part going into or out of the wall, leaving motion along the wall
+		// and straight up, so the rider goes straight up and comes back down onto the ramp.
+		vector = Util.ProjectOntoPlane(this.velocity, a);
+		float magnitude = vector.magnitude;
+		this.velocity = vector.normalized * magnitude;
+		this.skater.velNorm = this.velocity.normalized;
+	}
+
+	// Token: 0x06000A92 RID: 2706 RVA: 0x00031BE0 File Offset: 0x0002FDE0
+	private void DetermineTransfer()
+	{
+		this.transferOut = false;
+		this.acidDrop = false;
+		// Time to the apex is −vy/g, with g negative. With vy 10 and g −20, that is 0.5 s.
+		float num = -this.velocity.y / this.originalGravity;
+		// Displacement to the apex: v·t + ½·g·t². The apex point is used to look for the far edge
+		// of a transfer.
+		Vector3 a = num * this.velocity + 0.5f * num * num * this.originalGravity * Vector3.up;
+		Vector3 c = this.skater.myTransform.position + a;
+		if (this.debug)
+		{
+			Util.DrawCross(c, Color.cyan);
+		}
+		if (this.skater.iLeftUp && this.vertJumpLaunch)
+		{
+			GeneratedPlugin.DebugLog("should never see this in snowboarding");
+			this.acidDrop = true;
+			Vector3 vector = Vector3.Cross(this.board.GetGroundNormal(), this.skater.velNorm);
+			Vector3 a2 = -Vector3.Cross(this.skater.velNorm, vector);
+			a2 *= -1f;
+			a2.y = 0f;
+			a2.Normalize();
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog("Transfer Over apex " + c + " vel " + this.velocity);
+			}
+			if (this.DetectFarEdge2(this.skater.myTransform.position, c, out this.landPos, out this.landNorm))
+			{
+				// Total transfer time is the rise to the apex plus the fall from apex height to
+				// the landing height: t = √(2·h/|g|).
+				this.transferTime = num + Mathf.Sqrt(2f * (c.y - this.landPos.y) / -this.originalGravity);
+				this.timeInTransfer = 0f;
+				// Moves the landing point back by half the board length so the board lands fully
+				// on the deck.
+				this.landPos -= this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
+				this.landForward = this.skater.velNorm;
+				this.landForward.y *= -1f;
+				Vector3 vector2 = Vector3.Cross(this.landNorm, this.landForward);
+				this.landForward = Vector3.Cross(vector2, this.landNorm);
+				if (this.debug)
+				{
+					Util.DrawCross(this.landPos, Color.blue);
+				}
+				return;
+			}
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog("timeToApex " + num);
+			}
+			this.acidDrop = false;
+		}
+		else
+		{
+			bool flag = this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
+			// A landing surface steeper than about 30° (normal y < 0.86) counts as landing back in
+			// the same ramp, not a transfer.
+			if (flag && this.landNorm.y < 0.86f)
+			{
+				this.vertAirBack = true;
+				Vector3 b = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
+				this.landPos += b;
+				return;
+			}
+		}
+		this.vertAirBack = false;
+		this.transferOut = true;
+		// Falling through to here means a transfer out, timed as a symmetric arc of twice the time
+		// to the apex.
+		this.transferTime = num * 2f;
+	}
+
+	// Token: 0x06000A93 RID: 2707 RVA: 0x00031EE4 File Offset: 0x000300E4
+	private bool DetectPipeTopEdge(Vector3 startPos, Vector3 probeAt, Vector3 probeUp, out Vector3 edgePos, out Vector3 edgeNorm)
+	{
+		edgePos = Vector3.zero;
+		edgeNorm = Vector3.zero;
+		float num = probeAt.magnitude;
+		float num2 = num * 0.1f;
+		num2 = Mathf.Max(1f, num2);
+		this.probeDown.origin = startPos - probeUp * 0.25f;
+		this.probeDown.direction = probeAt.normalized;
+		if (Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+		{
+			if (this.hit.normal.y > 0.86)
+			{
+				// Shortens the probe to just past the first flat hit, projected back along the
+				// parallel probe's offset, so the parallel and cross probes reach exactly the lip.
+				num = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, probeUp) * num2 + this.edgeDownSeek;
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + probeAt, Color.cyan);
+				}
+				this.probeParallel.origin = startPos + probeUp * num2;
+				this.probeParallel.direction = this.probeDown.direction;
+				// A hit on the raised parallel probe means solid geometry continues above the lip,
+				// so no edge is reported.
+				if (Physics.Raycast(this.probeParallel, out this.hit1, num, -16645))
+				{
+					if (this.debug)
+					{
+						GeneratedPlugin.DebugLog(string.Concat(new object[]
+						{
+							"DetectPipeTopEdge -- Paralell probe hit probeUp ",
+							probeUp,
+							" dsit ",
+							num2
+						}));
+					}
+					if (this.bDebugLines)
+					{
+						Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * num, Color.yellow);
+					}
+					return false;
+				}
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * num, Color.red);
+				}
+				this.probeAcross.origin = this.probeParallel.origin + this.probeParallel.direction * num;
+				Vector3 a = this.hit.point - this.hit.normal * this.edgeDownSeek;
+				Vector3 b = this.probeParallel.origin + this.probeParallel.direction * num;
+				this.probeAcross.direction = a - b;
+				// The cross probe must hit a steep face (normal y < 0.5) to count as the pipe's
+				// edge.
+				if (Physics.Raycast(this.probeAcross, out this.hit1, (a - b).magnitude, -16645) && this.hit1.normal.y < 0.5f)
+				{
+					if (this.bDebugLines)
+					{
+						Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (a - b).magnitude, Color.yellow);
+					}
+					edgePos = this.hit1.point;
+					edgeNorm = this.hit1.normal;
+					return true;
+				}
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (a - b).magnitude, Color.green);
+				}
+				if (this.debug)
+				{
+					GeneratedPlugin.DebugLog("Crossbar missed " + this.hit.normal.y);
+				}
+				return false;
+			}
+		}
+		if (this.bDebugLines)
+		{
+			Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + probeAt, Color.red);
+		}
+		if (this.debug)
+		{
+			GeneratedPlugin.DebugLog(string.Concat(new object[]
+			{
+				"DetectPipeTopEdge -- probeDown missed probeUp ",
+				probeUp,
+				" dsit ",
+				num2
+			}));
+		}
+		return false;
+	}
+
+	// Token: 0x06000A94 RID: 2708 RVA: 0x00032362 File Offset: 0x00030562
+	private bool DetectFarEdge(Vector3 startPos, Vector3 apex, out Vector3 edgePos, out Vector3 edgeNorm)
+	{
+		edgePos = Vector3.zero;
+		edgeNorm = Vector3.zero;
+		// Probe length reaches from apex height to 1 unit below the start height.
+		float num = apex.y - startPos.y + 1f;
+		startPos.y = apex.y;
+		this.probeDown.origin = startPos;
+		this.probeDown.direction = Vector3.down;
+		// Steps horizontally opposite the rider's up, which on a ramp wall points across the gap.
+		Vector3 step = -this.skater.myTransform.up;
+		step.y = 0f;
+		step = step.normalized / 4f;
+		for (int i = 0; i < 8; i++)
+		{
+			if (Physics.Raycast(this.probeDown, out this.hit, num, -16645) && this.hit.normal.y > 0.86)
+			{
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.cyan);
+				}
+				if (Physics.Raycast(this.probeDown.origin, step.normalized, step.magnitude, -16645))
+				{
+					GeneratedPlugin.DebugLog("transfering into wall");
+					return false;
+				}
+				// Each step grows by 10% so the search covers more ground the further it goes.
+				step *= 1.1f;
+				if (this.acidDrop)
+				{
+					float searchDistance = num / 1.5f;
+					this.probeDown.origin += step;
+					num = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
+					float stepCount = Mathf.Min(searchDistance / step.magnitude, 64f);
+					for (int j = 0; j < (int)stepCount; j++)
+					{
+						if (!Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+						{
+							if (this.bDebugLines)
+							{
+								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+							}
+							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * num;
+							this.probeAcross.direction = -step;
+							if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.5f)
+							{
+								if (this.bDebugLines)
+								{
+									Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - step, Color.yellow);
+								}
+								edgePos = this.hit1.point;
+								edgeNorm = this.hit1.normal;
+								return true;
+							}
+							if (this.bDebugLines)
+							{
+								Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - step, Color.green);
+							}
+							if (this.debug)
+							{
+								GeneratedPlugin.DebugLog("Crossbar missed " + this.hit.normal.y);
+							}
+							return false;
+						}
+						this.probeDown.origin += step;
+					}
+				}
+				else
+				{
+					this.probeDown.origin -= step;
+					num = (this.hit.point - startPos).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
+					if (!Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+					{
+						if (this.bDebugLines)
+						{
+							Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+						}
+						this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * num;
+						this.probeAcross.direction = step;
+						if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.5f)
+						{
+							if (this.bDebugLines)
+							{
+								Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + step, Color.yellow);
+							}
+							edgePos = this.hit1.point;
+							edgeNorm = this.hit1.normal;
+							return true;
+						}
+						if (this.bDebugLines)
+						{
+							Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + step, Color.green);
+						}
+						if (this.debug)
+						{
+							GeneratedPlugin.DebugLog("Crossbar missed " + this.hit.normal.y);
+						}
+						return false;
+					}
+					return false;
+				}
+				if (this.debug)
+				{
+					GeneratedPlugin.DebugLog(string.Concat(new object[]
+					{
+						"failed to find second post - step ",
+						step,
+						" acid ",
+						this.acidDrop
+					}));
+				}
+				return false;
+			}
+			if (this.bDebugLines)
+			{
+				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+			}
+			this.probeDown.origin += step;
+		}
+		if (this.debug)
+		{
+			GeneratedPlugin.DebugLog("failed to find first post");
+		}
+		return false;
+	}
+
+	// Token: 0x06000A95 RID: 2709 RVA: 0x00032384 File Offset: 0x00030584
+	private bool DetectFarEdge2(Vector3 startPos, Vector3 apex, out Vector3 edgePos, out Vector3 edgeNorm)
+	{
+		edgePos = Vector3.zero;
+		edgeNorm = Vector3.zero;
+		float num = apex.y - startPos.y + 1f;
+		startPos.y = apex.y;
+		this.probeDown.origin = startPos;
+		this.probeDown.direction = Vector3.down;
+		float num2 = 0.5f;
+		Vector3 a = -this.skater.myTransform.up;
+		a.y = 0f;
+		a = a.normalized * num2;
+		// The number of 0.5-unit samples grows with apex height. For an apex 4 units up that is (4
+		// + 1) / 0.5 = 10.
+		int num3 = (int)(num / num2);
+		bool flag = false;
+		for (int i = 0; i < num3; i++)
+		{
+			this.probeDown.origin = startPos + a * (float)i;
+			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
+			{
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * 100f, Color.red);
+				}
+				return false;
+			}
+			// A steep, rideable surface facing against the rider's up (dot < −0.5) is the facing
+			// wall of the far ramp.
+			if (this.hit.normal.y < 0.5f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
+			{
+				if (Vector3.Dot(Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up).normalized, Util.ProjectOntoPlane(this.hit.normal, Vector3.up).normalized) < -0.5f)
+				{
+					flag = true;
+					edgePos = this.hit.point;
+					edgeNorm = this.hit.normal;
+					if (this.bDebugLines)
+					{
+						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.green);
+					}
+					break;
+				}
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.magenta);
+				}
+			}
+			else
+			{
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.gray);
+				}
+				// Ground more than 1 unit below the rider means the probe has passed over a gap,
+				// so one half-step back is retried to catch the wall lip.
+				if (this.hit.point.y < this.skater.myTransform.position.y - 1f)
+				{
+					this.probeDown.origin -= a * 0.5f;
+					if (Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
+					{
+						if (this.hit.normal.y < 0.5)
+						{
+							if (Vector3.Dot(Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up).normalized, Util.ProjectOntoPlane(this.hit.normal, Vector3.up).normalized) < -0.5f)
+							{
+								flag = true;
+								edgePos = this.hit.point;
+								edgeNorm = this.hit.normal;
+								if (this.bDebugLines)
+								{
+									Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.green);
+								}
+								break;
+							}
+							if (this.bDebugLines)
+							{
+								Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.magenta);
+							}
+						}
+						else if (this.bDebugLines)
+						{
+							Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.white);
+						}
+					}
+					else
+					{
+						if (this.bDebugLines)
+						{
+							Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * 100f, Color.red);
+						}
+						return false;
+					}
+				}
+			}
+		}
+		if (!flag)
+		{
+			return false;
+		}
+		bool flag2 = true;
+		int num4 = 0;
+		// Bisection refinement over four halving steps (0.25, 0.125 and so on, times 0.5 units).
+		// Each steeper hit on the right facing wins and keeps the search moving the same way; a
+		// miss reverses it.
+		while (num4 < 4)
+		{
+			num4++;
+			if (flag2)
+			{
+				this.probeDown.origin -= a * Mathf.Pow(0.5f, (float)num4);
+			}
+			else
+			{
+				this.probeDown.origin += a * Mathf.Pow(0.5f, (float)num4);
+			}
+			if (Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
+			{
+				if (this.hit.normal.y < edgeNorm.y && Vector3.Dot(Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up).normalized, Util.ProjectOntoPlane(this.hit.normal, Vector3.up).normalized) < -0.5f)
+				{
+					edgePos = this.hit.point;
+					edgeNorm = this.hit.normal;
+					if (this.bDebugLines)
+					{
+						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.green);
+					}
+				}
+				else
+				{
+					if (this.bDebugLines)
+					{
+						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.grey);
+					}
+					flag2 = !flag2;
+				}
+			}
+			else
+			{
+				flag2 = !flag2;
+			}
+		}
+		return true;
+	}
+
+	// Token: 0x06000A96 RID: 2710 RVA: 0x000329C4 File Offset: 0x00030BC4
+	public void LookForDrop()
+	{
+		// Up to 4 coarse probes, then 3 refinement steps.
+		int num = 4;
+		int num2 = 1;
+		float num3 = this.acidDropPredictTime;
+		bool flag = false;
+		Vector3 velocity = this.velocity;
+		velocity.y = 0f;
+		// The first probe is where horizontal travel puts the rider after acidDropPredictTime.
+		// Further probes step out in quarters of that time.
+		this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+		this.probeDown.direction = Vector3.down;
+		Vector3 b = this.lastGroundPos;
+		if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
+		{
+			if (this.debug)
+			{
+				Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.green);
+			}
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+			}
+			return;
+		}
+		// A candidate is steeper than 45°, faces along the direction of travel (a downslope) and
+		// is rideable.
+		if (this.hit.normal.y < 0.707f && Vector3.Dot(velocity, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
+		{
+			if (this.debug)
+			{
+				Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.red);
+			}
+			flag = true;
+			this.landPos = this.hit.point;
+			this.landNorm = this.hit.normal;
+		}
+		else
+		{
+			if (this.debug)
+			{
+				Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
+			}
+			// b tracks the last flat ground seen before the drop and serves as the height base for
+			// reach.
+			b = this.hit.point;
+		}
+		bool flag2 = false;
+		while (!flag && num2 < num)
+		{
+			num3 += this.acidDropPredictTime / (float)num;
+			this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+			this.probeDown.direction = Vector3.down;
+			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
+			{
+				if (this.debug)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.green);
+				}
+				if (this.debug)
+				{
+					GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+				}
+				break;
+			}
+			if (this.hit.normal.y < 0.707f && Vector3.Dot(velocity, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
+			{
+				if (this.debug)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.red);
+				}
+				this.landPos = this.hit.point;
+				this.landNorm = this.hit.normal;
+				flag = true;
+			}
+			else
+			{
+				if (this.debug)
+				{
+					Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
+				}
+				b = this.hit.point;
+			}
+			num2++;
+		}
+		if (flag)
+		{
+			num2 = 1;
+			while (num2 < num)
+			{
+				if (flag2)
+				{
+					// Binary search back toward the drop's start: hits that are still steep move
+					// the time earlier, and a flat hit moves it later.
+					num3 += this.acidDropPredictTime / (float)num * Mathf.Pow(0.5f, (float)num2);
+				}
+				else
+				{
+					num3 -= this.acidDropPredictTime / (float)num * Mathf.Pow(0.5f, (float)num2);
+				}
+				this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+				this.probeDown.direction = Vector3.down;
+				if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
+				{
+					if (this.debug)
+					{
+						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.green);
+					}
+					if (this.debug)
+					{
+						GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+					}
+					break;
+				}
+				if (this.hit.normal.y < this.landNorm.y && Vector3.Dot(velocity, this.hit.normal) > 0f)
+				{
+					if (this.debug)
+					{
+						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.red);
+					}
+					flag2 = false;
+					this.landPos = this.hit.point;
+					this.landNorm = this.hit.normal;
+				}
+				else
+				{
+					if (this.debug)
+					{
+						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
+					}
+					flag2 = true;
+					b = this.hit.point;
+				}
+				num2++;
+			}
+		}
+		Vector3 a = this.landPos - this.skater.myTransform.position;
+		if (flag)
+		{
+			float num4 = this.skater.myTransform.position.y - b.y;
+			float d = -this.velocity.y / this.gravity;
+			// Rough reach estimate: drop height plus vy·(−vy/g). If the drop is further
+			// horizontally than this, the probe rejects it.
+			float num5 = num4 + d * this.velocity.y;
+			a.y = 0f;
+			if (a.magnitude > num5)
+			{
+				flag = false;
+				if (this.debug)
+				{
+					GeneratedPlugin.DebugLog(string.Concat(new object[]
+					{
+						"Drop probe failed -- further than high ",
+						a.magnitude,
+						" ",
+						num5,
+						" ",
+						num5
+					}));
+				}
+			}
+			else
+			{
+				float num6 = this.skater.myTransform.position.y - this.landPos.y;
+				// The discriminant of y(t) = vy·t + ½g·t² − h. Negative means the rider never
+				// falls to the landing height.
+				float num7 = this.velocity.y * this.velocity.y - 2f * this.gravity * num6;
+				if (num7 < 0f)
+				{
+					flag = false;
+				}
+				else
+				{
+					this.transferTime = (-this.velocity.y - Mathf.Sqrt(num7)) / this.gravity;
+					Vector3 vector = this.velocity * this.transferTime;
+					vector.y = 0f;
+					// The drop is only taken when the needed horizontal distance is between
+					// acidDropVelModTolerance of and all of what current speed covers, so the
+					// velocity override stays at most a small slowdown.
+					if (a.magnitude < vector.magnitude * this.acidDropVelModTolerance || a.magnitude > vector.magnitude)
+					{
+						flag = false;
+					}
+					else
+					{
+						// Sets horizontal velocity to land exactly on landPos in transferTime,
+						// keeping vertical velocity.
+						Vector3 velocity2 = a / this.transferTime;
+						velocity2.y = this.velocity.y;
+						this.velocity = velocity2;
+					}
+				}
+			}
+		}
+		if (flag)
+		{
+			this.acidDrop = true;
+			this.transferOut = false;
+			if (this.debug)
+			{
+				Util.DrawCross(this.landPos, Color.magenta);
+			}
+			Vector3 lhs = Vector3.Cross(this.landNorm, Vector3.up);
+			// landForward is the downhill direction of the landing slope.
+			this.landForward = Vector3.Cross(this.landNorm, lhs);
+			this.landForward.Normalize();
+			Vector3 b2 = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.landNorm, Vector3.up);
+			this.landPos += b2;
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog(string.Concat(new object[]
+				{
+					"temp - acid drop found tt ",
+					this.transferTime,
+					" velY ",
+					this.velocity.y,
+					" y ",
+					a.y,
+					"gravity ",
+					this.gravity
+				}));
+			}
+			this.timeInTransfer = 0f;
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog(string.Concat(new object[]
+				{
+					"temp - acid drop found ",
+					this.landPos,
+					" norm ",
+					this.landNorm,
+					" landing ",
+					this.landForward,
+					" tt ",
+					this.transferTime,
+					" forward ",
+					base.transform.forward
+				}));
+			}
+		}
+		else
+		{
+			if (this.debug)
+			{
+				GeneratedPlugin.DebugLog("Drop probe failed -- too much steep or flat found");
+			}
+			this.acidDrop = false;
+		}
+	}
+
+	// Token: 0x06000A97 RID: 2711 RVA: 0x000333D4 File Offset: 0x000315D4
+	private void LookForDropDEPRACATED()
+	{
+		Vector3 vector = this.skater.myTransform.position;
+		Vector3 vector2 = this.velocity;
+		vector2.y = 0f;
+		Vector3 b = vector2 / 5f;
+		float maxDistance = 100f;
+		this.probeDown.origin = vector;
+		this.probeDown.direction = Vector3.down;
+		for (int i = 0; i < 10; i++)
+		{
+			if (Physics.Raycast(this.probeDown, out this.hit, maxDistance, -16645))
+			{
+				if (this.hit.normal.y > 0.86)
+				{
+					this.probeDown.origin += b;
+					maxDistance = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, b) + 0.5f;
+					for (i = 0; i < 10; i++)
+					{
+						this.probeParallel.origin = this.probeDown.origin - b;
+						this.probeParallel.direction = b;
+						if (Physics.Raycast(this.probeParallel, 1f, -16645))
+						{
+							if (this.debug)
+							{
+								Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.red);
+							}
+							return;
+						}
+						if (this.debug)
+						{
+							Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.green);
+						}
+						if (!Physics.Raycast(this.probeDown, out this.hit, maxDistance, -16645))
+						{
+							if (this.debug)
+							{
+								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.red);
+							}
+							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * maxDistance;
+							this.probeAcross.direction = -b;
+							if (Physics.Raycast(this.probeAcross, out this.hit1, b.magnitude, -16645) && this.hit1.normal.y < 0.86f)
+							{
+								if (this.debug)
+								{
+									Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - b, Color.yellow);
+								}
+								this.landPos = this.hit1.point;
+								this.landNorm = this.hit1.normal;
+								Vector3 lhs = Vector3.Cross(Vector3.down, this.landNorm);
+								this.landForward = Vector3.Cross(this.landNorm, lhs);
+								float d = this.landPos.y - base.transform.position.y;
+								float d2 = this.velocity.y / this.gravity + Mathf.Sqrt(this.velocity.y * this.velocity.y / (this.gravity * this.gravity) + 2f * d / this.gravity);
+								this.transferTime = d2 + this.timeInTransfer;
+								this.acidDrop = true;
+								this.transferOut = false;
+								return;
+							}
+							if (this.debug)
+							{
+								Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - b, Color.green);
+							}
+							if (this.debug)
+							{
+								GeneratedPlugin.DebugLog("Crossbar missed " + this.hit.normal.y);
+							}
+							return;
+						}
+						else
+						{
+							if (this.debug)
+							{
+								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.yellow);
+							}
+							this.probeDown.origin += b;
+						}
+					}
+					return;
+				}
+			}
+			if (this.debug)
+			{
+				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.red);
+			}
+			this.probeParallel.origin = this.probeDown.origin;
+			this.probeParallel.direction = b;
+			if (Physics.Raycast(this.probeParallel, 1f, -16645))
+			{
+				if (this.debug)
+				{
+					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.red);
+				}
+				return;
+			}
+			if (this.debug)
+			{
+				Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.green);
+			}
+			this.probeDown.origin += b;
+		}
+	}
+
+	// Token: 0x06000A98 RID: 2712 RVA: 0x000338D0 File Offset: 0x00031AD0
+	private void AlignWithPipe()
+	{
+		if (this.velocity.y <= 0f)
+		{
+			Vector3 vector = this.velocity;
+			Vector3 origin = this.skater.myTransform.position - this.skater.myTransform.up * 0.25f;
+			float magnitude = vector.magnitude;
+			RaycastHit raycastHit;
+			// The raised probe sits at max(1, 20% of distance) above the path, to see over a lip.
+			float d = 0.2f;
+			if (this.bDebugLines)
+			{
+				Debug.DrawLine(origin, origin + vector, Color.cyan);
+			}
+			if (Physics.Raycast(origin, vector.normalized, out raycastHit, magnitude, -16645) && raycastHit.normal.y > 0.9f)
+			{
+				magnitude = (raycastHit.point - origin).magnitude + 0.05f;
+				float num = Mathf.Max(1f, magnitude * d);
+				Vector3 vector2 = origin + magnitude * vector.normalized + base.transform.up * num;
+				if (this.bDebugLines)
+				{
+					Debug.DrawLine(origin + base.transform.up * num, vector2, Color.cyan);
+				}
+				if (!Physics.Raycast(origin + this.skater.myTransform.up * num, vector.normalized, magnitude, -16645))
+				{
+					if (this.bDebugLines)
+					{
+						Debug.DrawLine(vector2, vector2 - this.skater.myTransform.up * num, Color.cyan);
+					}
+					if (Physics.Raycast(vector2, -this.skater.myTransform.up, out raycastHit, num, -261) && raycastHit.normal.y < 0.5f)
+					{
+						float magnitude2 = this.velocity.magnitude;
+						Vector3 point = raycastHit.point;
+						Vector3 vector3 = magnitude2 * (point + this.skater.myTransform.up * 0.1f - this.skater.myTransform.position).normalized;
+						// Redirection is limited to under 30° so the correction toward the pipe
+						// edge never reverses the rider.
+						if (Mathf.Abs(Util.ClampAngle180(Vector3.Angle(this.velocity, vector3))) < 30f)
+						{
+							this.velocity = vector3;
+							GeneratedPlugin.DebugLog(string.Concat(new object[]
+							{
+								"Align with pipe vel ",
+								this.velocity,
+								" distance ",
+								magnitude
+							}));
+						}
+						else
+						{
+							GeneratedPlugin.DebugLog(string.Concat(new object[]
+							{
+								"Align failed -- > 30 ",
+								this.velocity,
+								" distance ",
+								magnitude
+							}));
+						}
+					}
+					else
+					{
+						GeneratedPlugin.DebugLog("Align with pipe escape but no landing point");
+					}
+				}
+				else
+				{
+					GeneratedPlugin.DebugLog("Align with pipe no escape ");
+				}
+			}
+			else
+			{
+				GeneratedPlugin.DebugLog("Flying free");
+			}
+		}
+	}
+}

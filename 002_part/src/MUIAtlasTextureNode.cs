@@ -1,0 +1,95 @@
+using UnityEngine;
+
+/// <summary>
+/// Binary space-partition node: a leaf is either empty or holds one texture; inserting into a
+/// larger empty leaf splits it in two.
+/// </summary>
+public class MUIAtlasTextureNode
+{
+	/// <summary>
+	/// Gap in pixels left after each placed texture so neighbours don't touch.
+	/// </summary>
+	public const int defaultPadding = 3;
+
+	public Rect rect;
+
+	public MUIAtlasTextureNode[] children;
+
+	public Texture texture;
+
+	private Rect rectWithPadding;
+
+	private int paddedWidth;
+
+	private int paddedHeight;
+
+	private MUIAtlasTextureNode()
+	{
+	}
+
+	public MUIAtlasTextureNode(Rect rect)
+	{
+		this.rect = rect;
+		rectWithPadding = rect;
+	}
+
+	public MUIAtlasTextureNode Insert(Texture texture)
+	{
+		// Aspect of the root rect weights the height leftover so wide sheets split comparably to
+		// square ones.
+		float aspect = rect.width / rect.height;
+		return Insert(texture, aspect);
+	}
+
+	private MUIAtlasTextureNode Insert(Texture texture, float aspect)
+	{
+		if (children != null)
+		{
+			// Calls the public Insert, so each child recomputes aspect from its own rect rather
+			// than keeping the root's.
+			MUIAtlasTextureNode mUIAtlasTextureNode = children[0].Insert(texture);
+			if (mUIAtlasTextureNode != null)
+			{
+				return mUIAtlasTextureNode;
+			}
+			return children[1].Insert(texture);
+		}
+		if (this.texture != null)
+		{
+			return null;
+		}
+		if ((float)texture.width > rect.width || (float)texture.height > rect.height)
+		{
+			return null;
+		}
+		if ((float)texture.width == rect.width && (float)texture.height == rect.height)
+		{
+			this.texture = texture;
+			return this;
+		}
+		children = new MUIAtlasTextureNode[2];
+		children[0] = new MUIAtlasTextureNode();
+		children[1] = new MUIAtlasTextureNode();
+		float num = rect.width - (float)texture.width;
+		float num2 = (rect.height - (float)texture.height) * aspect;
+		// Splits along the axis with more leftover space; child 0 is sized to the texture and
+		// child 1 gets the rest minus the 3 px padding.
+		if (num > num2)
+		{
+			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width + 3, rectWithPadding.height);
+			children[0].rect = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width, rect.height);
+			children[1].rectWithPadding = new Rect(rectWithPadding.xMin + (float)texture.width + 3f, rectWithPadding.yMin, rectWithPadding.width - (float)texture.width - 3f, rectWithPadding.height);
+			children[1].rect = children[1].rectWithPadding;
+		}
+		else
+		{
+			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, rectWithPadding.width, texture.height + 3);
+			children[0].rect = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, rect.width, texture.height);
+			children[1].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin + (float)texture.height + 3f, rectWithPadding.width, rectWithPadding.height - (float)texture.height - 3f);
+			children[1].rect = children[1].rectWithPadding;
+		}
+		// Child 0 now matches the texture on one side, so recursion either fits it exactly or
+		// splits once more along the other axis.
+		return children[0].Insert(texture);
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Axis along which a UI list lays out.
+/// </summary>
+public enum MUIListDirection
+{
+	Vertical,
+	Horizontal
+}

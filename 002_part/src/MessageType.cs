@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of player messages.
+/// </summary>
+public enum MessageType
+{
+	SystemMessage,
+    HelpFriendRequest,
+	HelpFriendReward
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Motion modes.
+/// </summary>
+[System.Serializable]
+public enum MotionType
+{
+	WalkCycle,
+	Grounded
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ParentOfDisabled : MonoBehaviour {
+	
+	public static ParentOfDisabled instance {
+		get { return Singleton<ParentOfDisabled>.instance; }
+	}
+
+}

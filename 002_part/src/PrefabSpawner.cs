@@ -1,0 +1,32 @@
+using UnityEngine;
+
+
+using Intel.Analytics;
+
+public class PrefabSpawner : MonoBehaviour 
+{
+	[RequireType(typeof(Transform))]
+	public AssetManagerRef[] prefabs;
+		   
+    internal static PrefabSpawner instance
+    {
+        get { return Singleton<PrefabSpawner>.instance; }
+    }
+	
+	public void Spawn()
+	{
+		foreach(AssetManagerRef prefabname in prefabs)
+		{
+			Transform prefab = AssetManager.instance.GetAsset<Transform>(prefabname, false);
+			
+			if(prefab == null)
+			{
+				Plugin.DebugLogError("Unable to spawn "+prefabname);
+				continue;
+			}
+			
+			Transform obj = (Transform) Instantiate(prefab, Vector3.zero, Quaternion.identity);
+			obj.parent = this.transform;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Collections;
+
+public class RetreiveResponse : ParseResponse
+{
+    /// <summary>
+    /// Null until a retrieve fills it.
+    /// </summary>
+    public Hashtable obj = null;
+}

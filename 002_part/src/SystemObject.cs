@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SystemObject : MonoBehaviour
+{
+	public static void RefreshAssets()
+	{
+	}
+	
+	public static void SwitchToIphone()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of link entries.
+/// </summary>
+public enum TellalixEntryType
+{
+	WebLink,
+	VideoLink
+}

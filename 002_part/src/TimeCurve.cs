@@ -1,0 +1,4 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public enum TimeCurve { Linear, Sin, Squared, Sqrt, BackEase };
