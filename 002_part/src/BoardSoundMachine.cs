@@ -43,9 +43,9 @@ public class BoardSoundMachine : MonoBehaviour
     /// None/Bailing branches, so a difference between them means the terrain changed on the
     /// previous update.
     /// </summary>
-    internal TerrainType currentTerrain = TerrainType.Undefined;
-    internal TerrainType lastTerrain = TerrainType.Undefined;
-    internal TerrainType transitioningTerrain = TerrainType.Undefined;
+    internal TerrainType currentTerrain = TerrainType.Default;
+    internal TerrainType lastTerrain = TerrainType.Default;
+    internal TerrainType transitioningTerrain = TerrainType.Default;
 
     /// <summary>
     /// Low-pass cutoff in Hz. Riding raises lpfCurrent by lpfStepValue per frame until it reaches
@@ -181,7 +181,7 @@ public class BoardSoundMachine : MonoBehaviour
 
         // Both start as Undefined, so the first Riding frame does not see a terrain change and
         // does not begin a crossfade.
-        currentTerrain = lastTerrain = TerrainType.Undefined;
+        currentTerrain = lastTerrain = TerrainType.Default;
 
         if (TerrainSoundManager.instance)
         {

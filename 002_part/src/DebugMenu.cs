@@ -82,8 +82,8 @@ public class DebugMenu : MonoBehaviour
 
 	public void Start()
 	{
-		// Release builds remove the menu entirely before Init can add entries.
-		if (GeneratedBuildData.instance.type == GeneratedBuildData.GeneratedBuildType.Release)
+		// Final builds remove the menu entirely before Init can add entries.
+		if (GeneratedBuildData.instance.type == BuildMode.final)
 		{
 			GameObject.Destroy (gameObject);
 		}

@@ -200,3 +200,8 @@ public class EquippableEntryData {
 	// Entries
 	public EquippableEntry[] entries;
 }
+
+[Serializable]
+public class EquipmentData {
+	public EquippableSlot[] entries;
+}

@@ -385,9 +385,9 @@ public class GUIHudScreen : GUIScreenBase
                 {
                     GameSounds.PlayClip(GameSounds.instance.trickInputConfirmed);
                     AnalyticsManager.LevelAndSessionEvent("Trick", finishedInput.ToString());
-                    // The range check relies on the enum order: values from ABA to ABCDA are the
+                    // The range check relies on the enum order: values from A to ABCDA are the
                     // standard tricks, and everything else counts as purchased.
-                    if (finishedInput >= TrickInput.ABA && finishedInput <= TrickInput.ABCDA)
+                    if (finishedInput >= TrickInput.A && finishedInput <= TrickInput.ABCDA)
                     {
                         AnalyticsManager.LevelAndSessionCounter("Trick.Standard");
                         if (GameManager.activeCharacter.type == EquipmentType.Skis)
@@ -775,7 +775,7 @@ public class GUIHudScreen : GUIScreenBase
 
             // Switch wording takes the character's stance into account: a goofy skateboarder
             // riding regular is shown as switch. Skis never report goofy.
-            if ((isSwitch && !GameManager.activeCharacter.isGoofy) || (!isSwitch && GameManager.activeCharacter.type == EquipmentType.Skateboard && GameManager.activeCharacter.isGoofy)) // skis are always regular
+            if ((isSwitch && !GameManager.activeCharacter.isGoofy) || (!isSwitch && GameManager.activeCharacter.type == EquipmentType.Snowboard && GameManager.activeCharacter.isGoofy)) // skis are always regular
                 trickString += "Switch ";
 
             // A jump with both flips and spins is named as a cork, so the word "Flip" is left out
@@ -981,7 +981,7 @@ public class GUIHudScreen : GUIScreenBase
         nextInputState = TrickInputState.Idle;
         trickBGCollision.SetActiveRecursively(on);
         for (int i = 0; i < trickData.Count; i++)
-            trickData[i].SetState(on ? TrickButtonState.Idle : TrickButtonState.Disabled);
+            trickData[i].SetState(on ? TrickButtonState.Inactive : TrickButtonState.Disabled);
     }
 
     public void Reset()

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SYRILIO.MenuSystem;
 
 /// <summary>
 /// Header shown over the other menu screens. It tracks the current screen and title, and remembers

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SYRILIO.MenuSystem;
 
 /// <summary>
 /// Screen for buying premium currency. It registers itself with the header as an overlay whose

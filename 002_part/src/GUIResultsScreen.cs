@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using SYRILIO.MenuSystem;
 
 // the screen that is displayed at the end of an attempt (page 10 in the GUI flow document)
 public class GUIResultsScreen : GUIScreenBase

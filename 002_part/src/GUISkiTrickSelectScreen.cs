@@ -1,5 +1,4 @@
 using UnityEngine;
-using SYRILIO.MenuSystem;
 
 public class GUISkiTrickSelectScreen : GUIScreenBase
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SYRILIO.MenuSystem;
 
 /// <summary>
 /// Fades the snow splatter image in over 0.25s and a white overlay over 1s. It then stops updating

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SYRILIO.MenuSystem;
 
 /// <summary>
 /// Snowboard version of the trick select screen. Back goes to the main menu.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SYRILIO.MenuSystem;
 
 /// <summary>
 /// Shows the multiplier and version stats. Unlike the other sub-screens, back goes to the landing

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SYRILIO.MenuSystem;
 
 /// <summary>
 /// Upgrades screen, which registers its title with the header and returns to the main menu.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using SYRILIO.MenuSystem;
 
 
 // the screen that shows your goals (medal requirements, unlock requirements) (page 5 in the GUI flow document)

@@ -3,8 +3,6 @@ using System;
 using System.IO;
 using System.Collections;
 using System.Collections.Generic;
-using MiniJSON;
-using P31;
 using ProtoBuf;
 
 /// <summary>

@@ -118,9 +118,9 @@ public class GoalEntry : ManagedEntry
             {
                 GoalGetXPoints goal = entry as GoalGetXPoints;
 
-                if (goal.limitation == limitation || goal.limitation == GoalTrickLimitation.Any)
+                if (goal.limitation == limitation || goal.limitation == GoalTrickLimitation.NoLimitation)
                 {
-                    if (goal.limitation == GoalTrickLimitation.Any)
+                    if (goal.limitation == GoalTrickLimitation.NoLimitation)
                         goal.pointsGotten += points;
                     else
                         goal.pointsGotten = points;

@@ -529,7 +529,7 @@ public class InboxManager : LoginObject
 	}
 
 	IEnumerator SendPushNotify(string targets, string alert, string badge){
-		string url = "https://go.urbanairship.com/api/push/";
+		string url = ((ParseData)JsonManager.GetJsonData(typeof(ParseData))).serverURL + "/push";
 		Hashtable headers = new Hashtable();
 		
 		string key = MasterObject.build.urbanAirShipAppKey + ":" + MasterObject.build.urbanAirShipAppSecret;

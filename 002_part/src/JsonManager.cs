@@ -66,7 +66,10 @@ public class JsonManager : MonoBehaviour
     {
         if (id == 0)
             return null;
-        ManagedEntry e = ManagedEntriesDictionary[typeof(T)][id];
+        Dictionary<int, ManagedEntry> entries;
+        ManagedEntry e = null;
+        if (ManagedEntriesDictionary.TryGetValue(typeof(T), out entries))
+            entries.TryGetValue(id, out e);
         return (T)((object)e);
     }
 
@@ -223,7 +226,7 @@ public class JsonManager : MonoBehaviour
     public virtual void ReadNonSyncedJsonFiles()
     {
         // check the non-sync directory first, only do this once.
-        if (!isLoadedNonSynched)
+        if (!isLoadedNonSynched && NonSyncData != null)
         {
             foreach (UnityEngine.Object asset in NonSyncData.dataList)
             {

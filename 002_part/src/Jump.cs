@@ -10,7 +10,7 @@ public class Jump : MonoBehaviour
     public bool isNailTheTrickJump = false;
     public Transform nailTheTrickParent;
 
-    internal TrickInput requiredInput = TrickInput.NULL;
+    internal TrickInput requiredInput = TrickInput.None;
     internal float minSpeed = 30f;
     internal float maxSpeed = 40f;
 
@@ -158,14 +158,14 @@ public class Jump : MonoBehaviour
         // fill valid input
         if (validInputs.Count == 0)
         {
-            // Every input from Grab through HoldBackLeft is offered with no ownership check; only
+            // Every single-button input (A to D) is offered with no ownership check; only
             // the ski or snowboard range below is filtered.
-            for (int i = (int)TrickInput.Grab; i <= (int)TrickInput.HoldBackLeft; i++)
+            for (int i = (int)TrickInput.A; i <= (int)TrickInput.D; i++)
             {
                 validInputs.Add((TrickInput)i);
             }
 
-            for (int i = (int)TrickInput.SkiBlind; i <= (int)TrickInput.SkiSuperman; i++)
+            for (int i = (int)TrickInput.AB; i <= (int)TrickInput.ABCDA; i++)
             {
                 if (GameManager.activeCharacter.type == EquipmentType.Skis)
                 {
@@ -175,9 +175,9 @@ public class Jump : MonoBehaviour
                         {
                             // A trick qualifies when it needs no item (id zero or below), the
                             // rider owns at least one of that item, or the all-tricks debug flag
-                            // is on outside a Production build.
+                            // is on outside a final build.
                             if (skiTrickEntries[j].requiredItem.id <= 0 || InventoryManager.instance.GetItemCount(skiTrickEntries[j].requiredItem.id) > 0 ||
-                                GeneratedBuildData.instance.type != BuildType.Production && GameManager.instance.DEBUG_enableAllTricks)
+                                GeneratedBuildData.instance.type != BuildMode.final && GameManager.instance.DEBUG_enableAllTricks)
                             {
                                 validInputs.Add((TrickInput)i);
                             }
@@ -188,14 +188,14 @@ public class Jump : MonoBehaviour
                         }
                     }
                 }
-                else if (GameManager.activeCharacter.type == EquipmentType.Board)
+                else if (GameManager.activeCharacter.type == EquipmentType.Snowboard)
                 {
                     for (int j = 0; j < snowboardTrickEntries.Length; j++)
                     {
                         if ((int)snowboardTrickEntries[j].input == i)
                         {
                             if (snowboardTrickEntries[j].requiredItem.id <= 0 || InventoryManager.instance.GetItemCount(snowboardTrickEntries[j].requiredItem.id) > 0 ||
-                                GeneratedBuildData.instance.type != BuildType.Production && GameManager.instance.DEBUG_enableAllTricks)
+                                GeneratedBuildData.instance.type != BuildMode.final && GameManager.instance.DEBUG_enableAllTricks)
                             {
                                 validInputs.Add((TrickInput)i);
                             }
@@ -211,7 +211,7 @@ public class Jump : MonoBehaviour
         // 0 and the index throws, so the pool must hold at least as many entries as there are
         // nail-the-trick jumps.
         requiredInput = validInputs[UnityEngine.Random.Range(0, validInputs.Count)];
-        if (requiredInput != TrickInput.NULL)
+        if (requiredInput != TrickInput.None)
         {
             // Removing the pick keeps two jumps from asking for the same input until the pool is
             // rebuilt; a NULL pick stays in the pool.
@@ -222,7 +222,7 @@ public class Jump : MonoBehaviour
         if (nailTheTrickParent != null)
         {
             Util.DoReplacements(nailTheTrickParent, "icon_toggle", true);
-            // Icon names are built from the enum name, e.g. Grab gives "InputGrid_Grab", so
+            // Icon names are built from the enum name, e.g. A gives "InputGrid_A", so
             // renaming a TrickInput member breaks its icon lookup.
             Util.DoReplacements(nailTheTrickParent, "icon", "InputGrid_" + requiredInput.ToString());
         }

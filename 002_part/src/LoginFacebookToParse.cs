@@ -29,7 +29,7 @@ public class LoginFacebookToParse : LoginObject
 		
 		if( LoginFacebookMe.myFacebookEntry == null || string.IsNullOrEmpty( LoginFacebookMe.myFacebookEntry.id ) )
 		{
-			Plugin.DebugLogError("Facebook is messed up, that shouldn't happen");
+			GeneratedPlugin.DebugLogError("Facebook is messed up, that shouldn't happen");
 			failed = true;
 			yield return 0;
 		}
@@ -53,7 +53,7 @@ public class LoginFacebookToParse : LoginObject
 				
 			if( parseResponse.success )
 			{
-				Plugin.DebugLog("Query Success!");
+				GeneratedPlugin.DebugLog("Query Success!");
 				if( parseResponse.results.Count != 0 )
 				{
 					List<ParseUser> data = ParseInterface.ConvertArrayListToObjectList<ParseUser>( parseResponse.results );
@@ -62,13 +62,13 @@ public class LoginFacebookToParse : LoginObject
 					
 					if( user.username != data[0].username )
 					{
-						Plugin.DebugLogError("username doesn't match up!");
+						GeneratedPlugin.DebugLogError("username doesn't match up!");
 					}
 				}
 			}
 			else
 			{
-				Plugin.DebugLogWarning("failed to query records " + parseResponse.errorMessage);
+				GeneratedPlugin.DebugLogWarning("failed to query records " + parseResponse.errorMessage);
 				LoginMasterObject.instance.Error();
 				yield break;
 			}
@@ -90,7 +90,7 @@ public class LoginFacebookToParse : LoginObject
 			else
 			{
 				user = null;
-				Plugin.DebugLogWarning("failed to create user " + response.errorMessage);
+				GeneratedPlugin.DebugLogWarning("failed to create user " + response.errorMessage);
 				LoginMasterObject.instance.Error();
 				yield break;
 			}
@@ -98,7 +98,7 @@ public class LoginFacebookToParse : LoginObject
 		
 		if( string.IsNullOrEmpty( user.objectId ) )
 		{
-			Plugin.DebugLogError("Have not set parse ID?");
+			GeneratedPlugin.DebugLogError("Have not set parse ID?");
 			yield break;
 		}
 		
@@ -117,7 +117,7 @@ public class LoginFacebookToParse : LoginObject
 		}
 		else
 		{
-			Plugin.DebugLogWarning("failed to login " + retreiveresponse.errorMessage);
+			GeneratedPlugin.DebugLogWarning("failed to login " + retreiveresponse.errorMessage);
 			LoginMasterObject.instance.Error();
 			yield break;
 		}

@@ -33,7 +33,7 @@ public class LoginFriendParseSaveData : LoginObject
 		
 		if(LoginFacebookFriends.facebookEntries == null)
 		{
-			Plugin.DebugLogError("No Friends");
+			GeneratedPlugin.DebugLogError("No Friends");
 		}
 		
 		if(Application.isEditor)
@@ -51,7 +51,7 @@ public class LoginFriendParseSaveData : LoginObject
 		//log
 		foreach(object thing in entries)
 		{
-			Plugin.DebugLog("entry: " + thing.ToString());
+			GeneratedPlugin.DebugLog("entry: " + thing.ToString());
 		}
 		
 		query.AddConstraint("username", ParseQueryComparison.In, entries); 
@@ -68,7 +68,7 @@ public class LoginFriendParseSaveData : LoginObject
 			
 			if(queryreponse.results != null)
 			{
-				Plugin.DebugLog("number of friends who play " + queryreponse.results.Count);
+				GeneratedPlugin.DebugLog("number of friends who play " + queryreponse.results.Count);
 				
 				List<Hashtable> friendSaveData = new List<Hashtable>();
 				foreach(object thing in queryreponse.results)
@@ -88,7 +88,7 @@ public class LoginFriendParseSaveData : LoginObject
 			}
 			else
 			{
-				Plugin.DebugLogWarning("queryreponse.results is null");
+				GeneratedPlugin.DebugLogWarning("queryreponse.results is null");
 			}
 			
 			yield return StartCoroutine(DownloadProfilePictures()); 
@@ -97,7 +97,7 @@ public class LoginFriendParseSaveData : LoginObject
 		}
 		else
 		{
-			Plugin.DebugLogWarning("query failed "+queryreponse.errorMessage);
+			GeneratedPlugin.DebugLogWarning("query failed "+queryreponse.errorMessage);
 			LoginMasterObject.instance.Error();
 			yield break;
 		}
@@ -107,7 +107,7 @@ public class LoginFriendParseSaveData : LoginObject
 	{
 		foreach(string fb_id in friendSaveDataDict.Keys)
 		{
-			Plugin.DebugLog("fetching icon entry for id: "+ fb_id);
+			GeneratedPlugin.DebugLog("fetching icon entry for id: "+ fb_id);
 			
 			if( LoginFacebookFriends.facebookEntries.ContainsKey( fb_id ) && LoginFacebookFriends.facebookEntries[fb_id].icon == null)
 			{
@@ -119,16 +119,16 @@ public class LoginFriendParseSaveData : LoginObject
 			
 			        if(www.error != null)
 			        {
-			            Plugin.DebugLogError("www error: "+www.error);
+			            GeneratedPlugin.DebugLogError("www error: "+www.error);
 			        }
 					
 					Texture2D tex = www.texture;
 					
 					LoginFacebookFriends.facebookEntries[fb_id].icon = tex;
 					
-					Plugin.DebugLog("Got icon for: "+fb_id);
-			        Plugin.DebugLog("tex.height: "+tex.height);
-			        Plugin.DebugLog("tex.width: "+tex.width);
+					GeneratedPlugin.DebugLog("Got icon for: "+fb_id);
+			        GeneratedPlugin.DebugLog("tex.height: "+tex.height);
+			        GeneratedPlugin.DebugLog("tex.width: "+tex.width);
 				}
 			}
 		}

@@ -27,7 +27,7 @@ public class LoginGameCenter : LoginObject {
 		
 	void PlayerFailedToAuthenticate(string error)
 	{
-		Plugin.DebugLog("LoginGameCenter: Authentication Failed with error: " + error);
+		GeneratedPlugin.DebugLog("LoginGameCenter: Authentication Failed with error: " + error);
 
 		loginInitialized = true;
 	}

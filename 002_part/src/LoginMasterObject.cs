@@ -56,7 +56,7 @@ public class LoginMasterObject : MonoBehaviour {
 			
 			loginObjects.Sort(LoginObject.SortByPriority);
 			
-			Plugin.DebugLog("loginObjects.Count: "+loginObjects.Count);
+			GeneratedPlugin.DebugLog("loginObjects.Count: "+loginObjects.Count);
 			
 			for(int i = 0; i < loginObjects.Count; ++i)
 			{
@@ -99,11 +99,11 @@ public class LoginMasterObject : MonoBehaviour {
 					
 		if(guest == true)
 		{
-			Plugin.DebugLog("starting game in guest mode");
+			GeneratedPlugin.DebugLog("starting game in guest mode");
 		}
 		else
 		{
-			Plugin.DebugLog("starting game logged in");
+			GeneratedPlugin.DebugLog("starting game logged in");
 		}
 		
 		//save time
@@ -132,7 +132,7 @@ public class LoginMasterObject : MonoBehaviour {
 			{
 				if(guest == true)
 				{
-					Plugin.DebugLog("resuming from guest mode");
+					GeneratedPlugin.DebugLog("resuming from guest mode");
 				}
 			}
 		}
@@ -220,7 +220,7 @@ public class LoginMasterObject : MonoBehaviour {
 	
 	public void GuestConfirmDialog(MUIElement unused)
 	{
-		Plugin.DebugLog("GuestConfirmDialog");
+		GeneratedPlugin.DebugLog("GuestConfirmDialog");
 		currentLoginObject.Kill();
 		
 		//close last dialog

@@ -42,7 +42,7 @@ public abstract class LoginObject : Saveable {
 		loginInitialized = false;
 		failed = false;
 		
-		Plugin.DebugLog("LoginInit "+this.GetType());
+		GeneratedPlugin.DebugLog("LoginInit "+this.GetType());
 		
 		StartCoroutine("LoginCoroutine");
 	}

@@ -57,19 +57,19 @@ public class LoginParseSaveDataInterface : LoginObject
 				
 			if( parseResponse.success )
 			{
-				Plugin.DebugLog("Query Success!");
+				GeneratedPlugin.DebugLog("Query Success!");
 				if( parseResponse.results.Count != 0 )
 				{
 					parseId =  (string) ( (Hashtable) (parseResponse.results[0]) )["objectId"];
 				}
 				else
 				{
-					Plugin.DebugLogWarning("queries zero results?");	
+					GeneratedPlugin.DebugLogWarning("queries zero results?");	
 				}
 			}
 			else
 			{
-				Plugin.DebugLogWarning("failed to query save game data " + parseResponse.errorMessage);
+				GeneratedPlugin.DebugLogWarning("failed to query save game data " + parseResponse.errorMessage);
 				LoginMasterObject.instance.Error();
 				failedQuery = true;
 				yield break;
@@ -109,7 +109,7 @@ public class LoginParseSaveDataInterface : LoginObject
 				
 				if(null == responsedata)
 				{
-					Plugin.DebugLogError("failed to deserialize data!");
+					GeneratedPlugin.DebugLogError("failed to deserialize data!");
 					LoginMasterObject.instance.Error();
 					yield break;
 				}
@@ -118,8 +118,8 @@ public class LoginParseSaveDataInterface : LoginObject
 				
 				if(validationKey != (string) responsedata["validation"])
 				{
-					Plugin.DebugLog("not equals\n"+validationKey+"\n"+(string)responsedata["validation"]);
-					Plugin.DebugLogError("Validation key didn't match! = tampered data?");
+					GeneratedPlugin.DebugLog("not equals\n"+validationKey+"\n"+(string)responsedata["validation"]);
+					GeneratedPlugin.DebugLogError("Validation key didn't match! = tampered data?");
 					parseId = string.Empty;
 												
 					DialogManager.instance.DoOneButtonDialog("You will lose your network save data", "Network Save Data Corrupted", SaveDataCorruptedAcknowledged);
@@ -133,8 +133,8 @@ public class LoginParseSaveDataInterface : LoginObject
 			}
 			else
 			{				
-				Plugin.DebugLogError("failed to retreive data "+retreiveresponse.errorMessage);
-				Plugin.DebugLogError("parse ID "+parseId);
+				GeneratedPlugin.DebugLogError("failed to retreive data "+retreiveresponse.errorMessage);
+				GeneratedPlugin.DebugLogError("parse ID "+parseId);
 								
 				LoginMasterObject.instance.Error();
 				yield break;
@@ -169,7 +169,7 @@ public class LoginParseSaveDataInterface : LoginObject
 		else
 		{
 			saveAgain = true;
-			Plugin.DebugLogWarning("trying to save when already saving");
+			GeneratedPlugin.DebugLogWarning("trying to save when already saving");
 		}
 	}
 	
@@ -197,18 +197,18 @@ public class LoginParseSaveDataInterface : LoginObject
 			saving = false;
 			if(saveAgain)
 			{
-				Plugin.DebugLog("Save again!");
+				GeneratedPlugin.DebugLog("Save again!");
 				saveAgain = false;
 				SaveToParse();
 			}
 			else
 			{
-				Plugin.DebugLog("Done Saving");
+				GeneratedPlugin.DebugLog("Done Saving");
 			}
 		}
 		else
 		{			
-			Plugin.DebugLogWarning("creation failed " + (createresponse != null ? createresponse.errorMessage : string.Empty));
+			GeneratedPlugin.DebugLogWarning("creation failed " + (createresponse != null ? createresponse.errorMessage : string.Empty));
 			
 			if(tries < 3)
 			{
@@ -216,7 +216,7 @@ public class LoginParseSaveDataInterface : LoginObject
 			}
 			else
 			{
-				Plugin.DebugLogWarning("failed to save 3 times in a row!");
+				GeneratedPlugin.DebugLogWarning("failed to save 3 times in a row!");
 				saving = false;
 			}
 		}
@@ -255,7 +255,7 @@ public class LoginParseSaveDataInterface : LoginObject
 			}
 			else
 			{
-				Plugin.DebugLogWarning("dictionary doesn't contain key " + Validation_Keys[i]);
+				GeneratedPlugin.DebugLogWarning("dictionary doesn't contain key " + Validation_Keys[i]);
 			}
 		}
 		

@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using Intel.Analytics;
 
 
 public class LoginTwitter : LoginObject

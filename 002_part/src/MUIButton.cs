@@ -230,9 +230,7 @@ public class MUIButton : MUIElement
 	public void SetDisabled(bool value)
 	{
 		isInDisabledState = value;
-		// buttonMode is left unchanged here; only a later SetButtonMode switches it to or from
-		// Disabled.
-		UpdateButtonMode();
+		SetButtonMode(value ? MUIButtonMode.Disabled : MUIButtonMode.Normal);
 	}
 
 	public bool GetDisabled()

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SOUND_API;
 
 public class MUISounds : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 
 using System.Collections.Generic;
 
-using Intel.Analytics;
 
 public class MasterObject : MonoBehaviour 
 {
@@ -24,6 +23,11 @@ public class MasterObject : MonoBehaviour
 	
 	SystemLanguage Language()
 	{
+		if(debugLanguage != SystemLanguage.Unknown)
+		{
+			return debugLanguage;
+		}
+		
 		if(localized == true)
 		{
 			return Application.systemLanguage;
@@ -43,11 +47,11 @@ public class MasterObject : MonoBehaviour
     			
     			if(GeneratedBuildData.instance.build != 0)
     			{
-    				_build = (BuildSetting) JsonManager.ManagedEntriesDictionary[typeof(BuildSetting)][GeneratedBuildData.instance.build];
+    				_build = JsonManager.GetItem<BuildSetting>(GeneratedBuildData.instance.build);
     				
     				if(_build == null)
     				{
-    					Plugin.DebugLogError("can't find build! " + GeneratedBuildData.instance.build);
+    					GeneratedPlugin.DebugLogError("can't find build! " + GeneratedBuildData.instance.build);
     				}
     			}
     			
@@ -56,7 +60,7 @@ public class MasterObject : MonoBehaviour
     				_build = new BuildSetting();
     				_build.displayName = "Unknown";
 
-                    Plugin.DebugLogWarning("no build set - creating a temp build\n");
+                    GeneratedPlugin.DebugLogWarning("no build set - creating a temp build\n");
     			}
     		}
     		
@@ -115,7 +119,7 @@ public class MasterObject : MonoBehaviour
         }
 
 		//send errors to analytics if we're not a debug build
-		if(GeneratedBuildData.instance.type != TargetBuild.Debug)
+		if(GeneratedBuildData.instance.type != BuildMode.debug)
 		{
 			Application.RegisterLogCallback(Analytics.HandleLog );
 		}
@@ -171,13 +175,13 @@ public class MasterObject : MonoBehaviour
 			
 			if(synchedBuild == null)
 			{
-				Plugin.DebugLogError("can't find synched build! " + build.synchedBuild);
+				GeneratedPlugin.DebugLogError("can't find synched build! " + build.synchedBuild);
 			}
 		}
 		
 		if(synchedBuild == null)
 		{
-			Plugin.DebugLogWarning("no synched build set");
+			GeneratedPlugin.DebugLogWarning("no synched build set");
 			synchedBuild = new SynchedBuildData();
 			return;
 		}

@@ -9,4 +9,5 @@ public class ParseData : ManagedEntry
 {
     public string applicationId;
     public string restApiKey;
+    public string serverURL;
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using Intel.Analytics;
 
 public class PrefabSpawner : MonoBehaviour 
 {
@@ -21,7 +20,7 @@ public class PrefabSpawner : MonoBehaviour
 			
 			if(prefab == null)
 			{
-				Plugin.DebugLogError("Unable to spawn "+prefabname);
+				GeneratedPlugin.DebugLogError("Unable to spawn "+prefabname);
 				continue;
 			}
 			

@@ -139,8 +139,8 @@ public class ProgressionEntry : ListEntryData {
 	}
 	
 	protected override Transform CreateIfValid () {
-		// Debug-only levels build no row in release builds.
-		if (isDebugOnly && GeneratedBuildData.instance.type == BuildType.Release) return null;
+		// Debug-only levels build no row in final builds.
+		if (isDebugOnly && GeneratedBuildData.instance.type == BuildMode.final) return null;
 		
 		return (Transform) UnityEngine.Object.Instantiate(AssetManager.instance.GetAsset<Transform>("LevelSelectEntry"));
 	}

@@ -68,31 +68,17 @@ public class SimpleInventoryManager : InventoryManager
 
 	internal override bool AttemptPurchase(int baseCurrencyCost, int premiumCurrencyCost, ItemListing[] items)
 	{
-		bool attempt = false;
+		// Succeeds only when both costs are affordable: both currencies are charged and the items
+		// granted once.
+		bool attempt = (baseCurrencyCost <= baseCurrency && premiumCurrencyCost <= premiumCurrency);
 
-		// Each currency is charged independently: if both costs are nonzero and both are
-		// affordable, the items are added twice; if only one is affordable, that one is charged
-		// and the purchase still succeeds.
-		if (baseCurrencyCost != 0 && baseCurrencyCost <= baseCurrency)
+		if (attempt)
 		{
-			AnalyticsManager.IncrementKey("InGameCurrencyPurchase");
+			if (baseCurrencyCost != 0)
+				AnalyticsManager.IncrementKey("InGameCurrencyPurchase");
 			baseCurrency -= baseCurrencyCost;
-			AddItemListing(items);
-			attempt = true;
-		}
-
-		if (premiumCurrencyCost != 0 && premiumCurrencyCost <= premiumCurrency)
-		{
 			premiumCurrency -= premiumCurrencyCost;
 			AddItemListing(items);
-			attempt = true;
-		}
-
-		// Free purchases always succeed and grant the items once.
-		if (baseCurrencyCost == 0 && premiumCurrencyCost == 0)
-		{
-			AddItemListing(items);
-			attempt = true;
 		}
 
 		// CurrencyUpdated may already have fired from the setters above; this extra call also

@@ -372,6 +372,7 @@ public class Skater : ActorBase {
         BoardSlideBack,
         Ollie,
         Air,
+        Kickflip,
         GrabBS,
         GrabNose,
         GrabMelon,
@@ -404,6 +405,7 @@ public class Skater : ActorBase {
 		GrabJapanAirTweaked,
 		GrabSuitCaseTweaked,
 		GrabSlobTweaked,
+        NumAirTricks,
         NumTricks,
     }
     internal float losingRaceMultiplier = 2f;
@@ -413,7 +415,7 @@ public class Skater : ActorBase {
 	internal SkaterAnim animationComponent;
 	private SkaterAnimationSoundEvents skaterSounds;
 
-	internal DebugSkater 		debugSkater;
+	internal SkaterDebug 		debugSkater;
 	internal Bailing 			bailing;
 	internal Grinding 			grinding;
 	internal Jumping 			jumping;
@@ -508,7 +510,7 @@ public class Skater : ActorBase {
         boneTable.SetBoneTransforms(animationComponent.objectToAnimate.transform);
 
         skaterSounds = gameObject.GetComponentInChildren<SkaterAnimationSoundEvents>();
-        debugSkater = GetComponent<DebugSkater>();
+        debugSkater = GetComponent<SkaterDebug>();
         distortion = GetComponent<AudioDistortionFilter>();
         // Camera.mainCamera must carry a SkaterCam, or Teleport fails when it retargets the
         // camera.
@@ -2471,9 +2473,9 @@ public class Skater : ActorBase {
 		
 		scale = new Vector3();
 		// A mirror across a plane keeps the rotation angle and flips the axis components that lie
-		// in the plane. For FlipAxis.X the scale is (1, -1, -1), matching MirrorPosition, which
+		// in the plane. For FlipAxis.YZ the scale is (1, -1, -1), matching MirrorPosition, which
 		// negates only x.
-		scale.x = rotationMirrorAxis == FlipAxis.X ? 1f : -1f;
+		scale.x = rotationMirrorAxis == FlipAxis.YZ ? 1f : -1f;
 		scale.y = rotationMirrorAxis == FlipAxis.XZ ? 1f : -1f;
 		scale.z = rotationMirrorAxis == FlipAxis.XY ? 1f : -1f;
 		
@@ -2490,7 +2492,7 @@ public class Skater : ActorBase {
 		Vector3 scale;
 		
 		scale = new Vector3();
-		scale.x = positionMirrorAxis == FlipAxis.X ? -1 : 1;
+		scale.x = positionMirrorAxis == FlipAxis.YZ ? -1 : 1;
 		scale.y = positionMirrorAxis == FlipAxis.XZ ? -1 : 1;
 		scale.z = positionMirrorAxis == FlipAxis.XY ? -1 : 1;
 

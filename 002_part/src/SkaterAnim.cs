@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Kodu;
 
 [RequireComponent(typeof(Skater))]
 public class SkaterAnim : AnimBase

@@ -10,10 +10,20 @@ public class SkaterDebug : MonoBehaviour {
 	private Skater skater;
 	private Camera cam;
 	private LineRenderer debugLines;
+	private string animStatesInfo = "";
 	
 	private void Awake() {
 		skater = GetComponent<Skater>();
-		
+		cam = Camera.main;
+	}
+	
+	public void StoreDebugAnimationStatesInfo(SkaterAnim anim) {
+		animStatesInfo = "";
+		foreach (AnimationState state in anim.objectToAnimate.animation) {
+			if (state.enabled) {
+				animStatesInfo += "\n" + state.name + " " + state.weight.ToString("0.00");
+			}
+		}
 	}
 	
 	public void Start () {
@@ -46,9 +56,9 @@ public class SkaterDebug : MonoBehaviour {
 		
 		// The label is placed at the skater's screen position, offset so an 80 by 40 box sits
 		// centred on it.
-		Vector3 pos = camera.WorldToScreenPoint(skater.gameObject.transform.position);
+		Vector3 pos = cam.WorldToScreenPoint(skater.gameObject.transform.position);
 		
 		Rect labelRect = new Rect(pos.x - 40, pos.y - 20, 80, 40);
-		GUI.Label(labelRect, skater.lState.ToString());
+		GUI.Label(labelRect, skater.lState.ToString() + animStatesInfo);
 	}
 }

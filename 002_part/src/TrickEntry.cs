@@ -313,8 +313,8 @@ public class TrickEntry : SimplePurchasableData
             bool hasUnlocked = true;
 
             bool needsUnlocking = true;
-            // In builds other than Ogp, the debug flag treats every trick as unlocked.
-            if (GeneratedBuildData.instance.type != BuildType.Ogp && GameManager.instance.DEBUG_enableAllTricks == true)
+            // In builds other than final, the debug flag treats every trick as unlocked.
+            if (GeneratedBuildData.instance.type != BuildMode.final && GameManager.instance.DEBUG_enableAllTricks == true)
                 needsUnlocking = false;
 
             //Check to see if we own the trick

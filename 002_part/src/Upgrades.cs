@@ -1,18 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Values index upgradeValues, so they must stay 0 to 5 with no gaps.
-/// </summary>
-public enum UpgradeTypes
-{
-	MovementSpeed	= 0,
-	RotationSpeed	= 1,
-	CashBonus		= 2, 
-	MultiplierBonus	= 3,
-	ScoreBonus		= 4,
-	MedalRequirements = 5
-}
-
 public static class Upgrades
 {
 	public const int id_movementSpeed = 1040702906;

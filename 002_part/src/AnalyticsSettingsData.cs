@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// Data that nothing in the game reads.
+/// </summary>
+[Serializable]
+public class AnalyticsSettingsData
+{
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class ChallengesListData
+{
+	[RequireType(typeof(ChallengeEntry))]
+	public ManagedEntryRef[] entries;
+}

@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// Something the inventory counts by id.
+/// </summary>
+[Serializable]
+public class Item : ManagedEntry
+{
+}

@@ -1,0 +1,63 @@
+// The start: plays the engine's part. Usage: <frames> [tap:FRAME:X,Y] [key:FRAME:KeyCode] [buttons]
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int frames = int.Parse(args[0]);
+		Dictionary<int, List<Action>> input = new Dictionary<int, List<Action>>();
+		bool listButtons = false;
+		for (int i = 1; i < args.Length; i++)
+		{
+			string[] a = args[i].Split(':');
+			if (a[0] == "buttons")
+			{
+				listButtons = true;
+				continue;
+			}
+			int frame = int.Parse(a[1]);
+			if (a[0] == "tap")
+			{
+				string[] xy = a[2].Split(',');
+				Vector3 p = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0f);
+				At(input, frame, () => { Input.SetMousePosition(p); Input.SetMouseButton(0, true); });
+				At(input, frame + 1, () => Input.SetMouseButton(0, false));
+			}
+			else if (a[0] == "key")
+			{
+				KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), a[2]);
+				At(input, frame, () => Input.SetKey(k, true));
+				At(input, frame + 1, () => Input.SetKey(k, false));
+			}
+		}
+		using (new ParseServer(8101))
+		{
+			Scenes.Register();
+			PlayerLoop.LoadFirstScene();
+			for (int f = 0; f < frames && !Application.quitRequested; f++)
+			{
+				List<Action> todo;
+				if (input.TryGetValue(f, out todo))
+					todo.ForEach(t => t());
+				PlayerLoop.Frame();
+				if (listButtons && Object.FindObjectOfType(typeof(GUILandingScreen)) != null && Object.FindObjectOfType(typeof(GUIMainMenuScreen)) == null)
+				{
+					listButtons = false;
+					Scenes.PrintButtons();
+				}
+			}
+		}
+		return 0;
+	}
+
+	static void At(Dictionary<int, List<Action>> input, int frame, Action a)
+	{
+		if (!input.ContainsKey(frame))
+			input[frame] = new List<Action>();
+		input[frame].Add(a);
+	}
+}

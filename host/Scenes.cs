@@ -1,0 +1,328 @@
+// The scenes the game loads, built in code as the engine's scene files would be: root objects with the components and
+// inspector fields the game's code looks for there, as blank placeholders without art. Every UI element sits on the
+// "Hud" layer at its own point in front of the UI camera, so a tap at that point reaches it.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class Scenes
+{
+	const int Hud = 8;
+	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+	static readonly string[] buttonKeys = { "ok_button", "cancel_button", "button", "buttonSelect", "purchaseButton", "buttonLink", "buttonVideoLink", "buttonBioLink", "button_custom", "button_delete", "buttonCallback" };
+	static readonly string[] imageKeys = { "icon", "icon_alt", "money_icon", "logo_left", "logo_right", "goldMedal", "silverMedal", "bronzeMedal" };
+	static readonly string[] textKeys = { "heading", "description", "price", "message", "title", "count", "details", "info", "from", "body", "new", "custom_text", "buttonName", "okbuttontext", "cancelbuttontext" };
+	static readonly string[] toggleKeys = { "selected_toggle", "price_toggle", "lockedOverlay_toggle", "purchaseButton_toggle", "icon_toggle", "completed_toggle", "complete_toggle", "buttonLink_toggle", "buttonVideoLink_toggle", "buttonBioLink_toggle" };
+	static readonly List<Object> prefabs = new List<Object>();
+	static int lists;
+	static Transform inboxEntry, friendEntry;
+
+	public static void Register()
+	{
+		// The project's input axes (Unity's InputManager settings) that the game reads.
+		Input.SetupAxis("LeftHorizontal", KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.None, KeyCode.None);
+		Input.SetupAxis("LeftVertical", KeyCode.DownArrow, KeyCode.UpArrow, KeyCode.None, KeyCode.None);
+		Input.SetupAxis("Tweak", KeyCode.None, KeyCode.LeftAlt, KeyCode.None, KeyCode.None);
+		Input.SetupAxis("UpInput", KeyCode.None, KeyCode.I, KeyCode.None, KeyCode.None);
+		Input.SetupAxis("DownInput", KeyCode.None, KeyCode.K, KeyCode.None, KeyCode.None);
+		Input.SetupAxis("LeftInput", KeyCode.None, KeyCode.J, KeyCode.None, KeyCode.None);
+		Input.SetupAxis("RightInput", KeyCode.None, KeyCode.L, KeyCode.None, KeyCode.None);
+		PlayerLoop.RegisterScene("Preloader", BuildPreloader);
+		PlayerLoop.RegisterScene("Master", BuildMaster);
+		PlayerLoop.RegisterScene("UI_Shell", BuildShell);
+		PlayerLoop.RegisterScene("UI_InGame", BuildInGame);
+		PlayerLoop.RegisterScene("Unloader", () => Obj("Unloader", null, typeof(Unloader)));
+		GameplayScenes.Register();
+	}
+
+	static void BuildPreloader()
+	{
+		Fill(Obj("Preloader", null, typeof(Preloader)).GetComponent<Preloader>());
+	}
+
+	static void BuildMaster()
+	{
+		prefabs.Clear();
+		Transform m = Obj("MasterObject", null, typeof(MasterObject), typeof(BundleManagerDebug)).transform;
+		m.GetComponent<BundleManagerDebug>().enabled = false;
+		Add<JsonManager>(m).NonSyncData = Resources.Load("NonSync") as JsonFolder;
+		Add<AssetManager>(m).allAssets = prefabs;
+		Add<AnalyticsManager>(m);
+		GameManager gm = Add<GameManager>(m); gm.skierAnimSets = GameplayScenes.SkierSets(); gm.snowboardAnimSets = GameplayScenes.SnowboardSets();
+		Obj("GUIManager", m, typeof(GUIManager), typeof(ParentOfDisabled));
+		Add<Postloader>(m);
+		Add<NotificationManager>(m);
+		DialogManager d = Add<DialogManager>(m);
+		d.StatusDialogPrefab = Prefab("StatusDialog", false);
+		d.OneButtonDialogPrefab = Prefab("OneButtonDialog", false);
+		d.TwoButtonDialogPrefab = Prefab("TwoButtonDialog", false);
+		d.LoadingDialogPrefab = Prefab("LoadingDialog", false);
+		Prefab("GuestDialog", true);
+		Add<SnowboardingSystemIdentifier>(m);
+		Add<PrefabSpawner>(m);
+		Add<PurchaseManager>(m);
+		Add<GameSounds>(m);
+		Add<AndroidBackButton>(m);
+		Add<ParseInboxMessageInterface>(m);
+		Add<ChallengeManager>(m);
+		Add<DayCounter>(m);
+		Add<EquipmentManager>(m);
+		Add<SimpleInventoryManager>(m);
+		Add<ProgressionManager>(m).progressionListPath = ListPath("progression");
+		Add<ReviewManager>(m);
+		Add<SimpleBundleManager>(m);
+		Add<SocialManager>(m);
+		Add<TutorialManager>(m);
+		LoginMasterObject login = Add<LoginMasterObject>(m);
+		login.guestDialogName = "GuestDialog";
+		login.statusDialogName = "StatusDialog";
+		login.loadingDialogName = "LoadingDialog";
+		foreach (Type t in new[] { typeof(LoginGameCenter), typeof(LoginTwitter), typeof(LoginParseMessages), typeof(LoginParseSystemMessages), typeof(LoginFacebook), typeof(LoginFacebookMe), typeof(LoginFacebookFriends), typeof(InboxManager), typeof(LoginFacebookToParse), typeof(LoginParseSaveDataInterface), typeof(LoginFriendParseSaveData), typeof(LoginParseFriendsMessages) })
+			Fill(Obj(t.Name, login.transform, t).GetComponent(t));
+		LoginFacebook facebook = login.GetComponentInChildren<LoginFacebook>();
+		facebook.loginDialogName = "FacebookLoginDialog";
+		facebook.skipFirstTime = true;
+		Prefab("FacebookLoginDialog");
+		Obj("MUISystem", m, typeof(MUISystem), typeof(Camera));
+		DebugMenu debug = Add<CustomizableDebugMenu>(m);
+		Transform button = Obj("button", debug.transform, typeof(MUIButton)).transform;
+		Transform list = Obj("list", debug.transform, typeof(MUIList)).transform;
+		debug.infoPrefab = Prefab("InfoDebugMenuEntry", false);
+		debug.oneButtonPrefab = Prefab("OneButtonDebugMenuEntry", false);
+		Layout(button, 5.3f, -2.9f, 1, 1f);
+		Layout(list, -5f, 2.2f, 1, 1f);
+		foreach (string name in new[] { "LevelSelectEntry", "CharacterSelectEntry", "SkiSelectEntry", "SnowboardSelectEntry", "TrickSelectEntry", "UpgradeEntry", "BoostEntry", "ExploreTellalixEntry", "RealCurrencyPurchaseEntry", "StatEntry", "ChallengeEntry", "GoalEntry" })
+			Prefab(name);
+		inboxEntry = Prefab("InboxEntry", false);
+		friendEntry = Prefab("FriendEntry", false);
+	}
+
+	static void BuildShell()
+	{
+		Transform root = Obj("GUIInitializer", null, typeof(GUIInitializer)).transform;
+		Screen<GUIPersistentScreen>(root, null, 4f, 2.9f);
+		Screen<GUILandingScreen>(root);
+		Screen<GUIMainMenuScreen>(root, setup: s => Keys(s.levelSelectElement, false));
+		Screen<GUILevelSelectScreen>(root, "progression");
+		Screen<GUICharacterSelectScreen>(root, "characters");
+		Screen<GUIEquipmentSkiSelectScreen>(root, "skis");
+		Screen<GUIEquipmentSnowboardSelectScreen>(root, "snowboards");
+		Screen<GUIEquipmentSelectScreen>(root);
+		Screen<GUISkiTrickSelectScreen>(root, "ski_tricks");
+		Screen<GUISnowboardTrickSelectScreen>(root, "snowboard_tricks");
+		Screen<GUIUpgradesScreen>(root, "upgrades");
+		Screen<GUIBoostsScreen>(root, "boosts");
+		Screen<GUIExploreTellalixScreen>(root, "tellalix");
+		Screen<GUIRealCurrencyStoreScreen>(root, "realcurrency");
+		Screen<GUIStatsScreen>(root, "stats");
+		Screen<GUIObjectivesScreen>(root, "challenges");
+		Screen<GUIOptionsScreen>(root, setup: s => { Slider(s.sliderMusic, -2f); Slider(s.sliderSFX, -2.6f); });
+		Screen<GUIInboxScreen>(root).listElementPrefab = inboxEntry;
+		Screen<GUILoadingScreen>(root, null, 3f);
+	}
+
+	static void BuildInGame()
+	{
+		Transform root = Obj("GUIInitializer", null, typeof(GUIInitializer)).transform;
+		Screen<GUIHudScreen>(root);
+		Screen<GUIPauseScreen>(root);
+		Screen<GUIResultsScreen>(root);
+		Screen<GUIWarmupScreen>(root);
+		Screen<GUISnowSplatterScreen>(root);
+		Screen<GUIResumeScreen>(root);
+		Screen<GUIFriendsScreen>(root).listElementPrefab = friendEntry;
+		Screen<GUILoadingScreen>(root, null, 3f);
+	}
+
+	/// <summary>
+	/// A screen under root: fields filled, setup applied, elements laid out, its list (theList or a new one) filled
+	/// the data list listName as its listDataPath; then hidden until GUIManager sets the screens up.
+	/// </summary>
+	static T Screen<T>(Transform root, string listName = null, float z = 5f, float top = 2.2f, Action<T> setup = null) where T : GUIScreenBase
+	{
+		GameObject g = Obj(typeof(T).Name, root, typeof(T));
+		g.transform.position = new Vector3(0f, 0f, z);
+		T s = g.GetComponent<T>();
+		Fill(s);
+		if (setup != null)
+			setup(s);
+		FieldInfo f = typeof(T).GetField("theList");
+		MUIList list = listName == null ? null : f != null ? (MUIList)f.GetValue(s) : Obj("list", s.transform, typeof(MUIList)).GetComponent<MUIList>();
+		Layout(g.transform, -5f, top, 14, z);
+		if (list != null)
+			list.listDataPath = ListPath(listName);
+		g.SetActive(false);
+		return s;
+	}
+
+	/// <summary>A slider control at height y: a MUISlider beside the setting, with a marker.</summary>
+	static void Slider(SliderBase setting, float y)
+	{
+		MUISlider slider = setting.gameObject.AddComponent<MUISlider>();
+		slider.width = 2f;
+		slider.height = 0.4f;
+		slider.Indicator = Obj("Indicator", setting.transform, typeof(BoxCollider));
+		slider.Indicator.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.4f, 0f);
+		slider.boxCollider = slider.GetComponent<BoxCollider>();
+		slider.boxCollider.size = new Vector3(2f, 0.4f, 0f);
+		slider.gameObject.layer = Hud;
+		setting.transform.position = new Vector3(-3f, y, 5f);
+	}
+
+	/// <summary>A prefab (kept out of the scene) holding a child for every replacement key the code fills.</summary>
+	static Transform Prefab(string name, bool inAssetManager = true)
+	{
+		Transform t = Obj(name, null).transform;
+		t.position = new Vector3(-0.6f, 0.6f, 2f);
+		Keys(t, true);
+		Layout(t, -0.35f, 0.35f, 3, 2f);
+		PlayerLoop.RegisterResource("host/" + name, t.gameObject);
+		if (inAssetManager)
+			prefabs.Add(t.gameObject);
+		return t;
+	}
+
+	static void Keys(Transform t, bool loadingBar)
+	{
+		foreach (string k in buttonKeys)
+			Key<MUIButton>(t, k);
+		foreach (string k in imageKeys)
+			Key<MUIImage>(t, k);
+		foreach (string k in textKeys)
+			Key<BitmapTextRenderer>(t, k);
+		foreach (string k in toggleKeys)
+			Key<Replaceable>(t, k);
+		if (loadingBar)
+			Key<Replaceable>(t, "loading_bar").gameObject.AddComponent<Animation>().AddClip(new AnimationClip(), "LoadingBar");
+	}
+
+	static T Key<T>(Transform parent, string key) where T : Replaceable
+	{
+		T r = Obj(key, parent, typeof(T)).GetComponent<T>();
+		r.replacementKey = key;
+		return r;
+	}
+
+	/// <summary>
+	/// Gives every UI element under root a collider on the Hud layer and its own point: lists in a column on the right
+	/// (their rows run off to the right), the others in a grid of cols from (x, y), at depth z.
+	/// </summary>
+	static void Layout(Transform root, float x, float y, int cols, float z)
+	{
+		int cell = 0;
+		lists = 0;
+		foreach (MUIElement e in root.GetComponentsInChildren<MUIElement>(true))
+		{
+			if (e.gameObject.layer == Hud)
+				continue;
+			BoxCollider box = e.GetComponent<BoxCollider>() ?? e.gameObject.AddComponent<BoxCollider>();
+			e.gameObject.layer = Hud;
+			MUIImage image = e.GetComponent<MUIImage>();
+			if (image != null)
+				image.width = image.height = 0.4f;
+			if (e is MUIList)
+			{
+				((MUIList)e).direction = MUIListDirection.Horizontal;
+				e.transform.position = new Vector3(3.4f, 2.2f - 2.6f * lists++, z);
+				box.center = new Vector3(0.9f, -1.1f, 0.05f);
+				box.size = new Vector3(1.8f, 2.2f, 0f);
+				continue;
+			}
+			box.size = new Vector3(0.4f, 0.4f, 0f);
+			e.transform.position = new Vector3(x + 0.6f * (cell % cols), y - 0.6f * (cell / cols), z);
+			cell++;
+		}
+	}
+
+	/// <summary>
+	/// Unity's inspector defaults for c's serialized fields: empty strings, arrays and lists, and a placeholder child
+	/// (named after the field) for every unset Component, GameObject or Transform, or unset array element of one.
+	/// </summary>
+	static void Fill(Component c, int depth = 0)
+	{
+		for (Type t = c.GetType(); t.Assembly != typeof(Component).Assembly; t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized)
+					continue;
+				Type ft = f.FieldType;
+				object v = f.GetValue(c);
+				if (v == null && ft == typeof(string))
+					f.SetValue(c, "");
+				else if (v == null && ft.IsArray)
+					f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+				else if (v == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(c, Activator.CreateInstance(ft));
+				else if (ft.IsArray && Placeable(ft.GetElementType()))
+				{
+					Array a = (Array)v;
+					for (int i = 0; i < a.Length; i++)
+						if (!(a.GetValue(i) as Object))
+							a.SetValue(Placeholder(c, f.Name + i, ft.GetElementType(), depth), i);
+				}
+				else if (Placeable(ft) && !(v as Object))
+					f.SetValue(c, Placeholder(c, f.Name, ft, depth));
+			}
+	}
+
+	static bool Placeable(Type t)
+	{
+		return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && (!t.IsAbstract || t == typeof(Collider))
+			&& t.GetProperty("instance", All | BindingFlags.FlattenHierarchy) == null;
+	}
+
+	static Object Placeholder(Component owner, string name, Type t, int depth)
+	{
+		Component own = t == typeof(Transform) || t == typeof(GameObject) ? null : owner.GetComponent(t);
+		if (own != null)
+			return own;
+		GameObject g = Obj(name, owner.transform);
+		if (t == typeof(GameObject))
+			return g;
+		if (t == typeof(Transform))
+			return g.transform;
+		Component c = g.AddComponent(t == typeof(Collider) ? typeof(BoxCollider) : t);
+		if (depth < 3)
+			Fill(c, depth + 1);
+		return c;
+	}
+
+	static GameObject Obj(string name, Transform parent, params Type[] components)
+	{
+		GameObject g = new GameObject(name, components);
+		if (parent != null)
+		{
+			g.transform.parent = parent;
+			g.transform.localPosition = Vector3.zero;
+		}
+		return g;
+	}
+
+	static T Add<T>(Transform parent) where T : Component
+	{
+		T c = Obj(typeof(T).Name, parent, typeof(T)).GetComponent<T>();
+		Fill(c);
+		return c;
+	}
+
+	static string ListPath(string name)
+	{
+		return "assets/json/remotesync/lists/list_" + name + ".json.txt.asset";
+	}
+
+	/// <summary>Prints each shown button that does something and the screen point that reaches it.</summary>
+	public static void PrintButtons()
+	{
+		Camera cam = MUISystem.instance.camera;
+		FieldInfo callback = typeof(MUIButton).GetField("clickCallback", All);
+		foreach (MUIButton b in Object.FindObjectsOfType(typeof(MUIButton)))
+		{
+			if (callback.GetValue(b) == null)
+				continue;
+			Vector3 p = cam.WorldToScreenPoint(b.transform.position);
+			Console.WriteLine(b.transform.parent.name + "/" + b.name + " " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
+		}
+	}
+}

@@ -1,0 +1,5 @@
+// Stands in for the Amazon In-App Purchasing plugin's purchase receipt.
+public class AmazonReceipt
+{
+	public string sku;
+}

@@ -1,0 +1,14 @@
+// Stands in for the analytics service the game reports to: keeps every hit it is sent in memory, no network.
+using System.Collections.Generic;
+
+public static class AnalyticsService
+{
+	/// <summary>Every hit received, oldest first: kind ("screen", "event"), name, value.</summary>
+	public static List<string[]> hits = new List<string[]>();
+
+	public static void Send(string kind, string name, string value)
+	{
+		lock (hits)
+			hits.Add(new string[] { kind, name, value });
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for UnityEngine.TrackedReference: base of AnimationState.
+namespace UnityEngine
+{
+	public class TrackedReference
+	{
+	}
+}

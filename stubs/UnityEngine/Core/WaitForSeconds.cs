@@ -1,0 +1,9 @@
+// Stands in for UnityEngine.WaitForSeconds: a coroutine wait in simulated time.
+namespace UnityEngine
+{
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal readonly float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+}
