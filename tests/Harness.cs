@@ -12,7 +12,7 @@ using Xunit;
 
 public static class Harness
 {
-	/// <summary>The Parse stand-in at the address the game's data names, as the host starts it.</summary>
+	/// <summary>The Parse stand-in on a free loopback port; the game's ParseData is pointed at it once loaded.</summary>
 	public static ParseServer parse;
 
 	/// <summary>Drops every object, the game's static state and the save data, and registers the host's scenes.</summary>
@@ -25,7 +25,7 @@ public static class Harness
 			foreach (Type t in asm.GetTypes())
 				ResetStatics(t);
 		if (parse == null)
-			parse = new ParseServer(8101);
+			parse = new ParseServer(0);
 		lock (parse.classes)
 		{
 			parse.classes.Clear();
@@ -79,6 +79,34 @@ public static class Harness
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				f.SetValue(copy, Copy(f.GetValue(v)));
 		return copy;
+	}
+
+	/// <summary>Loads scene 0 and runs until the game data is read, with the Parse settings pointed at the test's server.</summary>
+	public static void Start()
+	{
+		PlayerLoop.LoadFirstScene();
+		Assert.True(RunUntil(() => JsonManager.GetJsonData(typeof(ParseData)) != null, 100), "settings loaded");
+		((ParseData)JsonManager.GetJsonData(typeof(ParseData))).serverURL = parse.url;
+	}
+
+	/// <summary>A fresh start run to the landing screen (GameManager in Menu).</summary>
+	public static void BootToMenu()
+	{
+		Fresh();
+		Start();
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType(typeof(GUILandingScreen)) != null && GUIManager.areScreensInitialized, 3000), "boot to menu");
+		PlayerLoop.Run(5);
+	}
+
+	/// <summary>A player's tap on a UI element: pressed at its screen point for a frame, then released.</summary>
+	public static void Tap(Component element)
+	{
+		Vector3 p = MUISystem.instance.camera.WorldToScreenPoint(element.transform.position);
+		Input.SetMousePosition(new Vector3(p.x, p.y, 0f));
+		Input.SetMouseButton(0, true);
+		PlayerLoop.Frame();
+		Input.SetMouseButton(0, false);
+		PlayerLoop.Run(2);
 	}
 
 	/// <summary>Runs frames until the condition holds; false if it never did within maxFrames.</summary>
