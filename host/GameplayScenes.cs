@@ -7,15 +7,25 @@ public static class GameplayScenes
 {
 	// Rider colliders sit on a layer that the ground probes and the rider's raycasts skip (Skater.collisionMask).
 	const int RiderLayer = 14, TriggerLayer = 2;
-	const float Width = 120f, MaxHeight = 200f;
+	const float Width = 120f;
 	static GameObject boardPrefab, ragBoardPrefab;
 
 	public static void Register()
 	{
 		PlayerLoop.RegisterScene("Level_01", () => Level(600f, 160f));
-		PlayerLoop.RegisterScene("Level_02", () => Level(800f, 240f));
+		PlayerLoop.RegisterScene("Level_02", () => Level(800f, 240f), false); // ships as a bundle (StreamingAssets/Bundles)
 		PlayerLoop.RegisterScene("Rider_Skier", () => Rider(true));
 		PlayerLoop.RegisterScene("Rider_Snowboarder", () => Rider(false));
+		// Two-player split screen: a follow camera prefab per player, each reporting itself to the GameManager.
+		for (int i = 1; i <= 2; i++)
+		{
+			GameObject cam = Go("MainCameraPlayer" + i, null, Vector3.zero, typeof(Camera), typeof(SkaterCam));
+			cam.GetComponent<Camera>().rect = new Rect(0f, i == 1 ? 0.5f : 0f, 1f, 0.5f);
+			cam.AddComponent<GameManagerAttacher>().cameraIndex = i;
+			if (i == 1)
+				cam.tag = "MainCamera";
+			PlayerLoop.RegisterResource("Prefabs/MainCameraPlayer" + i, cam);
+		}
 	}
 
 	// Every clip name the rider code plays or indexes; the tricks' clips are those the trick data names.
@@ -97,11 +107,11 @@ public static class GameplayScenes
 		length = len;
 		drop = dropHeight;
 
-		TerrainData data = new TerrainData { size = new Vector3(Width, MaxHeight, length), heightmapResolution = 33 };
+		TerrainData data = new TerrainData { size = new Vector3(Width, drop + 20f, length), heightmapResolution = 33 };
 		float[,] h = new float[33, 33];
 		for (int y = 0; y < 33; y++)
 			for (int x = 0; x < 33; x++)
-				h[y, x] = Y(length * y / 32f) / MaxHeight;
+				h[y, x] = Y(length * y / 32f) / data.size.y;
 		data.SetHeights(0, 0, h);
 		// Splat layers: 0 rock, 1 powder, 2 out of bounds (the outer two columns each side).
 		float[,,] splat = new float[16, 16, 3];
@@ -140,7 +150,7 @@ public static class GameplayScenes
 		spawner.startSpawnPointAlt = startAlt;
 		spawner.splinePaths.Add(path.GetComponent<SnowSpline>());
 
-		GateType[] gates = { GateType.Points, GateType.Cash, GateType.Multiplier, GateType.QuickCombo };
+		GateType[] gates = { GateType.Points, GateType.Cash, GateType.Multiplier, GateType.QuickCombo, GateType.QuickCombo };
 		for (int i = 0; i < gates.Length; i++)
 		{
 			GameObject g = Go("Gate_" + gates[i], null, On(0f, 60f + 25f * i, 2f));
@@ -151,7 +161,7 @@ public static class GameplayScenes
 
 		GameObject whoosh = Go("WhooshPassby", null, On(0f, 100f, 2f), typeof(AudioSource));
 		Box(whoosh, new Vector3(12f, 6f, 3f), true);
-		whoosh.AddComponent<WhooshPassbyTrigger>();
+		whoosh.AddComponent<WhooshPassbyTrigger>().soundCue = new[] { Clip("whoosh") };
 
 		GameObject checkpoint = Go("SpawnPointTrigger", null, On(0f, 180f, 3f));
 		Box(checkpoint, new Vector3(Width, 10f, 4f), true);
@@ -211,7 +221,7 @@ public static class GameplayScenes
 		ramp.transform.rotation = up;
 		Box(ramp, new Vector3(8f, 2f, rampLength), false);
 
-		GameObject landing = Go("LandingZone", null, On(0f, z + 40f, 2f));
+		GameObject landing = Go("LandingZone", null, On(0f, z + 60f, 2f));
 		Box(landing, new Vector3(16f, 10f, 40f), true);
 
 		GameObject jumpBox = Go("Jump", null, top + up * new Vector3(0f, 2f, 1f));
@@ -286,7 +296,6 @@ public static class GameplayScenes
 		Transform skeleton = Bones(rig.transform, false);
 		SkinnedMeshRenderer mesh = Go("SkaterMesh", rig.transform, Vector3.zero).AddComponent<SkinnedMeshRenderer>();
 		mesh.sharedMaterial = Mat(skier ? "Skier" : "Snowboarder");
-		mesh.bones = skeleton.GetComponentsInChildren<Transform>();
 		Transform boardRoot = skeleton.Find("SkaterPelvis/SkaterBoardRoot");
 		Go(skier ? "SkisMesh" : "BoardMesh", boardRoot.Find("SkaterDeck"), Vector3.zero).AddComponent<SkinnedMeshRenderer>().sharedMaterial = mesh.sharedMaterial;
 		Go("BoardSounds", rider.transform, Vector3.zero, typeof(AudioSource), typeof(BoardAnimationSoundEvents));

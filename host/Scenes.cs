@@ -33,7 +33,7 @@ public static class Scenes
 		PlayerLoop.RegisterScene("Master", BuildMaster);
 		PlayerLoop.RegisterScene("UI_Shell", BuildShell);
 		PlayerLoop.RegisterScene("UI_InGame", BuildInGame);
-		PlayerLoop.RegisterScene("Unloader", () => Obj("Unloader", null, typeof(Unloader)));
+		PlayerLoop.RegisterScene("Unloader", () => { Obj("Unloader", null, typeof(Unloader)); Obj("MemoryClearer", null, typeof(MemoryClearer)); });
 		GameplayScenes.Register();
 	}
 
@@ -63,7 +63,10 @@ public static class Scenes
 		Add<SnowboardingSystemIdentifier>(m);
 		Add<PrefabSpawner>(m);
 		Add<PurchaseManager>(m);
-		Add<GameSounds>(m);
+		GameSounds sounds = Add<GameSounds>(m);
+		foreach (FieldInfo f in typeof(GameSounds).GetFields())
+			if (f.FieldType == typeof(AudioClip))
+				f.SetValue(sounds, new AudioClip { name = f.Name, length = 1f });
 		Add<AndroidBackButton>(m);
 		Add<ParseInboxMessageInterface>(m);
 		Add<ChallengeManager>(m);
@@ -97,10 +100,40 @@ public static class Scenes
 			Prefab(name);
 		inboxEntry = Prefab("InboxEntry", false);
 		friendEntry = Prefab("FriendEntry", false);
+		BlankArt();
+	}
+
+	/// <summary>Missing art: a blank asset of the type each lookup asks for, under the name the data or the code gives.</summary>
+	static void BlankArt()
+	{
+		foreach (string n in "Icon_Boost Icon_Cash Icon_Challenge Icon_Level_01 Icon_Level_02 Icon_ProSnowboard Icon_Skier Icon_Skis Icon_Snowboard Icon_Snowboarder Icon_Sponsor Icon_Upgrade InputGrid_A InputGrid_AB InputGrid_ABCDA InputGrid_B Loading_Skier Loading_Snowboarder Logo_Left Logo_Right".Split(' '))
+		{
+			MUITextureAsset t = ScriptableObject.CreateInstance<MUITextureAsset>();
+			t.name = n;
+			t.texture = new Texture2D(1, 1);
+			prefabs.Add(t);
+		}
+		prefabs.Add(new AudioClip { name = "Music_01", length = 60f });
+		prefabs.Add(new AudioClip { name = "Music_02", length = 60f });
+		foreach (string n in "Mat_ProSnowboard Mat_Skier Mat_Skis Mat_Snowboard Mat_Snowboarder".Split(' '))
+			prefabs.Add(new Material((Shader)null) { name = n });
+		foreach (string n in "Mesh_ProSnowboard Mesh_ProSnowboard_Alt Mesh_Snowboard Mesh_Snowboard_Alt".Split(' '))
+			prefabs.Add(new Mesh { name = n });
+		foreach (string n in "Tutorial_Carving Tutorial_Spinning Tutorial_Tricks Tutorial_Revert LineKnob LineKnobStart TrickInputTrail TrickSelectionLine plr_vertical_wind plr_speed_turbulence brd_landing_sweetener".Split(' '))
+		{
+			GameObject g = new GameObject(n);
+			if (n == "TrickSelectionLine")
+				g.AddComponent<LineRenderer>();
+			else if (n.StartsWith("plr_") || n.StartsWith("brd_"))
+				g.AddComponent<AudioClipArray>().soundCue = new[] { new AudioClip { name = n, length = 1f } };
+			PlayerLoop.RegisterResource("host/" + n, g);
+			prefabs.Add(g);
+		}
 	}
 
 	static void BuildShell()
 	{
+		Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
 		Transform root = Obj("GUIInitializer", null, typeof(GUIInitializer)).transform;
 		Screen<GUIPersistentScreen>(root, null, 4f, 2.9f);
 		Screen<GUILandingScreen>(root);
@@ -116,9 +149,9 @@ public static class Scenes
 		Screen<GUIBoostsScreen>(root, "boosts");
 		Screen<GUIExploreTellalixScreen>(root, "tellalix");
 		Screen<GUIRealCurrencyStoreScreen>(root, "realcurrency");
-		Screen<GUIStatsScreen>(root, "stats");
+		Screen<GUIStatsScreen>(root, "stats", setup: s => { Key<BitmapTextRenderer>(s.multiplierText, "details"); Key<BitmapTextRenderer>(s.versionText, "details"); });
 		Screen<GUIObjectivesScreen>(root, "challenges");
-		Screen<GUIOptionsScreen>(root, setup: s => { Slider(s.sliderMusic, -2f); Slider(s.sliderSFX, -2.6f); });
+		Screen<GUIOptionsScreen>(root, setup: s => { Slider(s.sliderMusic, -2f); Slider(s.sliderSFX, -2.6f); Slider(Obj("mouseSensitivity", s.transform, typeof(MouseSensitivity)).GetComponent<MouseSensitivity>(), -3.2f); });
 		Screen<GUIInboxScreen>(root).listElementPrefab = inboxEntry;
 		Screen<GUILoadingScreen>(root, null, 3f);
 	}
@@ -126,14 +159,26 @@ public static class Scenes
 	static void BuildInGame()
 	{
 		Transform root = Obj("GUIInitializer", null, typeof(GUIInitializer)).transform;
-		Screen<GUIHudScreen>(root);
-		Screen<GUIPauseScreen>(root);
+		Screen<GUIHudScreen>(root, setup: h => { TrickGrid(h); h.goalCompleteScreen.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "HudGoalCompleteOn"); });
+		Screen<GUIPauseScreen>(root, null, 4f);
 		Screen<GUIResultsScreen>(root);
 		Screen<GUIWarmupScreen>(root);
 		Screen<GUISnowSplatterScreen>(root);
 		Screen<GUIResumeScreen>(root);
 		Screen<GUIFriendsScreen>(root).listElementPrefab = friendEntry;
 		Screen<GUILoadingScreen>(root, null, 3f);
+	}
+
+	/// <summary>The HUD's trick grid: four buttons A-D in a square at the lower right, over a background pad, on the TrickButton layer.</summary>
+	static void TrickGrid(GUIHudScreen hud)
+	{
+		for (int i = 0; i < 5; i++)
+		{
+			GameObject g = i < 4 ? hud.trickCollision[i] : hud.trickBGCollision;
+			g.layer = 9;
+			g.transform.position = i < 4 ? new Vector3(2.6f + 0.8f * (i % 2), -1.2f - 0.8f * (i / 2), 5f) : new Vector3(3f, -1.6f, 5.5f);
+			g.AddComponent<BoxCollider>().size = i < 4 ? new Vector3(0.5f, 0.5f, 0.1f) : new Vector3(1.8f, 1.8f, 0.1f);
+		}
 	}
 
 	/// <summary>

@@ -1,7 +1,4 @@
 using UnityEngine;
-using System.Diagnostics;
-using Debug = UnityEngine.Debug;
-using Process = System.Diagnostics.Process;
 
 /// <summary>
 /// Pressing Escape, which is the Android back button, pauses the game and asks whether to quit.
@@ -28,8 +25,7 @@ public class AndroidBackButton : MonoBehaviour
 
     public void dialogOKCallback(MUIElement element)
     {
-        // Confirming ends the process right away instead of shutting down through Unity.
-        Process.GetCurrentProcess().Kill();
+        Application.Quit();
     }
 
     /// <summary>

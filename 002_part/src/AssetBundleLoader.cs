@@ -13,7 +13,7 @@ public class AssetBundleLoader : MonoBehaviour
 	
     public string bundleName = string.Empty;
 	private string localPath = "../Bundles/"; //If downloaded manually, this is the path for the file
-    private string downloadUrl = "http://develop.bundlehost.example/TerrainBundleTest/";
+    public string downloadUrl = "file://Assets/StreamingAssets/Bundles/";
     private List<string> consoleLog = new List<string>();
 	
     //

@@ -382,7 +382,6 @@ public class Bailing : MonoBehaviour
 			GUISnowSplatterScreen.instance.Activate();
 			GUIHudScreen.instance.DeactivateTrickInput();
 			GUIHudScreen.instance.Bailed();
-			GameManager.instance.totalBails++;
 			AnalyticsManager.SessionCounter("Bails");
 			AnalyticsManager.LevelCounter("Bails");
 		}

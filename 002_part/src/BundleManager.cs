@@ -31,7 +31,7 @@ public class BundleManager : Saveable {
 	public bool useLocalCache = true;
 	public string localCachePath = "autobuild/iOS/cache/";
 	public string bundleDownloadPath = "autobuild/iOS/bundles/";
-	public string debugOverrideLoadURL = "http://develop.studio.example/freefall/";
+	public string debugOverrideLoadURL = "file://Assets/StreamingAssets/Bundles/";
 
 	public bool loadAllBundles = false;
 	public bool cacheAllBundles = false;

@@ -319,7 +319,7 @@ public class DirectCameraControl : MonoBehaviour{
 	void UpdateFixedCam(){
 		// The camera keeps its own rotation and follows the target at the stored distance.
 		transform.position = target.transform.position + transform.rotation * targetOffset - transform.rotation * Vector3.forward * fixedDist;
-		if(Physics.Raycast(target.transform.position + targetOffset, (transform.position - target.transform.position + targetOffset).normalized, out hit, (transform.position - target.transform.position + targetOffset).magnitude, -16645)){
+		if(Physics.Raycast(target.transform.position + targetOffset, (transform.position - target.transform.position - targetOffset).normalized, out hit, (transform.position - target.transform.position - targetOffset).magnitude, -16645)){
 			transform.position = hit.point;
 		}
 	}

@@ -119,10 +119,13 @@ public class GUIFriendsScreen : GUIScreenBase {
 		}
 		
 		
-		// The challenge score and push notification follow only after the response is ready, then
+		// The challenge score and push notification follow only a successful upload, then
 		// the dialog closes and the results screen returns.
-		ChallengeManager.instance.SetScore((int)Data.ManagedEnum.Settings_Challenge_ChallengeFriend, 1);
-		InboxManager.instance.PushNotifyPlayer(id, "You've been challenged by " + LoginFacebookMe.myFacebookEntry.name + "!", "1") ;
+		if ( response.success )
+		{
+			ChallengeManager.instance.SetScore((int)Data.ManagedEnum.Settings_Challenge_ChallengeFriend, 1);
+			InboxManager.instance.PushNotifyPlayer(id, "You've been challenged by " + LoginFacebookMe.myFacebookEntry.name + "!", "1") ;
+		}
 		DialogManager.instance.CloseDialog( activeDialogId ) ;
 		
 		SetEnabled( false ) ;

@@ -43,7 +43,7 @@ public class GUIPersistentScreen : GUIScreenBase
 	{
 		button_cash.SetClickCallback( new MUICallback(OnBtnCashClicked) );
 		button_inbox.SetClickCallback( new MUICallback(OnBtnInboxClicked) );
-		button_back.SetClickCallback( new MUICallback(base.OnBtnBackClicked) );
+		button_back.SetClickCallback( new MUICallback(OnBtnBackClicked) );
 		button_gamecenter.SetClickCallback( new MUICallback(OnBtnGameCenterClicked) );
 		button_gift.SetClickCallback( new MUICallback(OnBtnGiftClicked) );
 		button_facebook.SetClickCallback( new MUICallback(OnBtnFacebookClicked) );

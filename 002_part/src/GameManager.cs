@@ -682,7 +682,7 @@ public class GameManager : MonoBehaviour
 			} break;
 			case GameState.Gameplay:
 			{
-				Screen.sleepTimeout = SleepTimeout.NeverSleep;
+				Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			} break;
 			case GameState.InitializeGameplay:
             {
@@ -1261,10 +1261,10 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void RunComplete()
 	{
-		if (state != GameState.Gameplay) return;
+		if (state != GameState.Gameplay || nextState != GameState.Gameplay) return;
 		int coinsEarnedThisRun = coins;
 		activeLevel.SetScore(Mathf.RoundToInt(score));
-		Medal medal = activeLevel.medal;
+		Medal medal = activeLevel.GetMedalForScore(Mathf.RoundToInt(score));
 		
 		switch (medal)
 		{

@@ -40,7 +40,7 @@ public class InboxLinkElement : InboxElement
 		byte[] bytes = memoryStream.ToArray();
 		memoryStream.Close();
 
-        CreateResponse r = ParseInboxMessageInterface.instance.SendParseMessage(string.Empty, "Tellalix Snow", "-1", "DALVERO", "Check out our other games!", bytes, "InboxLinkElement");
+        CreateResponse r = ParseInboxMessageInterface.instance.SendParseMessage(string.Empty, "Tellalix Snow", "DALVERO", "DALVERO", "Check out our other games!", bytes, "InboxLinkElement");
         return r;
 	}
 }

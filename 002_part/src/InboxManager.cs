@@ -192,6 +192,7 @@ public class InboxManager : LoginObject
 		// remove unread marker
 		if(allmessages[index].unread){
 			allmessages[index].unread = false;
+			if(msg.srcGameMessage != null) msg.srcGameMessage.unread = false;
 			changed = true;
 		}
 		

@@ -17,6 +17,8 @@ public class InboxMessage
 	public bool deleted;
 
 	[NonSerialized] public DateTime parsedtime;
-	[NonSerialized] public InboxElement element;
+	[NonSerialized] InboxElement _element;
+	// Data-file messages have no element of their own; they get the plain one.
+	public InboxElement element { get { return _element ?? (_element = new InboxElement()); } set { _element = value; } }
 	[NonSerialized] public GameMessage srcGameMessage;
 }

@@ -1331,6 +1331,7 @@ public class Jumping : MonoBehaviour
 				" IN BOX ",
 				this.lastBox.landingZone.bounds.Contains(base.transform.position)
 			}));
+			this.lastBox = null;
 		}
 		else
 		{
@@ -1751,6 +1752,7 @@ public class Jumping : MonoBehaviour
 		this.airTime = t;
 		int num = 0;
 		this.idealSpins = 0f;
+		this.backFlip = false;
 		this.isFakey = this.skater.fakey;
 		// A non-positive swipeAngle means no swipe was captured yet. Input is translated once more
 		// in case a swipe happened during the jump.
@@ -1822,8 +1824,6 @@ public class Jumping : MonoBehaviour
 			{
 				this.flipRate *= 0.66f;
 				this.facingSpeed *= 0.66f;
-				// backFlip is only ever set true here and is never cleared in this class, so it
-				// carries over to later jumps.
 				this.backFlip = true;
 			}
 			else if (this.skater.input.swipeAngle > 292.5f && this.skater.input.swipeAngle < 337.5f)

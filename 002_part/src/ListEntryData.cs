@@ -61,7 +61,7 @@ public class ListEntryData : ManagedEntry
 	/// <summary>
 	/// Refreshes every row beside the row that holds element.
 	/// </summary>
-	public static void RefreshEntries(MUIElement element)
+	public static void RefreshEntries(Component element)
 	{
 		rows.RemoveAll(r => r.Value == null);
 		Transform row = element.transform;

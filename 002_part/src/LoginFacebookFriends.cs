@@ -123,7 +123,7 @@ public class LoginFacebookFriends : LoginObject
 	{
 		for(int i = 0; i < facebookEntriesSorted.Count; i++){
 			if(facebookEntriesSorted[i].icon == null){
-				string url = "https://graph.facebook.com/" + facebookEntriesSorted[i].id + "/picture?type=square";
+				string url = Facebook.instance.graphURL + facebookEntriesSorted[i].id + "/picture?type=square";
 				using(WWW www = new WWW(url)){
 					yield return www; // wait for download to complete
 					if(www.error != null){

@@ -111,7 +111,7 @@ public class LoginFriendParseSaveData : LoginObject
 			
 			if( LoginFacebookFriends.facebookEntries.ContainsKey( fb_id ) && LoginFacebookFriends.facebookEntries[fb_id].icon == null)
 			{
-				string url = "https://graph.facebook.com/"+LoginFacebookFriends.facebookEntries[fb_id].id+"/picture?type=square";
+				string url = Facebook.instance.graphURL+LoginFacebookFriends.facebookEntries[fb_id].id+"/picture?type=square";
 				
 				using( WWW www = new WWW(url) )
 				{

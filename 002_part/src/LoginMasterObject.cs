@@ -199,11 +199,11 @@ public class LoginMasterObject : MonoBehaviour {
 		{
 			errored = true;
 			dialogHandle = DialogManager.instance.DoTwoButtonDialog(Util.GetLocalizedString(StaticTextAsset.ConnectionError),
-													  Util.GetLocalizedString(StaticTextAsset.OkRetry),
+													  Util.GetLocalizedString(StaticTextAsset.ConnectionErrorTitle),
 													  new MUICallback(ContinueCallback),
-													  Util.GetLocalizedString(StaticTextAsset.GoAsGuest),
+													  Util.GetLocalizedString(StaticTextAsset.OkRetry),
 													  new MUICallback(GuestConfirmDialog),
-													  Util.GetLocalizedString(StaticTextAsset.ConnectionErrorTitle) );
+													  Util.GetLocalizedString(StaticTextAsset.GoAsGuest) );
 		}
 		else
 		{

@@ -27,7 +27,7 @@ public class LoginParseMessages : LoginObject {
 		   LoginMasterObject.instance.DoStatusDialog(Util.GetLocalizedString("connecting intro"));
 		ParseQuery query = new ParseQuery(); 
 		// Only messages addressed to this target id are fetched; the string is matched as is.
-		query.AddConstraint("targetId", ParseQueryComparison.Equal, "FRG");
+		query.AddConstraint("targetId", ParseQueryComparison.Equal, "DALVERO");
 		// At most the 50 newest records come back, so an older message still on the backend is
 		// treated as gone and removed locally.
 		query.limit = 50;

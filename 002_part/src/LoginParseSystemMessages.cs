@@ -29,7 +29,7 @@ public class LoginParseSystemMessages : LoginObject {
 		
 		// Filters on the sender rather than the target, so these are system messages sent to
 		// everyone.
-		query.AddConstraint("fromId", ParseQueryComparison.Equal, "FRG");
+		query.AddConstraint("fromPlayerId", ParseQueryComparison.Equal, "DALVERO");
 		// Same 50-newest window; older system messages drop out of the local inbox.
 		query.limit = 50;
 		query.order = "-createdAt";// newest order.

@@ -40,6 +40,15 @@ public class MUIList : MUIElement
 		}
 	}
 
+	// Rows are refreshed each time the list is shown, so they match data that changed while it was hidden.
+	void OnEnable()
+	{
+		if (elements.Count > 0)
+		{
+			ListEntryData.RefreshEntries(elements[0].transform);
+		}
+	}
+
 	MUIMultiBounds Content()
 	{
 		if (content == null)

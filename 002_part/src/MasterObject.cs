@@ -138,7 +138,9 @@ public class MasterObject : MonoBehaviour
 		
 		    if(SimpleBundleManager.instance != null && SimpleBundleManager.instance.HasDownloadedAllBundles() == false)
 		    {
-		        LoginMasterObject.instance.DoStatusDialog( Util.GetLocalizedString( StaticTextAsset.UpdatingAssets ), true );
+		        // The loading bar would hide a download-error dialog already waiting for the player.
+		        if(!DialogManager.instance.DialogActive())
+		            LoginMasterObject.instance.DoStatusDialog( Util.GetLocalizedString( StaticTextAsset.UpdatingAssets ), true );
 		        while(SimpleBundleManager.instance.HasDownloadedAllBundles() == false)
 		        {
 		            float loadProgress = SimpleBundleManager.instance.GetTotalDownloadProgress();
@@ -171,7 +173,7 @@ public class MasterObject : MonoBehaviour
 	{
 		if(build.synchedBuild != 0)
 		{
-			synchedBuild = (SynchedBuildData) JsonManager.ManagedEntriesDictionary[typeof(SynchedBuildData)][build.synchedBuild];
+			synchedBuild = JsonManager.GetItem<SynchedBuildData>(build.synchedBuild);
 			
 			if(synchedBuild == null)
 			{

@@ -10,9 +10,9 @@ public class MemoryClearer : MonoBehaviour
 	public int bufferFrames=2;
 	
 	/// <summary>
-	/// Runs two countdowns of bufferFrames frames each, then stops for good. With the default of 2,
-	/// hasUnloaded is set on the second Update and done on the fourth. A value of zero or less
-	/// trips each countdown on its first frame.
+	/// Runs two countdowns of bufferFrames frames each, then stops for good: the first ends by freeing unused
+	/// assets, the second by logging what is still loaded. With the default of 2, the unload runs on the
+	/// second Update and the log on the fourth. A value of zero or less trips each countdown on its first frame.
 	/// </summary>
 	void Update()
 	{
@@ -28,10 +28,13 @@ public class MemoryClearer : MonoBehaviour
 			{
 				hasUnloaded = true;
 				frameCount = 0;
+				Resources.UnloadUnusedAssets();
+				System.GC.Collect();
 			}
 			else
 			{
 				done = true;
+				PrintObjectStats();
 			}
 		}
 	}

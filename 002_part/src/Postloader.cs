@@ -21,23 +21,12 @@ public class Postloader : MonoBehaviour
 	void Start () 
 	{		
 		DontDestroyOnLoad(this);
-
-		// Destroy the preloader
-		if (Preloader.instance != null)
-		{
-			// Only the Preloader component is destroyed here, so its game object and splash images
-			// remain.
-			Destroy(Preloader.instance);
-		}
 	}
 
 	public void Deactivate()
 	{
 		timer = fadeOutTime;
 		isActive = true;
-		// Destroying the game object here means the fade in Update can only run until Unity
-		// removes it.
-		Destroy(gameObject);
 	}
 	
 	// Update is called once per frame

@@ -104,7 +104,7 @@ public class ProgressionManager : Saveable
 		if (progressionList.Contains(entry))
 		{
 			// Level numbers are one-based: the third entry shows as "3. " followed by its name.
-			levelName = (progressionList.IndexOf(entry) + 1).ToString() + ". " + entry.nameEntry;
+			levelName = (progressionList.IndexOf(entry) + 1).ToString() + ". " + Util.GetLocalizedString(entry.nameEntry);
 		}
 		
 		return levelName;
@@ -230,13 +230,11 @@ public class ProgressionManager : Saveable
 			string entryId = entry.id.ToString();
 			// Keys are the level id, plus "_goal" and the goal index for each goal, e.g.
 			// "42_goal0"; Save and Load must use the same keys.
+			entry.ResetScore();
 			AddDictionaryValue(entryId, entry.score);
 
 			for (int j = 0; j < entry.goals.Length; j++)
 			{
-				// Runs once per goal rather than once per level, and not at all for a level with
-				// no goals.
-				entry.ResetScore();
 				if (entry.goalEntries[j] != null)
 				{
 					AddDictionaryValue(entryId + "_goal" + j, false);

@@ -168,6 +168,13 @@ public class PurchaseManager : MonoBehaviour
 			return;
 		}
 		
+		if (state != PurchaseState.Idle && 
+			state != PurchaseState.Failure) {
+			GeneratedPlugin.DebugLogWarning("Unable to purchase item with Product Identifier: " + 
+			entry.ProductIdentifier + " since we are already trying to purchase an item!");
+			return;
+		}
+		
 		item = entry;
 		
 		if (Application.isEditor) {
@@ -181,13 +188,6 @@ public class PurchaseManager : MonoBehaviour
 			GeneratedPlugin.DebugLog("PurchaseItem(): " + item.ProductIdentifier);
 		}
 
-		if (state != PurchaseState.Idle && 
-			state != PurchaseState.Failure) {
-			GeneratedPlugin.DebugLogWarning("Unable to purchase item with Product Identifier: " + 
-			item.ProductIdentifier + " since we are already trying to purchase an item!");
-			return;
-		}
-		
 		if (succeededBillingSupport) {
 			timer = statusUpdateTime;
 			statusUpdateStep = 0;
@@ -203,6 +203,7 @@ public class PurchaseManager : MonoBehaviour
 			activeDialogId = DialogManager.instance.DoStatusDialog(dialogText);
 		}
 		else {
+			DialogManager.instance.DoOneButtonDialog(Util.GetLocalizedString(purchasestringdata.pleaseEnableBilling), Util.GetLocalizedString(purchasestringdata.purchasingNotAvailable), null);
 		}
 	}
 	

@@ -27,7 +27,7 @@ public class SkaterCam : MonoBehaviour
 			return;
 		
 		bigAirMode = true;
-		foreach (RaycastHit hit in Physics.RaycastAll(target.position, Vector3.down, bigAirHeight, Physics.DefaultRaycastLayers))
+		foreach (RaycastHit hit in Physics.RaycastAll(target.position + Vector3.up, Vector3.down, bigAirHeight + 1f, Physics.DefaultRaycastLayers))
 		{
 			if (hit.transform.root != target.root)
 			{

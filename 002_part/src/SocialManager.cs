@@ -92,9 +92,9 @@ public class SocialManager : Saveable
 			Util.GetLocalizedString(ConstantManagedEntries.loginFailedMessageText),
 			Util.GetLocalizedString(ConstantManagedEntries.loginFailedMessageTitle),
 			TwitterLogInAgain,
-			Util.GetLocalizedString(ConstantManagedEntries.cancel),
+			Util.GetLocalizedString(ConstantManagedEntries.retry),
 			TwitterPostCanceled,
-			Util.GetLocalizedString(ConstantManagedEntries.retry)
+			Util.GetLocalizedString(ConstantManagedEntries.cancel)
 		);
     }
     

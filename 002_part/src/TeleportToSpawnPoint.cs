@@ -25,6 +25,7 @@ public class TeleportToSpawnPoint : MonoBehaviour
 		{
 			TeleportToSpawnPoint.isOutOfBounds = true;
 			this.hasEntered = true;
+			this.skater = GameManager.skater;
 			GeneratedPlugin.DebugLog("todo: snow splatter fx on");
 			this.timer = 0f;
 		}

@@ -209,11 +209,11 @@ public class UpgradableItemEntry : InGamePurchasableData
     }
 
     /// <summary>
-    /// Reads two past the highest owned level. Returns 0 when that index is beyond the array.
+    /// The cost of the level PurchaseClickCallback buys next; 0 when fully upgraded.
     /// </summary>
     public int GetNextUpgradeCost()
     {
-        int index = GetLevelIndex() + 1;
+        int index = GetLevelIndex();
 
         if(index < individualItems.Length)
             return individualItems[index].baseCurrencyCost;

@@ -116,6 +116,7 @@ public class GUIInboxScreen : GUIScreenBase
         int index = ((int)(element.customData));
         InboxElement messageElement = this.messages[index].element;
         GeneratedPlugin.DebugLog(((object)(("got click: " + index))));
+        InboxManager.instance.ReadMessage(index);
         messageElement.ClickCallback(index);
     }
 

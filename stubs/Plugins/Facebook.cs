@@ -6,6 +6,8 @@ using System.Collections.Generic;
 public class Facebook
 {
 	public static Facebook instance = new Facebook();
+	/// <summary>Where profile pictures are fetched from ("id/picture" is appended): this machine, which serves none.</summary>
+	public string graphURL = "http://127.0.0.1/";
 
 	public void graphRequest(string graphPath, Prime31.HTTPVerb verb, Action<string, object> completionHandler)
 	{

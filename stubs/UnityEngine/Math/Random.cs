@@ -16,7 +16,7 @@ namespace UnityEngine
 		// max excluded; min when they are equal; (max, min] when max < min.
 		public static int Range(int min, int max)
 		{
-			return min < max ? min + s_Rng.Next(max - min) : min > max ? min - s_Rng.Next(min - max) : min;
+			return min < max ? (int)(min + s_Rng.NextInt64((long)max - min)) : min > max ? (int)(min - s_Rng.NextInt64((long)min - max)) : min;
 		}
 	}
 }
