@@ -11,5 +11,10 @@ public class StartTests
 		Assert.True(GUILandingScreen.instance.gameObject.activeInHierarchy);
 		Assert.True(GUIPersistentScreen.instance.gameObject.activeInHierarchy);
 		Assert.Equal("UI_Shell", Application.loadedLevelName);
+		// The second splash fades out over the menu.
+		MUIImage splash = ((Preloader)Object.FindObjectOfType(typeof(Preloader))).secondSplash;
+		PlayerLoop.Run(30);
+		Assert.True(splash.GetAlpha() <= 0f);
+		Assert.Null(Object.FindObjectOfType(typeof(Preloader)));
 	}
 }
