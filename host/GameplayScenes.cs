@@ -168,6 +168,7 @@ public static class GameplayScenes
 		checkpoint.AddComponent<SpawnPointTrigger>().spawnPoint = Spawn("CheckpointSpawnPoint", On(0f, 185f, 0.5f), false);
 
 		Kicker(240f);
+		QuarterPipe(40f, 420f);
 
 		GameObject destructable = Go("Destructable", null, On(0f, 330f, 1f));
 		Box(destructable, new Vector3(3f, 2f, 2f), true);
@@ -231,6 +232,26 @@ public static class GameplayScenes
 		jump.landingZone = landing.GetComponent<BoxCollider>();
 		jump.isNailTheTrickJump = true;
 		jump.nailTheTrickParent = Go("NailTheTrick", jumpBox.transform, new Vector3(0f, 4f, 0f)).transform;
+	}
+
+	// A raised flat pad at the side of the slope ending (along +x, at x0) in a quarter pipe of radius 4: ten flat
+	// facets from level to vertical, and a deck on top whose edge is the lip.
+	static void QuarterPipe(float x0, float z)
+	{
+		const float r = 4f, depth = 20f;
+		float top = Y(z - depth / 2f) + 0.3f;
+		Box(Go("PipePad", null, new Vector3(x0 - 10f, top - 0.1f, z)), new Vector3(20f, 0.2f, depth), false);
+		for (int i = 0; i < 10; i++)
+		{
+			float a = 9f * i, b = a + 9f, mid = a + 4.5f;
+			Vector3 p = new Vector3(x0 + r * Mathf.Sin(a * Mathf.Deg2Rad), top + r * (1f - Mathf.Cos(a * Mathf.Deg2Rad)), z);
+			Vector3 q = new Vector3(x0 + r * Mathf.Sin(b * Mathf.Deg2Rad), top + r * (1f - Mathf.Cos(b * Mathf.Deg2Rad)), z);
+			GameObject facet = Go("PipeFacet", null, Vector3.zero);
+			facet.transform.rotation = Quaternion.Euler(0f, 0f, mid);
+			facet.transform.position = (p + q) / 2f - facet.transform.up * 0.1f;
+			Box(facet, new Vector3((q - p).magnitude + 0.02f, 0.2f, depth), false);
+		}
+		Box(Go("PipeDeck", null, new Vector3(x0 + r + 1.5f, top + r - 0.1f, z)), new Vector3(3f, 0.2f, depth), false);
 	}
 
 	// ---- Rider: the skater with its parts, the bones the code finds, its board prefab and ragdoll ----

@@ -856,6 +856,7 @@ public class GUIHudScreen : GUIScreenBase
                     {
                         AnalyticsManager.LevelAndSessionEvent("NailTheTrick", "Success");
                         GameSounds.PlayClip(GameSounds.instance.trickNailed);
+                        score += 1000f;
                         GateHit(GateType.Invalid, "+" + (1000f * GameManager.instance.Multiplier).ToString("N0") + " pts.");
                         GoalEntry.TrickNailed();
                     }
@@ -929,9 +930,9 @@ public class GUIHudScreen : GUIScreenBase
         // at a time, in that priority.
         if ((isInitialClick && InputEx.GetMouseButtonDown(0)) || (!isInitialClick && Input.GetMouseButton(0)))
         {
-            // This ray runs from the cursor's world position along +Z and collects every collider
-            // it hits within 1000 units.
-            RaycastHit[] hits = Physics.RaycastAll(mouseScreenPos, Vector3.forward, 1000f, ~trickCollisionLayer);
+            // This ray runs from the cursor's world position along +Z and collects every trick
+            // button collider it hits within 1000 units.
+            RaycastHit[] hits = Physics.RaycastAll(mouseScreenPos, Vector3.forward, 1000f, 1 << trickCollisionLayer);
 
             for (int i = 0; i < hits.Length; i++)
                 colliders.Add(hits[i].collider);
