@@ -147,6 +147,18 @@ public class RunTests
 		Assert.True(Harness.RunUntil(() => GUIMainMenuScreen.instance != null && GUIMainMenuScreen.instance.gameObject.activeInHierarchy, 600), "main menu");
 	}
 
+	[Fact]
+	public void J51_NextLevelRidesTheFollowingLevelFromItsDownloadedBundle()
+	{
+		Play();
+		Ride();
+		Finish(GameManager.activeLevel.medal_bronzeThreshold, 0);
+		Harness.Tap(GUIResultsScreen.instance.button_next);
+		Ride();
+		Assert.Equal("Level_02", GameManager.activeLevel.scene);
+		Assert.Equal("Level_02", Application.loadedLevelName);
+	}
+
 	static MUIButton DebugEntry(string name)
 	{
 		BitmapTextRenderer label = DebugMenu.instance.GetComponentsInChildren<BitmapTextRenderer>(true).First(t => t.text == name);
