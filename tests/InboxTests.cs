@@ -59,6 +59,12 @@ public class InboxTests
 		int score = (int)GameManager.instance.score;
 		CreateResponse sent = InboxReplayElement.SendInboxReplayMessage(GameManager.skater, GameManager.activeLevel.scene, score, "100");
 		Assert.True(Harness.RunUntil(() => sent.ready, 100) && sent.success);
+		// The challenge is Bob's: his run, sent to Ann.
+		lock (Harness.parse.classes)
+			foreach (var list in Harness.parse.classes.Values)
+				foreach (var o in list)
+					if (o["fromPlayerId"] != null)
+						o["fromPlayerId"] = "200";
 		GameManager.instance.PauseGame();
 		PlayerLoop.Run(2);
 		GameManager.instance.GotoMainMenu();
@@ -75,5 +81,9 @@ public class InboxTests
 		Vector3 start = GameManager.replaySkater.transform.position;
 		PlayerLoop.Run(30);
 		Assert.NotEqual(start, GameManager.replaySkater.transform.position);
+		RunTests.Finish(score + 1, 0);
+		Assert.True(GUIResultsScreen.instance.text_win.gameObject.activeSelf, "beats the friend's score");
+		Assert.False(GUIResultsScreen.instance.text_lose.gameObject.activeSelf);
+		Assert.Equal(score.ToString("N0"), GUIResultsScreen.instance.text_friendscore.text);
 	}
 }
