@@ -20,6 +20,17 @@ public class AtlasTests
 		return g.Generate(false);
 	}
 
+	static void AssertPadded(MUIAtlasOutput r)
+	{
+		for (int i = 0; i < r.textures.Length; i++)
+			for (int j = 0; j < r.textures.Length; j++)
+			{
+				Rect c = r.texCoords[i], d = r.texCoords[j];
+				bool near = c.xMin - 3 < d.xMax && d.xMin < c.xMax + 3 && c.yMin - 3 < d.yMax && d.yMin < c.yMax + 3;
+				Assert.False(i != j && r.atlasPerTexture[i] == r.atlasPerTexture[j] && near, r.textures[i].name + " / " + r.textures[j].name);
+			}
+	}
+
 	[Fact]
 	public void J57_PacksWithPaddingShrinksTheLastSheetClearsHiddenColourAndFindsCoordsByName()
 	{
@@ -40,13 +51,11 @@ public class AtlasTests
 			Assert.Equal(t.GetPixel(1, 1), atlas.GetPixel(x + 1, y + 1));
 			Assert.Equal(t.GetPixel(t.width - 1, t.height - 1), atlas.GetPixel(x + t.width - 1, y + t.height - 1));
 			Assert.Equal(new Color(0f, 0f, 0f, 0f), atlas.GetPixel(x, y));
-			for (int j = 0; j < r.textures.Length; j++)
-			{
-				Rect d = r.texCoords[j];
-				bool near = c.xMin - 3 < d.xMax && d.xMin < c.xMax + 3 && c.yMin - 3 < d.yMax && d.yMin < c.yMax + 3;
-				Assert.False(i != j && r.atlasPerTexture[i] == r.atlasPerTexture[j] && near, t.name + " / " + r.textures[j].name);
-			}
 		}
+		AssertPadded(r);
+		// A leftover beside a placed texture keeps the gap too.
+		AssertPadded(Pack(new MUIAtlasCreationParams { maxAtlasWidth = 64, maxAtlasHeight = 64 },
+			Tex("A", 43, 9, colors[0]), Tex("B", 19, 25, colors[1]), Tex("C", 34, 22, colors[2]), Tex("D", 12, 10, colors[3])));
 
 		int k = System.Array.FindIndex(r.textures, t => t.name == "Icon_C");
 		MUIAtlasData data = ScriptableObject.CreateInstance<MUIAtlasData>();
