@@ -64,7 +64,9 @@ namespace UnityEngine
 
 		void Poll()
 		{
-			if (done || (task != null && !task.IsCompleted))
+			// The servers are on this machine: a request is waited for (a while) when first polled, so runs do not
+			// depend on the machine's speed.
+			if (done || (task != null && !task.Wait(TimeSpan.FromSeconds(10))))
 				return;
 			done = true;
 			if (task != null)
