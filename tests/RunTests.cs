@@ -52,6 +52,18 @@ public class RunTests
 		Harness.Tap(Object.FindObjectsOfType(typeof(MUIButton)).Cast<MUIButton>().Single(b => b.replacementKey == key && b.transform.root.name.Contains("Dialog")));
 	}
 
+	/// <summary>After an exit: the main menu still shows some frames later, and its Play starts the next run.</summary>
+	static void BackAtTheMenuPlayAgain()
+	{
+		Assert.True(Harness.RunUntil(() => State == "Menu", 600), "menu");
+		Assert.True(GameManager.skater == null);
+		PlayerLoop.Run(30);
+		Assert.Equal("UI_Shell", Application.loadedLevelName);
+		Assert.True(GUIMainMenuScreen.instance.gameObject.activeInHierarchy, "main menu shown");
+		Harness.Tap(GUIMainMenuScreen.instance.button_play);
+		Ride();
+	}
+
 	[Fact]
 	public void J36_PlayLoadsTheLevelAndRiderAndTheWarmupEndsAfterFiveSeconds()
 	{
@@ -106,9 +118,7 @@ public class RunTests
 		Harness.Tap(GUIHudScreen.instance.button_pause);
 		Harness.Tap(GUIPauseScreen.instance.button_exit);
 		DialogTap("ok_button");
-		Assert.True(Harness.RunUntil(() => GUIMainMenuScreen.instance != null && GUIMainMenuScreen.instance.gameObject.activeInHierarchy, 600), "main menu");
-		Assert.Equal("UI_Shell", Application.loadedLevelName);
-		Assert.True(GameManager.skater == null);
+		BackAtTheMenuPlayAgain();
 	}
 
 	[Fact]
@@ -144,7 +154,7 @@ public class RunTests
 		Assert.Equal(2, PlayerPrefs.GetInt("TotalGames"));
 
 		Harness.Tap(GUIResultsScreen.instance.button_exit);
-		Assert.True(Harness.RunUntil(() => GUIMainMenuScreen.instance != null && GUIMainMenuScreen.instance.gameObject.activeInHierarchy, 600), "main menu");
+		BackAtTheMenuPlayAgain();
 	}
 
 	[Fact]

@@ -541,7 +541,6 @@ public class GameManager : MonoBehaviour
 				MusicManager.Stop(0.3f);
 				
 				GUILoadingScreen.instance.ActivateWhiteFade(true, 0.3f, true); //shrink loading screen
-				GUIManager.instance.LoadInGameUI();
 			} break;
 			case GameState.Restart:
 			{
