@@ -12,10 +12,14 @@ public static class GameplayScenes
 
 	public static void Register()
 	{
-		PlayerLoop.RegisterScene("Level_01", () => Level(600f, 160f));
-		PlayerLoop.RegisterScene("Level_02", () => Level(800f, 240f), false); // ships as a bundle (StreamingAssets/Bundles)
-		PlayerLoop.RegisterScene("Rider_Skier", () => Rider(true));
-		PlayerLoop.RegisterScene("Rider_Snowboarder", () => Rider(false));
+		// Each scene and its "_3gs" variant for low-end devices.
+		foreach (string lowEnd in new[] { "", "_3gs" })
+		{
+			PlayerLoop.RegisterScene("Level_01" + lowEnd, () => Level(600f, 160f));
+			PlayerLoop.RegisterScene("Level_02" + lowEnd, () => Level(800f, 240f), false); // ships as a bundle (StreamingAssets/Bundles)
+			PlayerLoop.RegisterScene("Rider_Skier" + lowEnd, () => Rider(true));
+			PlayerLoop.RegisterScene("Rider_Snowboarder" + lowEnd, () => Rider(false));
+		}
 		// Two-player split screen: a follow camera prefab per player, each reporting itself to the GameManager.
 		for (int i = 1; i <= 2; i++)
 		{
@@ -203,6 +207,34 @@ public static class GameplayScenes
 		skaterCam.target = start.transform;
 		cam.AddComponent<DirectCameraControl>();
 		Go("SnowFX", null, Vector3.zero).AddComponent<FX_FollowCamera>();
+		// Falling snow: a scrolling quad that a holder keeps on the camera.
+		GameObject snowfall = Go("Snowfall", null, Vector3.zero, typeof(MeshRenderer));
+		snowfall.renderer.sharedMaterial = Mat("Snowfall");
+		snowfall.AddComponent<TextureScrolling>().v = true;
+		Go("SnowfallHolder", null, Vector3.zero).AddComponent<AttachToCamera>().Objname = "Snowfall";
+	}
+
+	/// <summary>
+	/// The rider's effect prefabs, by the names its SnowboardEffects asks the AssetManager for: sprays of particles,
+	/// clouds of an animated texture facing the camera, and a jagged line; each with the scalers that fit its parts.
+	/// </summary>
+	public static List<GameObject> Effects()
+	{
+		List<GameObject> all = new List<GameObject>();
+		foreach (string name in new[] { "FX_CarvingSpray", "FX_PowerSlideSpray" })
+			all.Add(Go(name, null, Vector3.zero, typeof(ParticleEmitter), typeof(FXScaler_EllipsoidParticleEmitter), typeof(ParticleAnimator), typeof(FXScaler_ParticleAnimator), typeof(ParticleRenderer), typeof(FXScaler_ParticleRenderer)));
+		foreach (string name in new[] { "FX_LandingCloud", "FX_BailCloud" })
+		{
+			GameObject cloud = Go(name, null, Vector3.zero, typeof(MeshRenderer), typeof(Animating_Texture_Script), typeof(FXScaler_AnimatingTexture), typeof(FXScaler_Mesh), typeof(FaceCamera));
+			cloud.renderer.sharedMaterial = Mat(name);
+			cloud.GetComponent<FXScaler_Mesh>().min_scale = new Vector3(0.5f, 0.5f, 0.5f);
+			all.Add(cloud);
+		}
+		foreach (string name in new[] { "FX_LandingBling", "FX_JumpCloud" })
+			all.Add(Go(name, null, Vector3.zero, typeof(LineRenderer), typeof(LineEffect), typeof(FXScaler_LineEffect)));
+		foreach (GameObject g in all)
+			PlayerLoop.RegisterResource("GameplayScenes/" + g.name, g);
+		return all;
 	}
 
 	static SpawnPoint Spawn(string name, Vector3 pos, bool isStart)
@@ -335,7 +367,13 @@ public static class GameplayScenes
 		rider.AddComponent<ActorStats>();
 		rider.AddComponent<SkaterDebug>().enabled = false;
 		rider.AddComponent<BoardSoundMachine>();
-		rider.AddComponent<SnowboardEffects>();
+		SnowboardEffects effects = rider.AddComponent<SnowboardEffects>();
+		effects.carvingSprayName = "FX_CarvingSpray";
+		effects.powerSlideSprayName = "FX_PowerSlideSpray";
+		effects.landingGoodCloudName = "FX_LandingCloud";
+		effects.landingGoodBlingName = "FX_LandingBling";
+		effects.bailingCloudName = "FX_BailCloud";
+		effects.jumpingCloudName = "FX_JumpCloud";
 
 		// The ragdoll: bones named like the rider's, each a kinematic body until a bail throws it.
 		GameObject doll = Go("Doll", null, Vector3.zero, typeof(SkinnedMeshRenderer));

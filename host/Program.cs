@@ -1,4 +1,5 @@
 // The start: plays the engine's part. Usage: <frames> [tap:FRAME:X,Y] [key:FRAME:KeyCode] [buttons]
+// buttons: prints the buttons a tap reaches, and their points, each time they change.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,6 +12,7 @@ public static class Program
 		int frames = int.Parse(args[0]);
 		Dictionary<int, List<Action>> input = new Dictionary<int, List<Action>>();
 		bool listButtons = false;
+		string shown = "";
 		for (int i = 1; i < args.Length; i++)
 		{
 			string[] a = args[i].Split(':');
@@ -44,10 +46,11 @@ public static class Program
 				if (input.TryGetValue(f, out todo))
 					todo.ForEach(t => t());
 				PlayerLoop.Frame();
-				if (listButtons && Object.FindObjectOfType(typeof(GUILandingScreen)) != null && Object.FindObjectOfType(typeof(GUIMainMenuScreen)) == null)
+				string now = listButtons ? Scenes.ShownButtons() : null;
+				if (listButtons && now != shown)
 				{
-					listButtons = false;
-					Scenes.PrintButtons();
+					shown = now;
+					Console.Write("Buttons at frame " + f + ":\n" + now);
 				}
 			}
 		}

@@ -13,10 +13,9 @@ public static class Scenes
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 	static readonly string[] buttonKeys = { "ok_button", "cancel_button", "button", "buttonSelect", "purchaseButton", "buttonLink", "buttonVideoLink", "buttonBioLink", "button_custom", "button_delete", "buttonCallback" };
 	static readonly string[] imageKeys = { "icon", "icon_alt", "money_icon", "logo_left", "logo_right", "goldMedal", "silverMedal", "bronzeMedal" };
-	static readonly string[] textKeys = { "heading", "description", "price", "message", "title", "count", "details", "info", "from", "body", "new", "custom_text", "buttonName", "okbuttontext", "cancelbuttontext" };
+	static readonly string[] textKeys = { "heading", "description", "price", "message", "title", "count", "details", "info", "from", "body", "new", "custom_text", "buttonName", "name", "okbuttontext", "cancelbuttontext" };
 	static readonly string[] toggleKeys = { "selected_toggle", "price_toggle", "lockedOverlay_toggle", "purchaseButton_toggle", "icon_toggle", "completed_toggle", "complete_toggle", "buttonLink_toggle", "buttonVideoLink_toggle", "buttonBioLink_toggle" };
 	static readonly List<Object> prefabs = new List<Object>();
-	static int lists;
 	static Transform inboxEntry, friendEntry;
 
 	public static void Register()
@@ -45,6 +44,7 @@ public static class Scenes
 	static void BuildMaster()
 	{
 		prefabs.Clear();
+		Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
 		Transform m = Obj("MasterObject", null, typeof(MasterObject), typeof(BundleManagerDebug)).transform;
 		m.GetComponent<BundleManagerDebug>().enabled = false;
 		Add<JsonManager>(m).NonSyncData = Resources.Load("NonSync") as JsonFolder;
@@ -61,7 +61,15 @@ public static class Scenes
 		d.LoadingDialogPrefab = Prefab("LoadingDialog", false);
 		Prefab("GuestDialog", true);
 		Add<SnowboardingSystemIdentifier>(m);
-		Add<PrefabSpawner>(m);
+		// Spawned once the data is in: the frame counter, and the music kept by a ResourceReferencer for the AssetManager.
+		Add<PrefabSpawner>(m).prefabs = new[] { (AssetManagerRef)"FPSCounter", (AssetManagerRef)"Music" };
+		GameObject counter = Obj("FPSCounter", null, typeof(BitmapTextRenderer), typeof(SimpleFPSCounter)), music = Obj("Music", null, typeof(ResourceReferencer));
+		music.GetComponent<ResourceReferencer>().allAssets = new Object[] { new AudioClip { name = "Music_01", length = 60f }, new AudioClip { name = "Music_02", length = 60f } };
+		foreach (GameObject g in new[] { counter, music })
+		{
+			PlayerLoop.RegisterResource("host/" + g.name, g);
+			prefabs.Add(g);
+		}
 		Add<PurchaseManager>(m);
 		GameSounds sounds = Add<GameSounds>(m);
 		foreach (FieldInfo f in typeof(GameSounds).GetFields())
@@ -92,14 +100,17 @@ public static class Scenes
 		DebugMenu debug = Add<CustomizableDebugMenu>(m);
 		Transform button = Obj("button", debug.transform, typeof(MUIButton)).transform;
 		Transform list = Obj("list", debug.transform, typeof(MUIList)).transform;
-		debug.infoPrefab = Prefab("InfoDebugMenuEntry", false);
-		debug.oneButtonPrefab = Prefab("OneButtonDebugMenuEntry", false);
+		debug.infoPrefab = Row("InfoDebugMenuEntry", false);
+		debug.oneButtonPrefab = Row("OneButtonDebugMenuEntry", false);
 		Layout(button, 5.3f, -2.9f, 1, 1f);
-		Layout(list, -5f, 2.2f, 1, 1f);
+		Layout(list, -5f, 2.2f, 1, 1f, 0.6f, 880f);
 		foreach (string name in new[] { "LevelSelectEntry", "CharacterSelectEntry", "SkiSelectEntry", "SnowboardSelectEntry", "TrickSelectEntry", "UpgradeEntry", "BoostEntry", "ExploreTellalixEntry", "RealCurrencyPurchaseEntry", "StatEntry", "ChallengeEntry", "GoalEntry" })
-			Prefab(name);
-		inboxEntry = Prefab("InboxEntry", false);
-		friendEntry = Prefab("FriendEntry", false);
+			Row(name);
+		// The locked overlay's art lies over the row's own button: while it shows, it takes that button's taps.
+		Overlay("LevelSelectEntry", "button");
+		Overlay("CharacterSelectEntry", "buttonSelect");
+		inboxEntry = Row("InboxEntry", false);
+		friendEntry = Row("FriendEntry", false);
 		BlankArt();
 	}
 
@@ -113,8 +124,7 @@ public static class Scenes
 			t.texture = new Texture2D(1, 1);
 			prefabs.Add(t);
 		}
-		prefabs.Add(new AudioClip { name = "Music_01", length = 60f });
-		prefabs.Add(new AudioClip { name = "Music_02", length = 60f });
+		prefabs.AddRange(GameplayScenes.Effects());
 		foreach (string n in "Mat_ProSnowboard Mat_Skier Mat_Skis Mat_Snowboard Mat_Snowboarder".Split(' '))
 			prefabs.Add(new Material((Shader)null) { name = n });
 		foreach (string n in "Mesh_ProSnowboard Mesh_ProSnowboard_Alt Mesh_Snowboard Mesh_Snowboard_Alt".Split(' '))
@@ -146,12 +156,12 @@ public static class Scenes
 		Screen<GUISkiTrickSelectScreen>(root, "ski_tricks");
 		Screen<GUISnowboardTrickSelectScreen>(root, "snowboard_tricks");
 		Screen<GUIUpgradesScreen>(root, "upgrades");
-		Screen<GUIBoostsScreen>(root, "boosts");
+		Screen<GUIBoostsScreen>(root, "boosts", 4.5f); // over the main menu
 		Screen<GUIExploreTellalixScreen>(root, "tellalix");
 		Screen<GUIRealCurrencyStoreScreen>(root, "realcurrency");
 		Screen<GUIStatsScreen>(root, "stats", setup: s => { Key<BitmapTextRenderer>(s.multiplierText, "details"); Key<BitmapTextRenderer>(s.versionText, "details"); });
 		Screen<GUIObjectivesScreen>(root, "challenges");
-		Screen<GUIOptionsScreen>(root, setup: s => { Slider(s.sliderMusic, -2f); Slider(s.sliderSFX, -2.6f); Slider(Obj("mouseSensitivity", s.transform, typeof(MouseSensitivity)).GetComponent<MouseSensitivity>(), -3.2f); });
+		Screen<GUIOptionsScreen>(root, setup: s => { Slider(s.sliderMusic, -1.6f); Slider(s.sliderSFX, -2.2f); Slider(Obj("mouseSensitivity", s.transform, typeof(MouseSensitivity)).GetComponent<MouseSensitivity>(), -2.8f); });
 		Screen<GUIInboxScreen>(root).listElementPrefab = inboxEntry;
 		Screen<GUILoadingScreen>(root, null, 3f);
 	}
@@ -216,19 +226,35 @@ public static class Scenes
 		setting.transform.position = new Vector3(-3f, y, 5f);
 	}
 
-	/// <summary>A prefab (kept out of the scene) holding a child for every replacement key the code fills.</summary>
-	static Transform Prefab(string name, bool inAssetManager = true)
+	/// <summary>A prefab (kept out of the scene) holding a child for every replacement key the code fills, its buttons in a grid of cols, step apart.</summary>
+	static Transform Prefab(string name, bool inAssetManager = true, int cols = 3, float step = 0.6f)
 	{
 		Transform t = Obj(name, null).transform;
 		t.position = new Vector3(-0.6f, 0.6f, 2f);
 		Keys(t, true);
-		Layout(t, -0.35f, 0.35f, 3, 2f);
+		Layout(t, -0.35f, 0.35f, cols, 2f, step);
 		PlayerLoop.RegisterResource("host/" + name, t.gameObject);
 		if (inAssetManager)
 			prefabs.Add(t.gameObject);
 		return t;
 	}
 
+	/// <summary>A list row: a prefab with its buttons in one narrow line, so that 28 rows fit on the screen.</summary>
+	static Transform Row(string name, bool inAssetManager = true)
+	{
+		return Prefab(name, inAssetManager, buttonKeys.Length, 0.25f);
+	}
+
+	static void Overlay(string row, string button)
+	{
+		Transform r = ((GameObject)PlayerLoop.resources["host/" + row]).transform;
+		GameObject g = Obj("overlay", r.Find("lockedOverlay_toggle"), typeof(MUIElement), typeof(BoxCollider));
+		g.layer = Hud;
+		g.transform.position = r.Find(button).position - new Vector3(0f, 0f, 0.05f);
+		g.GetComponent<BoxCollider>().size = r.Find(button).GetComponent<BoxCollider>().size;
+	}
+
+	/// <summary>A child for each key; an element whose key has a toggle (purchaseButton_toggle) sits under it, shown and hidden with it.</summary>
 	static void Keys(Transform t, bool loadingBar)
 	{
 		foreach (string k in buttonKeys)
@@ -238,7 +264,12 @@ public static class Scenes
 		foreach (string k in textKeys)
 			Key<BitmapTextRenderer>(t, k);
 		foreach (string k in toggleKeys)
+		{
+			Transform shown = t.Find(k.Substring(0, k.Length - 7));
 			Key<Replaceable>(t, k);
+			if (shown != null)
+				shown.parent = t.Find(k);
+		}
 		if (loadingBar)
 			Key<Replaceable>(t, "loading_bar").gameObject.AddComponent<Animation>().AddClip(new AnimationClip(), "LoadingBar");
 	}
@@ -251,13 +282,13 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// Gives every UI element under root a collider on the Hud layer and its own point: lists in a column on the right
-	/// (their rows run off to the right), the others in a grid of cols from (x, y), at depth z.
+	/// Gives every UI element under root a collider on the Hud layer and its own point: a list's rows in a column down
+	/// from the screen point (listX, 575), 28 of them on the screen; the others in a grid of cols from (x, y), step apart,
+	/// at depth z.
 	/// </summary>
-	static void Layout(Transform root, float x, float y, int cols, float z)
+	static void Layout(Transform root, float x, float y, int cols, float z, float step = 0.6f, float listX = 40f)
 	{
 		int cell = 0;
-		lists = 0;
 		foreach (MUIElement e in root.GetComponentsInChildren<MUIElement>(true))
 		{
 			if (e.gameObject.layer == Hud)
@@ -269,16 +300,22 @@ public static class Scenes
 				image.width = image.height = 0.4f;
 			if (e is MUIList)
 			{
-				((MUIList)e).direction = MUIListDirection.Horizontal;
-				e.transform.position = new Vector3(3.4f, 2.2f - 2.6f * lists++, z);
-				box.center = new Vector3(0.9f, -1.1f, 0.05f);
-				box.size = new Vector3(1.8f, 2.2f, 0f);
+				((MUIList)e).direction = MUIListDirection.Vertical;
+				e.transform.position = At(listX, 575f, z);
+				box.center = new Vector3(1.4f, -2.4f, 0.05f);
+				box.size = new Vector3(2.8f, 4.8f, 0f);
 				continue;
 			}
-			box.size = new Vector3(0.4f, 0.4f, 0f);
-			e.transform.position = new Vector3(x + 0.6f * (cell % cols), y - 0.6f * (cell / cols), z);
+			box.size = new Vector3(step * 2f / 3f, step * 2f / 3f, 0f);
+			e.transform.position = new Vector3(x + step * (cell % cols), y - step * (cell / cols), z);
 			cell++;
 		}
+	}
+
+	/// <summary>The world point at depth z that shows at screen point (px, py) on the 1280x720 screen (the UI camera shows 3.2 above and below its centre).</summary>
+	static Vector3 At(float px, float py, float z)
+	{
+		return new Vector3((px - 640f) / 112.5f, (py - 360f) / 112.5f, z);
 	}
 
 	/// <summary>
@@ -357,17 +394,39 @@ public static class Scenes
 		return "assets/json/remotesync/lists/list_" + name + ".json.txt.asset";
 	}
 
-	/// <summary>Prints each shown button that does something and the screen point that reaches it.</summary>
-	public static void PrintButtons()
+	/// <summary>
+	/// Each shown button that does something, and slider, that a tap at its screen point reaches (nothing in front of
+	/// it, on the screen), with that point: one line each.
+	/// </summary>
+	public static string ShownButtons()
 	{
+		if (MUISystem.instance == null)
+			return "";
 		Camera cam = MUISystem.instance.camera;
 		FieldInfo callback = typeof(MUIButton).GetField("clickCallback", All);
-		foreach (MUIButton b in Object.FindObjectsOfType(typeof(MUIButton)))
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		foreach (MUIElement b in Object.FindObjectsOfType(typeof(MUIElement)))
 		{
-			if (callback.GetValue(b) == null)
+			if (!(b is MUISlider) && !(b is MUIButton && callback.GetValue(b) != null))
 				continue;
 			Vector3 p = cam.WorldToScreenPoint(b.transform.position);
-			Console.WriteLine(b.transform.parent.name + "/" + b.name + " " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
+			if (p.x < 0f || p.x > UnityEngine.Screen.width || p.y < 0f || p.y > UnityEngine.Screen.height)
+				continue;
+			List<MUIElement> hit = new List<MUIElement>();
+			foreach (RaycastHit h in Physics.RaycastAll(cam.ScreenPointToRay(p), 1000f, MUISystem.instance.HudMask))
+				if (h.collider.GetComponent<MUIElement>() != null)
+					hit.Add(h.collider.GetComponent<MUIElement>());
+			hit.Sort((c1, c2) => c1.Compare(c2));
+			if (hit.Count == 0 || hit.Find(e => e.isClickable()) != b)
+				continue;
+			// Named by its screen or row (not the toggle that holds it), with the row's heading.
+			Transform owner = b.transform.parent;
+			while (owner.name.EndsWith("_toggle"))
+				owner = owner.parent;
+			Transform heading = owner.Find("heading");
+			string text = heading != null ? " \"" + heading.GetComponent<BitmapTextRenderer>().text + "\"" : "";
+			sb.AppendLine("  " + owner.name + "/" + b.name + text + " " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
 		}
+		return sb.ToString();
 	}
 }

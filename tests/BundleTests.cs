@@ -45,7 +45,8 @@ public class BundleTests
 				Assert.Equal(n, failures());
 				Assert.False(MasterObject.initialized);
 				if (n == 6)
-					File.Copy(Path.Combine(Application.streamingAssetsPath, "Bundles", "Level_02.unity3d"), Path.Combine(dir, "Level_02.unity3d"));
+					foreach (string bundle in new[] { "Level_02.unity3d", "Level_02_3gs.unity3d" })
+						File.Copy(Path.Combine(Application.streamingAssetsPath, "Bundles", bundle), Path.Combine(dir, bundle));
 				Harness.Tap(OkButton());
 			}
 			Assert.True(Harness.RunUntil(() => MasterObject.initialized, 300));

@@ -56,20 +56,16 @@ public class DataTests
 		Assert.Same(door.transform, am.GetAsset<Transform>("Door"));
 		Assert.Equal("Handle", am.GetAsset<Transform>("door+handle").name);
 
-		// ResourceReferencer puts its assets in the table at Start.
-		Mesh mesh = new Mesh();
-		mesh.name = "Referenced";
-		new GameObject("refs").AddComponent<ResourceReferencer>().allAssets = new Object[] { mesh };
-		PlayerLoop.Frame();
-		Assert.Same(mesh, am.GetAsset<Mesh>("referenced"));
-
-		// PrefabSpawner clones each named prefab under itself and skips the missing ones.
+		// At start-up the master's PrefabSpawner cloned its prefabs under itself: the frame counter, and the music whose
+		// ResourceReferencer put it in the table.
 		PrefabSpawner spawner = PrefabSpawner.instance;
-		spawner.prefabs = new AssetManagerRef[] { (AssetManagerRef)"GoalEntry", (AssetManagerRef)"Missing" };
-		int before = spawner.transform.childCount;
+		Assert.NotNull(spawner.GetComponentInChildren<SimpleFPSCounter>());
+		Assert.Equal("Music(Clone)", spawner.transform.GetChild(1).name);
+		Assert.Equal("Music_01", am.GetAsset<AudioClip>("music_01").name);
+		// A name that is not in the table is skipped.
+		spawner.prefabs = new AssetManagerRef[] { (AssetManagerRef)"Missing" };
 		spawner.Spawn();
-		Assert.Equal(before + 1, spawner.transform.childCount);
-		Assert.Equal("GoalEntry(Clone)", spawner.transform.GetChild(before).name);
+		Assert.Equal(2, spawner.transform.childCount);
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -54,11 +55,9 @@ public class MenuTests
 	public void J9_ATapPlaysTheSelectSoundOfTheUIOptions()
 	{
 		Harness.BootToMenu();
-		AudioClip click = new AudioClip();
-		MUISystemOptions.instance.uiSelect = click;
-		MUISystem.instance.UpdateData();
 		Harness.Tap(GUILandingScreen.instance.button_play);
-		Assert.Contains(Object.FindObjectsOfType(typeof(AudioSource)), s => ((AudioSource)s).clip == click);
+		Assert.Contains(Object.FindObjectsOfType(typeof(AudioSource)), s => ((AudioSource)s).isPlaying && ((AudioSource)s).clip == MUISystemOptions.instance.uiSelect);
+		Assert.Equal("UI_Select", MUISystemOptions.instance.uiSelect.name);
 		Harness.Tap(GUIMainMenuScreen.instance.button_character);
 		Assert.True(GUICharacterSelectScreen.instance.gameObject.activeSelf);
 	}
@@ -85,6 +84,10 @@ public class MenuTests
 		Assert.True(screen.gameObject.activeSelf);
 		ProgressionEntry first = GameManager.activeLevel, second = JsonManager.GetItem<ProgressionEntry>(11);
 		Assert.False(ProgressionManager.instance.IsUnlocked(second));
+		// The locked level's overlay takes a tap on its row's button.
+		Harness.Tap(screen.theList.GetComponentsInChildren<MUIButton>(true).First(b => b.name == "button" && b.customData == second));
+		Assert.True(screen.gameObject.activeSelf);
+		Assert.Same(first, GameManager.activeLevel);
 		Swipe(screen.theList, -100f);
 		Assert.Equal(1, screen.theList.page);
 		Assert.Same(first, GameManager.activeLevel);
@@ -107,10 +110,10 @@ public class MenuTests
 		return null;
 	}
 
-	/// <summary>A player's swipe across the element by dx pixels.</summary>
-	internal static void Swipe(Component element, float dx)
+	/// <summary>A player's swipe along the list (its rows run down the screen) by d pixels: negative brings the next page.</summary>
+	internal static void Swipe(Component element, float d)
 	{
 		Vector3 p = MUISystem.instance.camera.WorldToScreenPoint(element.GetComponent<Collider>().bounds.center);
-		Press(p, p + new Vector3(dx, 0f, 0f));
+		Press(p, p - new Vector3(0f, d, 0f));
 	}
 }

@@ -27,29 +27,24 @@ public class PresentationTests
 	}
 
 	[Fact]
-	public void EffectComponentsAnimateTheirMaterials()
+	public void TheRunsEffectsAnimateTheirMaterials()
 	{
-		Harness.BootToMenu();
-		GameObject fx = new GameObject("fx", typeof(MeshRenderer));
-		fx.SetActive(false);
-		fx.renderer.material = new Material((Shader)null);
-		fx.AddComponent<Animating_Texture_Script>().framesPerSecond = 8f;
-		fx.AddComponent<FXScaler_AnimatingTexture>().min_framesPerSecond = 4f;
-		fx.AddComponent<FXScaler_Mesh>().min_scale = new Vector3(0.5f, 0.5f, 0.5f);
-		fx.SetActive(true);
-		PlayerLoop.Run(3);
-		Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), fx.transform.localScale);
-		Assert.Equal(new Vector2(0.25f, 0.5f), fx.renderer.material.GetTextureScale("_MainTex"));
-		Vector2 frame = fx.renderer.material.GetTextureOffset("_MainTex");
-		PlayerLoop.Run(10);
-		Assert.NotEqual(frame, fx.renderer.material.GetTextureOffset("_MainTex"));
-		GameObject scroll = new GameObject("scroll", typeof(MeshRenderer));
-		scroll.renderer.material = new Material((Shader)null);
-		TextureScrolling t = scroll.AddComponent<TextureScrolling>();
-		t.u = true;
+		Skater s = Run.Start();
+		Renderer snowfall = GameObject.Find("Snowfall").renderer;
+		Vector2 o = snowfall.material.GetTextureOffset("_MainTex");
+		Assert.True(o.y > 0f && o.x == 0f, "the falling snow scrolls down: " + o);
+		// A bail on the snow puts down the rider's bail cloud: at its scaler's least size, its texture running through
+		// the frames, turned to the camera.
+		Run.Place(s, 0f, 40f, 8f);
+		Input.SetKey(KeyCode.B, true);
 		PlayerLoop.Run(2);
-		Vector2 o = scroll.renderer.material.GetTextureOffset("_MainTex");
-		Assert.True(o.x > 0f && o.y == 0f);
+		Input.SetKey(KeyCode.B, false);
+		GameObject cloud = GameObject.Find("FX_BailCloud(Clone)");
+		Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), cloud.transform.localScale);
+		Vector2 frame = cloud.renderer.material.GetTextureOffset("_MainTex");
+		PlayerLoop.Run(10);
+		Assert.NotEqual(frame, cloud.renderer.material.GetTextureOffset("_MainTex"));
+		Assert.True(Vector3.Angle(cloud.transform.forward, Camera.main.transform.position - cloud.transform.position) < 1f);
 	}
 
 	[Fact]
@@ -67,15 +62,8 @@ public class PresentationTests
 		Assert.True(Vector3.Angle(cam.transform.forward, toRider) < 20f, "looking at the rider");
 		Assert.False(cam.GetComponent<SkaterCam>().bigAirMode);
 		Assert.True(Vector3.Distance(cam.transform.position, ((FX_FollowCamera)Object.FindObjectOfType(typeof(FX_FollowCamera))).transform.position) < 1f);
-
-		GameObject board = new GameObject("Scoreboard");
-		GameObject holder = new GameObject("holder");
-		holder.AddComponent<AttachToCamera>().Objname = "Scoreboard";
-		GameObject sign = new GameObject("sign");
-		sign.AddComponent<FaceCamera>().SetParent(s.transform);
-		PlayerLoop.Run(2);
-		Assert.Equal(cam.transform, board.transform.parent);
-		Assert.Equal(Vector3.zero, board.transform.localPosition);
-		Assert.True(Vector3.Angle(sign.transform.forward, cam.transform.position - sign.transform.position) < 1f);
+		Transform snowfall = GameObject.Find("Snowfall").transform;
+		Assert.Equal(cam.transform, snowfall.parent);
+		Assert.Equal(Vector3.zero, snowfall.localPosition);
 	}
 }

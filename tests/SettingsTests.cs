@@ -61,14 +61,19 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void J4_ASavedLowQualityChoiceHoldsAtTheNextStart()
+	public void J4_ASavedLowQualityChoiceHoldsAtTheNextStartAndRunsRideTheLowEndScenes()
 	{
 		Harness.Fresh();
 		PlayerPrefs.SetInt("HIGH_END_GRAPHICS_OVERRIDE", 0);
 		Harness.Start();
-		Assert.True(Harness.RunUntil(() => MasterObject.initialized, 3000));
+		Assert.True(Harness.RunUntil(() => Object.FindObjectOfType(typeof(GUILandingScreen)) != null && GUIManager.areScreensInitialized, 3000), "boot");
 		Assert.Equal("low", QualitySettings.names[QualitySettings.GetQualityLevel()]);
 		Assert.Equal(9000, Shader.globalMaximumLOD);
+		PlayerLoop.Run(5);
+		Harness.Tap(GUILandingScreen.instance.button_play);
+		Harness.Tap(GUIMainMenuScreen.instance.button_play);
+		Assert.True(RunTests.Ride().isInitialized);
+		Assert.Equal("Level_01_3gs", Application.loadedLevelName);
 	}
 
 	[Fact]

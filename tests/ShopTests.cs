@@ -93,9 +93,9 @@ public class ShopTests
 	public void J15_EachTapBuysOneMoreBoostAndTheRowCountsThem()
 	{
 		Harness.BootToMenu();
-		GUILandingScreen.instance.SetEnabled(false);
-		GUIBoostsScreen.instance.SetEnabled(true);
-		PlayerLoop.Run(2);
+		Harness.Tap(GUILandingScreen.instance.button_play);
+		Harness.Tap(GUIMainMenuScreen.instance.button_boosts);
+		Assert.True(GUIMainMenuScreen.instance.gameObject.activeSelf);
 		MUIButton buy = Row(GUIBoostsScreen.instance, 62);
 		Harness.Tap(buy);
 		Harness.Tap(buy);

@@ -565,6 +565,7 @@ public class GUIMainMenuScreen : GUIScreenBase
     public MUIButton button_equipment;
     public MUIButton button_tricks;
     public MUIButton button_upgrades;
+    public MUIButton button_boosts;
     private bool firstTimeThrough = true;
 
     public static GUIMainMenuScreen instance { get { return DisabledSingleton<GUIMainMenuScreen>.instance; } }
@@ -574,6 +575,7 @@ public class GUIMainMenuScreen : GUIScreenBase
         this.button_play.SetClickCallback(new MUICallback(this.OnBtnPlayClicked));
         this.button_tricks.SetClickCallback(new MUICallback(this.OnBtnTricksClicked));
         this.button_upgrades.SetClickCallback(new MUICallback(this.OnBtnUpgradesClicked));
+        this.button_boosts.SetClickCallback(new MUICallback(this.OnBtnBoostsClicked));
         this.button_character.SetClickCallback(new MUICallback(this.OnBtnCharacterClicked));
         this.button_equipment.SetClickCallback(new MUICallback(this.OnBtnEquipmentClicked));
     }
@@ -658,6 +660,12 @@ public class GUIMainMenuScreen : GUIScreenBase
     {
         this.SetEnabled(false);
         GUIUpgradesScreen.instance.SetEnabled(true);
+    }
+
+    // The boosts screen opens over the menu; its close only hides it.
+    private void OnBtnBoostsClicked(MUIElement elem)
+    {
+        GUIBoostsScreen.instance.SetEnabled(true);
     }
 
     private void OnBtnPlayClicked(MUIElement elem)
