@@ -27,6 +27,11 @@ namespace UnityEngine
 				CultureInfo c = CultureInfo.CurrentUICulture;
 				while (c.Parent.Name != "")
 					c = c.Parent;
+				switch (c.Name)
+				{
+					case "nb": case "nn": case "no": return SystemLanguage.Norwegian;
+					case "sr": case "hr": case "bs": return SystemLanguage.SerboCroatian;
+				}
 				SystemLanguage l;
 				return c.Name == "" ? SystemLanguage.English
 					: System.Enum.TryParse(c.EnglishName, out l) ? l : SystemLanguage.Unknown;
