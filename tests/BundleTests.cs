@@ -37,7 +37,7 @@ public class BundleTests
 		try
 		{
 			Harness.Start();
-			Func<int> failures = () => Regex.Matches(log.ToString(), "error downloading bundle").Count;
+			Func<int> failures = () => Regex.Matches(log.ToString(), "ERROR: error downloading bundle").Count;
 			for (int n = 3; n <= 6; n += 3)
 			{
 				Assert.True(Harness.RunUntil(() => failures() == n && OkButton() != null, 300), "dialog after " + n + " failures");

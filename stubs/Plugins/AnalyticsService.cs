@@ -1,4 +1,5 @@
-// Stands in for the analytics service the game reports to: keeps every hit it is sent in memory, no network.
+// Stands in for the analytics service the game reports to: keeps and prints every hit it is sent, no network.
+using System;
 using System.Collections.Generic;
 
 public static class AnalyticsService
@@ -10,5 +11,6 @@ public static class AnalyticsService
 	{
 		lock (hits)
 			hits.Add(new string[] { kind, name, value });
+		Console.Out.WriteLine("AnalyticsService: " + kind + " " + name + (value == null ? "" : " = " + value));
 	}
 }

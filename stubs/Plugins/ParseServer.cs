@@ -1,4 +1,4 @@
-// Stands in for the Parse REST server (and the push service): keeps objects per class in memory, on loopback only.
+// Stands in for the Parse REST server (and the push service): keeps objects per class in memory, on loopback only; prints each push.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,6 +79,7 @@ public class ParseServer : IDisposable
 		if (request.HttpMethod == "POST" && path[0] == "push")
 		{
 			pushes.Add(body);
+			Console.Out.WriteLine("ParseServer: push " + body);
 			return new JObject { ["result"] = true };
 		}
 		if (string.IsNullOrEmpty(request.Headers["X-Parse-Application-Id"]))
