@@ -50,6 +50,7 @@ public static class Program
 					Scenes.PrintButtons();
 				}
 			}
+			PlayerLoop.Quit();
 		}
 		return 0;
 	}

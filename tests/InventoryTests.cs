@@ -45,7 +45,7 @@ public class InventoryTests
 		Assert.Equal(2, inv.GetItemCount(42));
 	}
 
-	static bool Hit(string kind, string name, string value)
+	internal static bool Hit(string kind, string name, string value)
 	{
 		lock (AnalyticsService.hits)
 			return AnalyticsService.hits.Exists(h => h[0] == kind && h[1] == name && h[2] == value);
@@ -74,6 +74,11 @@ public class InventoryTests
 		Assert.True(Hit("event", "Level.L1.Run", "Level 1"));
 		AnalyticsManager.ReportSession();
 		Assert.True(Hit("event", "Session.Bails", "1"));
+		// What is still gathered goes out when the game quits.
+		AnalyticsManager.LevelCounter("Bails");
+		PlayerLoop.Quit();
+		Assert.True(Hit("event", "Level.Bails", "1"));
+		Assert.True(Hit("event", "Session.Completion", "Application Quit"));
 
 		// A final build sends logged errors.
 		Debug.LogError("boom");

@@ -97,6 +97,11 @@ public class SettingsTests
 		Harness.Tap(ShopTests.DialogButton("cancel_button"));
 		Assert.True(GUIPauseScreen.instance.gameObject.activeInHierarchy);
 		Assert.False(Application.quitRequested);
+		Back();
+		Harness.Tap(ShopTests.DialogButton("ok_button"));
+		Assert.True(Application.quitRequested);
+		PlayerLoop.Quit();
+		Assert.True(InventoryTests.Hit("event", "Level.Completion", "Pause, Application Quit"));
 	}
 
 	static void Back()

@@ -125,6 +125,9 @@ public class StoreTests
 		GameManager.instance.RestartGame();
 		EndRun(level.medal_silverThreshold);
 		Assert.Equal(new[] { "Rate this game: Would you rate this game?" }, EtceteraAndroid.reviewPrompts);
+		// Quitting on the results screen reports the run under the level's name.
+		PlayerLoop.Quit();
+		Assert.True(InventoryTests.Hit("event", "Level.Level 1 - Level 1 description.Completion", "End of Run, Application Quit"));
 	}
 
 	[Fact]

@@ -12,6 +12,7 @@ public class AnalyticsManager : MonoBehaviour
 	List<KeyValuePair<string, string>> sessionEvents = new List<KeyValuePair<string, string>>();
 	string levelName;
 	float sessionStart = -1f;
+	bool quit;
 
 	public static AnalyticsManager instance
 	{
@@ -45,6 +46,9 @@ public class AnalyticsManager : MonoBehaviour
 			m.levelEvents.Add(new KeyValuePair<string, string>(key, value));
 		if (session)
 			m.sessionEvents.Add(new KeyValuePair<string, string>(key, value));
+		// Quit handlers run in no set order: what one logs after the quit report goes out at once.
+		if (m.quit)
+			m.OnApplicationQuit();
 	}
 
 	public static void LevelCounter(string key, int amount = 1) { Count(true, false, key, amount); }
@@ -93,7 +97,8 @@ public class AnalyticsManager : MonoBehaviour
 		if (m == null)
 			return;
 		Report(string.IsNullOrEmpty(m.levelName) ? "Level." : "Level." + m.levelName + ".", m.levelCounters, m.levelEvents);
-		m.levelName = null;
+		if (!m.quit)
+			m.levelName = null;
 	}
 
 	// The session's length so far goes with each session report.
@@ -125,6 +130,7 @@ public class AnalyticsManager : MonoBehaviour
 
 	void OnApplicationQuit()
 	{
+		quit = true;
 		ReportLevel();
 		ReportSession();
 	}

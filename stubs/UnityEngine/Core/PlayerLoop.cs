@@ -80,6 +80,14 @@ namespace UnityEngine
 				Frame();
 		}
 
+		// The player closes (after Application.Quit, or when the host stops): every live behaviour gets OnApplicationQuit.
+		public static void Quit()
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray())
+				if (b.live)
+					MonoBehaviour.Message(b, "OnApplicationQuit");
+		}
+
 		public static void Frame()
 		{
 			Time.Advance(frameTime);
