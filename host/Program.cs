@@ -53,6 +53,7 @@ public static class Program
 					Console.Write("Buttons at frame " + f + ":\n" + now);
 				}
 			}
+			PlayerLoop.Quit();
 		}
 		return 0;
 	}
