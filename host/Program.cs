@@ -19,6 +19,18 @@ public static class Program
 				listButtons = true;
 				continue;
 			}
+			// The device's accounts for the sign-in stand-ins: facebook:ID:NAME[:FRIEND_ID=NAME...] and twitter:NAME.
+			if (a[0] == "facebook" || a[0] == "twitter")
+			{
+				Dictionary<string, string> friends = new Dictionary<string, string>();
+				for (int j = 3; j < a.Length; j++)
+					friends[a[j].Split('=')[0]] = a[j].Split('=')[1];
+				if (a[0] == "facebook")
+					DALVEROFacebookBinding.SetAccount(a[1], a[2], friends);
+				else
+					TwitterAndroid.SetAccount(a[1]);
+				continue;
+			}
 			int frame = int.Parse(a[1]);
 			if (a[0] == "tap")
 			{

@@ -16,7 +16,7 @@ public class InboxTests
 
 	static void SignInAgain()
 	{
-		Online.Reboot(() => DALVEROFacebookBinding.TestSetAccount("100", "Ann Lee", null));
+		Online.Reboot(() => DALVEROFacebookBinding.SetAccount("100", "Ann Lee", null));
 		Online.AcceptFacebook();
 		Assert.True(Harness.RunUntil(() => MasterObject.initialized && Online.State() == GameState.Menu && GUIManager.areScreensInitialized, 3000));
 	}

@@ -28,7 +28,7 @@ static class Online
 		Harness.BootToMenu();
 		Reboot(() =>
 		{
-			DALVEROFacebookBinding.TestSetAccount("100", "Ann Lee", new Dictionary<string, string> { { "200", "Bob Ray" } });
+			DALVEROFacebookBinding.SetAccount("100", "Ann Lee", new Dictionary<string, string> { { "200", "Bob Ray" } });
 			if (before != null)
 				before();
 		});
@@ -152,7 +152,7 @@ public class LoginTests
 		Assert.True(Harness.RunUntil(() => Online.Stored("ParseSaveInterfaceData").Count == 1, 200));
 		lock (Harness.parse.classes)
 			Harness.parse.classes["ParseSaveInterfaceData"][0]["SimpleInventoryManager_baseCurrency"] = 999999;
-		Online.Reboot(() => DALVEROFacebookBinding.TestSetAccount("100", "Ann Lee", null));
+		Online.Reboot(() => DALVEROFacebookBinding.SetAccount("100", "Ann Lee", null));
 		Online.AcceptFacebook();
 		Assert.True(Harness.RunUntil(() => Online.Dialog("OneButtonDialog") != null, 600));
 		Assert.Equal("Network Save Data Corrupted", Online.Text("OneButtonDialog", "title"));

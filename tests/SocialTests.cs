@@ -13,7 +13,7 @@ public class SocialTests
 		Assert.Equal("my run", FacebookAndroid.posts[0]["description"]);
 		Assert.Equal("stream.publish", FacebookAndroid.posts[0]["dialog"]);
 
-		TwitterAndroid.TestSetAccount("ann");
+		TwitterAndroid.SetAccount("ann");
 		SocialManager.PostToTwitter("I just crushed it");
 		Assert.True(Harness.RunUntil(() => TwitterAndroid.posts.Count == 1, 50));
 		Assert.Equal("I just crushed it", TwitterAndroid.posts[0]);
@@ -28,7 +28,7 @@ public class SocialTests
 		Assert.True(Harness.RunUntil(() => Online.Dialog("TwoButtonDialog") != null, 50));
 		Assert.Equal(Util.GetLocalizedString(ConstantManagedEntries.retry), Online.Text("TwoButtonDialog", "okbuttontext"));
 		Assert.Equal(Util.GetLocalizedString(ConstantManagedEntries.cancel), Online.Text("TwoButtonDialog", "cancelbuttontext"));
-		TwitterAndroid.TestSetAccount("ann");
+		TwitterAndroid.SetAccount("ann");
 		Harness.Tap(Online.Button("TwoButtonDialog", "ok_button"));
 		Assert.True(Harness.RunUntil(() => TwitterAndroid.posts.Contains("hello"), 50));
 	}

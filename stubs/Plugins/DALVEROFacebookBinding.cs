@@ -1,4 +1,4 @@
-// Stands in for the native Facebook binding: with no account set, login fails; a test's TestSetAccount call sets one.
+// Stands in for the native Facebook binding: with no account set, login fails; the start's account (or a test's SetAccount call) sets one.
 using System.Collections.Generic;
 
 public static class DALVEROFacebookBinding
@@ -8,8 +8,8 @@ public static class DALVEROFacebookBinding
 	internal static Dictionary<string, string> friends;
 	static bool session;
 
-	/// <summary>For tests only: the account the next login signs in (null: none); friends maps id to name.</summary>
-	public static void TestSetAccount(string id, string name, Dictionary<string, string> friendsById)
+	/// <summary>The device's account that the next login signs in (null: none); friends maps id to name.</summary>
+	public static void SetAccount(string id, string name, Dictionary<string, string> friendsById)
 	{
 		userId = id;
 		userName = name;

@@ -13,5 +13,6 @@ public static class FacebookAndroid
 		Dictionary<string, string> post = new Dictionary<string, string>(parameters);
 		post["dialog"] = dialogType;
 		posts.Add(post);
+		System.Console.WriteLine("Facebook " + dialogType + ": " + Newtonsoft.Json.JsonConvert.SerializeObject(parameters));
 	}
 }

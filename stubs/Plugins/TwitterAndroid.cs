@@ -1,4 +1,4 @@
-// Stands in for the Prime31 Twitter Android plugin: with no account set, login fails; a test's TestSetAccount call sets one.
+// Stands in for the Prime31 Twitter Android plugin: with no account set, login fails; the start's account (or a test's SetAccount call) sets one.
 using System.Collections.Generic;
 
 public static class TwitterAndroid
@@ -9,8 +9,8 @@ public static class TwitterAndroid
 	/// <summary>Each status posted while signed in.</summary>
 	public static List<string> posts = new List<string>();
 
-	/// <summary>For tests only: the account the next login dialog signs in (null: none).</summary>
-	public static void TestSetAccount(string username)
+	/// <summary>The device's account that the next login dialog signs in (null: none).</summary>
+	public static void SetAccount(string username)
 	{
 		account = username;
 		loggedIn = false;
@@ -37,6 +37,7 @@ public static class TwitterAndroid
 
 	public static void postUpdate(string status)
 	{
+		System.Console.WriteLine("Twitter status update: " + status);
 		NextFrame.Call(() =>
 		{
 			if (loggedIn)
