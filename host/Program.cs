@@ -46,7 +46,7 @@ public static class Program
 				At(input, frame + 1, () => Input.SetKey(k, false));
 			}
 		}
-		using (new ParseServer(8101))
+		using (new ParseServer(8101, Environment.GetEnvironmentVariable("SNOW_PARSE_PATH")))
 		{
 			Scenes.Register();
 			PlayerLoop.LoadFirstScene();

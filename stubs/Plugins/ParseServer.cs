@@ -1,6 +1,8 @@
-// Stands in for the Parse REST server (and the push service): keeps objects per class in memory, on loopback only.
+// Stands in for the Parse REST server (and the push service): keeps objects per class in memory, and in a file if one is
+// named, on loopback only.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -19,11 +21,16 @@ public class ParseServer : IDisposable
 	public string url { get { return "http://127.0.0.1:" + port; } }
 
 	readonly HttpListener listener = new HttpListener();
+	readonly string path;
 	DateTime lastStamp;
 
-	/// <summary>Starts listening on 127.0.0.1:port (0: any free port).</summary>
-	public ParseServer(int port = 0)
+	/// <summary>Starts listening on 127.0.0.1:port (0: any free port); with a path, the objects are read from that file and written to it as they change.</summary>
+	public ParseServer(int port = 0, string path = null)
 	{
+		this.path = path;
+		if (path != null && File.Exists(path))
+			foreach (KeyValuePair<string, List<JObject>> c in JsonConvert.DeserializeObject<Dictionary<string, List<JObject>>>(File.ReadAllText(path), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }))
+				classes[c.Key] = c.Value;
 		if (port == 0)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -79,6 +86,7 @@ public class ParseServer : IDisposable
 		if (request.HttpMethod == "POST" && path[0] == "push")
 		{
 			pushes.Add(body);
+			Console.WriteLine("Parse push received: " + body);
 			return new JObject { ["result"] = true };
 		}
 		if (string.IsNullOrEmpty(request.Headers["X-Parse-Application-Id"]))
@@ -104,6 +112,7 @@ public class ParseServer : IDisposable
 		{
 			found.Merge(data);
 			found["updatedAt"] = Stamp();
+			Save();
 			return new JObject { ["updatedAt"] = found["updatedAt"] };
 		}
 		if (method == "GET" && found != null)
@@ -135,11 +144,18 @@ public class ParseServer : IDisposable
 		data["objectId"] = Guid.NewGuid().ToString("N").Substring(0, 10);
 		data["createdAt"] = data["updatedAt"] = Stamp();
 		objects.Add(data);
+		Save();
 		status = 201;
 		JObject reply = new JObject { ["objectId"] = data["objectId"], ["createdAt"] = data["createdAt"] };
 		if (data["sessionToken"] != null)
 			reply["sessionToken"] = data["sessionToken"];
 		return reply;
+	}
+
+	void Save()
+	{
+		if (path != null)
+			File.WriteAllText(path, JsonConvert.SerializeObject(classes, Formatting.Indented));
 	}
 
 	JObject Login(string username, string password, ref int status)
