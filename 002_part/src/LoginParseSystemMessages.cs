@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 
 /// <summary>
-/// Same sync as the player inbox, but for system messages sent from the "FRG" id; only game
+/// Same sync as the player inbox, but for system messages sent from the "DALVERO" id; only game
 /// messages from that sender are reset and pruned.
 /// </summary>
 public class LoginParseSystemMessages : LoginObject {
@@ -80,7 +80,7 @@ public class LoginParseSystemMessages : LoginObject {
 			
 			// Only system messages are unflagged, so player messages held by the other login step
 			// survive the prune below.
-			if(InboxManager.instance.gamemessages[i].fromPlayerId=="FRG"){
+			if(InboxManager.instance.gamemessages[i].fromPlayerId=="DALVERO"){
 			InboxManager.instance.gamemessages[i].refreshed = false;
 			
 			}
@@ -166,7 +166,7 @@ public class LoginParseSystemMessages : LoginObject {
 	
 	/// <summary>
 	/// Unlike the player version, a deleted id stays only when it is still queried and its game
-	/// message exists with a type other than "FRG"; otherwise it is dropped.
+	/// message exists with a type other than "DALVERO"; otherwise it is dropped.
 	/// </summary>
 	public void RemoveMissingIdsFromDeletedList() { 
 		List<string> activequeryids = new List<string>();
@@ -185,8 +185,8 @@ public class LoginParseSystemMessages : LoginObject {
 					GameMessage dfm = InboxManager.instance.gamemessages.Find(delegate(GameMessage obj) {
 						return obj.objectId == aid;
 					});
-					if (dfm != null && dfm.type!="FRG") {
-						// still queried and no longer of type FRG: keep it in the deleted list
+					if (dfm != null && dfm.type!="DALVERO") {
+						// still queried and no longer of type DALVERO: keep it in the deleted list
 						bfound = true;
 					}
 					

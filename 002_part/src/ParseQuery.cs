@@ -64,7 +64,7 @@ public class ParseQuery
                 switch (constraint.comparison)
                 {
                     case ParseQueryComparison.Equal:
-                        // Equality is written as a plain value, e.g. {"targetId": "FRG"}, not as
+                        // Equality is written as a plain value, e.g. {"targetId": "DALVERO"}, not as
                         // an operator object.
                         parseComparison = string.Empty;
                         break;
