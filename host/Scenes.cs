@@ -419,12 +419,14 @@ public static class Scenes
 			hit.Sort((c1, c2) => c1.Compare(c2));
 			if (hit.Count == 0 || hit.Find(e => e.isClickable()) != b)
 				continue;
-			// Named by its screen or row (not the toggle that holds it), with the row's heading.
+			// Named by its screen or row (not the toggle that holds it), with the row's heading or name.
 			Transform owner = b.transform.parent;
 			while (owner.name.EndsWith("_toggle"))
 				owner = owner.parent;
-			Transform heading = owner.Find("heading");
-			string text = heading != null ? " \"" + heading.GetComponent<BitmapTextRenderer>().text + "\"" : "";
+			string text = "";
+			foreach (string key in new[] { "name", "heading" })
+				if (owner.Find(key) != null && owner.Find(key).GetComponent<BitmapTextRenderer>().text != "")
+					text = " \"" + owner.Find(key).GetComponent<BitmapTextRenderer>().text + "\"";
 			sb.AppendLine("  " + owner.name + "/" + b.name + text + " " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
 		}
 		return sb.ToString();

@@ -43,7 +43,8 @@ public class SocialTests
 		GUIFriendsScreen.instance.SetEnabled(true);
 		PlayerLoop.Run(2);
 		MUIButton bob = GUIFriendsScreen.instance.GetComponentsInChildren<MUIButton>().First(b => (string)b.customData == "200");
-		GUIFriendsScreen.instance.OnFriendClicked(bob);
+		Assert.Equal("Bob Ray", bob.transform.parent.Find("name").GetComponent<BitmapTextRenderer>().text);
+		Harness.Tap(bob);
 	}
 
 	[Fact]
