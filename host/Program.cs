@@ -1,5 +1,8 @@
-// The start: plays the engine's part. Usage: <frames> [tap:FRAME:X,Y] [key:FRAME:KeyCode] [buttons]
-// buttons: prints the buttons a tap reaches, and their points, each time they change.
+// The start: plays the engine's part. Usage: <frames> [tap:FRAME:X,Y] [key:FRAME:KeyCode] [buttons] [texts] [gui]
+//   [click:FRAME:LABEL] [scene:NAME] [enable:FRAME:OBJECT:COMPONENT] [facebook:ID:NAME[:FRIEND_ID=NAME...]] [twitter:NAME]
+// buttons: prints the buttons a tap reaches, and their points, each time they change; texts: the texts shown (but the
+// HUD's), and gui: the GUI labels drawn, each time they change; click: a click on the GUI button with that label. As the editor does for a developer: scene starts
+// from that scene instead of scene 0; enable adds (if missing) and enables a component on a live object.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,14 +14,21 @@ public static class Program
 	{
 		int frames = int.Parse(args[0]);
 		Dictionary<int, List<Action>> input = new Dictionary<int, List<Action>>();
-		bool listButtons = false;
-		string shown = "";
+		bool listButtons = false, listTexts = false, listGui = false;
+		string shown = "", texts = "", labels = "", first = null;
 		for (int i = 1; i < args.Length; i++)
 		{
 			string[] a = args[i].Split(':');
-			if (a[0] == "buttons")
+			if (a[0] == "buttons" || a[0] == "texts" || a[0] == "gui")
 			{
-				listButtons = true;
+				listButtons |= a[0] == "buttons";
+				listTexts |= a[0] == "texts";
+				listGui |= a[0] == "gui";
+				continue;
+			}
+			if (a[0] == "scene")
+			{
+				first = a[1];
 				continue;
 			}
 			// The device's accounts for the sign-in stand-ins: facebook:ID:NAME[:FRIEND_ID=NAME...] and twitter:NAME.
@@ -47,11 +57,27 @@ public static class Program
 				At(input, frame, () => Input.SetKey(k, true));
 				At(input, frame + 1, () => Input.SetKey(k, false));
 			}
+			else if (a[0] == "click")
+			{
+				string label = args[i].Substring(a[0].Length + a[1].Length + 2);
+				At(input, frame, () => GUI.QueueClick(label));
+			}
+			else if (a[0] == "enable")
+			{
+				string obj = a[2], type = a[3];
+				At(input, frame, () =>
+				{
+					GameObject g = GameObject.Find(obj);
+					Type t = typeof(GameManager).Assembly.GetType(type);
+					Behaviour c = (Behaviour)(g.GetComponent(t) ?? g.AddComponent(t));
+					c.enabled = true;
+				});
+			}
 		}
 		using (new ParseServer(8101, Environment.GetEnvironmentVariable("SNOW_PARSE_PATH")))
 		{
 			Scenes.Register();
-			PlayerLoop.LoadFirstScene();
+			PlayerLoop.LoadFirstScene(first);
 			for (int f = 0; f < frames && !Application.quitRequested; f++)
 			{
 				List<Action> todo;
@@ -63,6 +89,18 @@ public static class Program
 				{
 					shown = now;
 					Console.Write("Buttons at frame " + f + ":\n" + now);
+				}
+				now = listTexts ? Scenes.ShownTexts() : "";
+				if (now != texts)
+				{
+					texts = now;
+					Console.Write("Texts at frame " + f + ":\n" + now);
+				}
+				now = listGui ? Scenes.GuiLabels() : "";
+				if (now != labels)
+				{
+					labels = now;
+					Console.Write("GUI at frame " + f + ":\n" + now);
 				}
 			}
 			PlayerLoop.Quit();

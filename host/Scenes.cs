@@ -34,6 +34,10 @@ public static class Scenes
 		PlayerLoop.RegisterScene("UI_InGame", BuildInGame);
 		PlayerLoop.RegisterScene("Unloader", () => { Obj("Unloader", null, typeof(Unloader)); Obj("MemoryClearer", null, typeof(MemoryClearer)); });
 		GameplayScenes.Register();
+		// Developer scenes, outside the build, started with scene:NAME: the master scene with a DialogTester on its
+		// master object, and a scene that test-downloads Level_02 with an AssetBundleLoader.
+		PlayerLoop.RegisterScene("DialogTest", () => { BuildMaster(); Obj("DialogTester", GameObject.Find("MasterObject").transform, typeof(DialogTester)); }, false);
+		PlayerLoop.RegisterScene("BundleTest", () => Obj("AssetBundleLoader", null, typeof(AssetBundleLoader)).GetComponent<AssetBundleLoader>().bundleName = "Level_02", false);
 	}
 
 	static void BuildPreloader()
@@ -84,6 +88,7 @@ public static class Scenes
 		Add<ProgressionManager>(m).progressionListPath = ListPath("progression");
 		Add<ReviewManager>(m);
 		Add<SimpleBundleManager>(m);
+		Add<BundleManager>(m); // the legacy manager, whose window BundleManagerDebug draws
 		Add<SocialManager>(m);
 		Add<TutorialManager>(m);
 		LoginMasterObject login = Add<LoginMasterObject>(m);
@@ -145,7 +150,7 @@ public static class Scenes
 	{
 		Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
 		Transform root = Obj("GUIInitializer", null, typeof(GUIInitializer)).transform;
-		Screen<GUIPersistentScreen>(root, null, 4f, 2.9f);
+		Screen<GUIPersistentScreen>(root, null, 4f, 2.9f, setup: s => Key<BitmapTextRenderer>(s.text_cash, "details"));
 		Screen<GUILandingScreen>(root);
 		Screen<GUIMainMenuScreen>(root, setup: s => Keys(s.levelSelectElement, false));
 		Screen<GUILevelSelectScreen>(root, "progression");
@@ -395,6 +400,35 @@ public static class Scenes
 	}
 
 	/// <summary>
+	/// The texts that the shown screens, rows and dialogs show, but the HUD's (they change every frame), one line each;
+	/// none while GUIManager sets the screens up.
+	/// </summary>
+	public static string ShownTexts()
+	{
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		if (!GUIManager.areScreensInitialized)
+			return "";
+		foreach (BitmapTextRenderer t in Object.FindObjectsOfType(typeof(BitmapTextRenderer)))
+		{
+			Transform p = t.transform;
+			while (p != null && p.GetComponent<GUIHudScreen>() == null)
+				p = p.parent;
+			if (p == null && !string.IsNullOrEmpty(t.text))
+				sb.AppendLine("  " + t.transform.parent.name + "/" + t.name + ": " + t.text.Replace("\n", " / "));
+		}
+		return sb.ToString();
+	}
+
+	/// <summary>The GUI labels and buttons drawn in the last frame, one line each.</summary>
+	public static string GuiLabels()
+	{
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
+		foreach (string label in GUI.drawn)
+			sb.AppendLine("  " + label.Replace("\n", " / "));
+		return sb.ToString();
+	}
+
+	/// <summary>
 	/// Each shown button that does something, and slider, that a tap at its screen point reaches (nothing in front of
 	/// it, on the screen), with that point: one line each.
 	/// </summary>
@@ -419,12 +453,12 @@ public static class Scenes
 			hit.Sort((c1, c2) => c1.Compare(c2));
 			if (hit.Count == 0 || hit.Find(e => e.isClickable()) != b)
 				continue;
-			// Named by its screen or row (not the toggle that holds it), with the row's heading or name.
+			// Named by its screen, row or dialog (not the toggle that holds it), with its name, heading or title.
 			Transform owner = b.transform.parent;
 			while (owner.name.EndsWith("_toggle"))
 				owner = owner.parent;
 			string text = "";
-			foreach (string key in new[] { "name", "heading" })
+			foreach (string key in new[] { "name", "heading", "buttonName", "title" })
 				if (owner.Find(key) != null && owner.Find(key).GetComponent<BitmapTextRenderer>().text != "")
 					text = " \"" + owner.Find(key).GetComponent<BitmapTextRenderer>().text + "\"";
 			sb.AppendLine("  " + owner.name + "/" + b.name + text + " " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));

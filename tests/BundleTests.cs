@@ -77,18 +77,18 @@ public class BundleTests
 				+ "\",\"fields\":{\"assets\":[\"Board\",\"" + n + "_only\"]}},{\"type\":\"BundleContents\",\"name\":\"Board\"},{\"type\":\"BundleContents\",\"name\":\"" + n + "_only\"}]}");
 			AssetManager.instance.assetLists.Add(new AssetList { name = n, bundle = true });
 		}
-		GameObject master = ((MasterObject)Object.FindObjectOfType(typeof(MasterObject))).gameObject;
-		BundleManager bm = master.AddComponent<BundleManager>();
+		BundleManager bm = BundleManager.instance;
 		bm.Init();
 		bm.RequestLoadAssets("gear");
 		bm.RequestLoadAssets("extra");
+		PlayerLoop.Frame();
 		Assert.True(Harness.RunUntil(() => bm.GetLoadProgress() == 1f, 50));
 		BundleContents gear = (BundleContents)bm.LoadBundle("gear").mainAsset;
 		Assert.Same(gear.assets[0], AssetManager.instance.GetAsset<BundleContents>("Board"));
 		Assert.NotNull(AssetManager.instance.GetAsset<BundleContents>("extra_only"));
 		Assert.True(File.Exists(Path.Combine(PlayerLoop.persistentDataPath, "autobuild/iOS/cache/gear.assetbundle")));
 
-		master.GetComponent<BundleManagerDebug>().enabled = true;
+		MasterObject.instance.GetComponent<BundleManagerDebug>().enabled = true;
 		PlayerLoop.Frame();
 		Assert.Contains("gear Assets B.Loaded c", GUI.drawn);
 		GUI.QueueClick("Unload: false");
@@ -126,8 +126,8 @@ public class BundleTests
 	public void J35_TheLoaderDownloadsATerrainBundleAndLoadsItsLevel()
 	{
 		Harness.Fresh();
-		AssetBundleLoader loader = new GameObject("AssetBundleLoader").AddComponent<AssetBundleLoader>();
-		loader.bundleName = "Level_02";
+		PlayerLoop.LoadFirstScene("BundleTest");
+		AssetBundleLoader loader = (AssetBundleLoader)Object.FindObjectOfType(typeof(AssetBundleLoader));
 		Assert.True(Harness.RunUntil(() => Application.loadedLevelName == "Level_02", 20));
 		PlayerLoop.Run(2);
 		Assert.True(loader);

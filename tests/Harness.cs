@@ -81,10 +81,10 @@ public static class Harness
 		return copy;
 	}
 
-	/// <summary>Loads scene 0 and runs until the game data is read, with the Parse settings pointed at the test's server.</summary>
-	public static void Start()
+	/// <summary>Loads scene 0 (or the named developer scene) and runs until the game data is read, with the Parse settings pointed at the test's server.</summary>
+	public static void Start(string scene = null)
 	{
-		PlayerLoop.LoadFirstScene();
+		PlayerLoop.LoadFirstScene(scene);
 		Assert.True(RunUntil(() => JsonManager.GetJsonData(typeof(ParseData)) != null, 100), "settings loaded");
 		((ParseData)JsonManager.GetJsonData(typeof(ParseData))).serverURL = parse.url;
 	}

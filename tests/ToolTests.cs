@@ -8,11 +8,11 @@ public class ToolTests
 {
 	static readonly List<string> log = new List<string>();
 
-	static void Boot(BuildMode type)
+	static void Boot(BuildMode type, string scene = null)
 	{
 		Harness.Fresh();
 		GeneratedBuildData.instance.type = type;
-		Harness.Start();
+		Harness.Start(scene);
 		Assert.True(Harness.RunUntil(() => GUIManager.areScreensInitialized && GUILandingScreen.instance != null, 3000), "menu");
 		PlayerLoop.Run(5);
 		log.Clear();
@@ -34,14 +34,10 @@ public class ToolTests
 		return row.Find(key).GetComponent<BitmapTextRenderer>().text;
 	}
 
-	// Turns the list to the row (as a drag does) and taps its button.
+	// Taps the button of the row with that label.
 	static void Press(string label)
 	{
-		Transform[] rows = Rows();
-		int i = Array.FindIndex(rows, r => Text(r, "buttonName") == label);
-		List().SetPage(i);
-		PlayerLoop.Frame();
-		Harness.Tap(rows[i].Find("buttonCallback"));
+		Harness.Tap(Rows().First(r => Text(r, "buttonName") == label).Find("buttonCallback"));
 	}
 
 	[Fact]
@@ -64,6 +60,8 @@ public class ToolTests
 		Assert.Equal(1000, PlayerPrefs.GetInt("SimpleInventoryManager_baseCurrency"));
 		Press("Toggle Bundle Debug");
 		Assert.True(MasterObject.instance.GetComponent<BundleManagerDebug>().enabled);
+		PlayerLoop.Frame();
+		Assert.Equal(new[] { "Bundle Manager", "GC", "100.0%", "Total Load Progress", "Bundles" }, GUI.drawn.Take(5));
 		Press("Print Memory");
 		Assert.Contains(log, l => l.StartsWith("Memory (LinuxPlayer): managed "));
 
@@ -113,9 +111,7 @@ public class ToolTests
 	[Fact]
 	public void J56_DialogTesterShowsTheStatusDialogThenTheQueuedDialogsNewestFirst()
 	{
-		Boot(BuildMode.debug);
-		new GameObject("DialogTester", typeof(DialogTester));
-		PlayerLoop.Run(3);
+		Boot(BuildMode.debug, "DialogTest");
 		Transform status = GameObject.Find("StatusDialog(Clone)").transform;
 		Assert.Equal("Status test", Text(status, "message"));
 		PlayerLoop.Run(Mathf.RoundToInt(3f / PlayerLoop.frameTime));

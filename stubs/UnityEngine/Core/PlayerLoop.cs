@@ -72,7 +72,8 @@ namespace UnityEngine
 			PlayerPrefs.prefs = null;
 		}
 
-		public static void LoadFirstScene() { Load(0, false); }
+		// Scene 0, as the player starts; or, as the editor plays the scene open in it, the named one.
+		public static void LoadFirstScene(string name = null) { Load(name == null ? 0 : sceneNames.IndexOf(name), false); }
 
 		public static void Run(int frames)
 		{
