@@ -1,8 +1,9 @@
 // The start: plays the engine's part. Usage: <frames> [tap:FRAME:X,Y] [key:FRAME:KeyCode] [buttons] [texts] [gui]
 //   [click:FRAME:LABEL] [scene:NAME] [enable:FRAME:OBJECT:COMPONENT] [facebook:ID:NAME[:FRIEND_ID=NAME...]] [twitter:NAME]
 // buttons: prints the buttons a tap reaches, and their points, each time they change; texts: the texts shown (but the
-// HUD's), and gui: the GUI labels drawn, each time they change; click: a click on the GUI button with that label. As the editor does for a developer: scene starts
-// from that scene instead of scene 0; enable adds (if missing) and enables a component on a live object.
+// HUD's), and gui: the GUI labels drawn, each time they change; click: a click on the GUI button with that label.
+// As the editor does for a developer: scene starts from that scene instead of scene 0; enable adds (if missing) and
+// enables a component on a live object.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -84,28 +85,22 @@ public static class Program
 				if (input.TryGetValue(f, out todo))
 					todo.ForEach(t => t());
 				PlayerLoop.Frame();
-				string now = listButtons ? Scenes.ShownButtons() : null;
-				if (listButtons && now != shown)
-				{
-					shown = now;
-					Console.Write("Buttons at frame " + f + ":\n" + now);
-				}
-				now = listTexts ? Scenes.ShownTexts() : "";
-				if (now != texts)
-				{
-					texts = now;
-					Console.Write("Texts at frame " + f + ":\n" + now);
-				}
-				now = listGui ? Scenes.GuiLabels() : "";
-				if (now != labels)
-				{
-					labels = now;
-					Console.Write("GUI at frame " + f + ":\n" + now);
-				}
+				PrintChange("Buttons", f, listButtons ? Scenes.ShownButtons() : "", ref shown);
+				PrintChange("Texts", f, listTexts ? Scenes.ShownTexts() : "", ref texts);
+				PrintChange("GUI", f, listGui ? Scenes.GuiLabels() : "", ref labels);
 			}
 			PlayerLoop.Quit();
 		}
 		return 0;
+	}
+
+	// Prints a listing when it differs from the one printed last.
+	static void PrintChange(string heading, int frame, string now, ref string last)
+	{
+		if (now == last)
+			return;
+		last = now;
+		Console.Write(heading + " at frame " + frame + ":\n" + now);
 	}
 
 	static void At(Dictionary<int, List<Action>> input, int frame, Action a)

@@ -270,7 +270,7 @@ public static class Scenes
 			Key<BitmapTextRenderer>(t, k);
 		foreach (string k in toggleKeys)
 		{
-			Transform shown = t.Find(k.Substring(0, k.Length - 7));
+			Transform shown = t.Find(k.Replace("_toggle", ""));
 			Key<Replaceable>(t, k);
 			if (shown != null)
 				shown.parent = t.Find(k);
@@ -405,9 +405,9 @@ public static class Scenes
 	/// </summary>
 	public static string ShownTexts()
 	{
-		System.Text.StringBuilder sb = new System.Text.StringBuilder();
 		if (!GUIManager.areScreensInitialized)
 			return "";
+		System.Text.StringBuilder sb = new System.Text.StringBuilder();
 		foreach (BitmapTextRenderer t in Object.FindObjectsOfType(typeof(BitmapTextRenderer)))
 		{
 			Transform p = t.transform;
@@ -451,7 +451,7 @@ public static class Scenes
 				if (h.collider.GetComponent<MUIElement>() != null)
 					hit.Add(h.collider.GetComponent<MUIElement>());
 			hit.Sort((c1, c2) => c1.Compare(c2));
-			if (hit.Count == 0 || hit.Find(e => e.isClickable()) != b)
+			if (hit.Find(e => e.isClickable()) != b)
 				continue;
 			// Named by its screen, row or dialog (not the toggle that holds it), with its name, heading or title.
 			Transform owner = b.transform.parent;
@@ -459,8 +459,11 @@ public static class Scenes
 				owner = owner.parent;
 			string text = "";
 			foreach (string key in new[] { "name", "heading", "buttonName", "title" })
-				if (owner.Find(key) != null && owner.Find(key).GetComponent<BitmapTextRenderer>().text != "")
-					text = " \"" + owner.Find(key).GetComponent<BitmapTextRenderer>().text + "\"";
+			{
+				Transform label = owner.Find(key);
+				if (label != null && label.GetComponent<BitmapTextRenderer>().text != "")
+					text = " \"" + label.GetComponent<BitmapTextRenderer>().text + "\"";
+			}
 			sb.AppendLine("  " + owner.name + "/" + b.name + text + " " + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y));
 		}
 		return sb.ToString();
