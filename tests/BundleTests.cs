@@ -91,6 +91,8 @@ public class BundleTests
 		MasterObject.instance.GetComponent<BundleManagerDebug>().enabled = true;
 		PlayerLoop.Frame();
 		Assert.Contains("gear Assets B.Loaded c", GUI.drawn);
+		foreach (SceneToBuildEntry e in ((SceneToBuildData)JsonManager.GetJsonData(typeof(SceneToBuildData))).entries)
+			Assert.Contains(Path.GetFileNameWithoutExtension(e.path) + " Level Unloaded " + (e.bundle ? "" : "l"), GUI.drawn);
 		GUI.QueueClick("Unload: false");
 		PlayerLoop.Frame();
 		GUI.QueueClick("Unload: true");

@@ -19,6 +19,7 @@ public class InboxTests
 		Online.Reboot(() => DALVEROFacebookBinding.SetAccount("100", "Ann Lee", null));
 		Online.AcceptFacebook();
 		Assert.True(Harness.RunUntil(() => MasterObject.initialized && Online.State() == GameState.Menu && GUIManager.areScreensInitialized, 3000));
+		Assert.True(Harness.RunUntil(() => LoginParseSaveDataInterface.instance.loginInitialized, 300), "cloud save loaded");
 	}
 
 	[Fact]
@@ -46,6 +47,13 @@ public class InboxTests
 		Assert.Single(InboxManager.instance.GetMessages());
 		Assert.False(InboxManager.instance.GetMessages()[0].unread);
 		InboxManager.instance.DeleteMessage(0);
+		Assert.Empty(InboxManager.instance.GetMessages());
+		// a signed-in start reloads the save from the cloud; a later save keeps the deletion
+		PlayerLoop.Run(30);
+		SignInAgain();
+		SaveDataInterface.Save();
+		PlayerLoop.Run(30);
+		SignInAgain();
 		Assert.Empty(InboxManager.instance.GetMessages());
 	}
 

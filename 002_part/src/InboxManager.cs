@@ -457,6 +457,9 @@ public class InboxManager : LoginObject
 
 	public override void Load()
 	{
+		// a second load (the cloud save) starts again from the data's messages
+		initialized = false;
+		Init();
 		numgameshares = (int)GetDictionaryValue("numsavegames");
 		
 		string readmessagestext = (string)GetDictionaryValue("readmessages");
