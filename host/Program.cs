@@ -3,7 +3,7 @@
 // buttons: prints the buttons a tap reaches, and their points, each time they change; texts: the texts shown (but the
 // HUD's), and gui: the GUI labels drawn, each time they change; click: a click on the GUI button with that label.
 // As the editor does for a developer: scene starts from that scene instead of scene 0; enable adds (if missing) and
-// enables a component on a live object.
+// enables a component on a live object. `atlas MAXSIZE NAME:WxH...` runs the atlas example instead (AtlasExample.cs).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,6 +13,8 @@ public static class Program
 {
 	public static int Main(string[] args)
 	{
+		if (args[0] == "atlas")
+			return AtlasExample.Run(args);
 		int frames = int.Parse(args[0]);
 		Dictionary<int, List<Action>> input = new Dictionary<int, List<Action>>();
 		bool listButtons = false, listTexts = false, listGui = false;
