@@ -76,9 +76,11 @@ public class InventoryTests
 		Assert.True(Hit("event", "Session.Bails", "1"));
 		// What is still gathered goes out when the game quits.
 		AnalyticsManager.LevelCounter("Bails");
+		AnalyticsService.hits.Clear();
 		PlayerLoop.Quit();
 		Assert.True(Hit("event", "Level.Bails", "1"));
 		Assert.True(Hit("event", "Session.Completion", "Application Quit"));
+		Assert.Single(AnalyticsService.hits, h => h[1] == "Session.Seconds");
 
 		// A final build sends logged errors.
 		Debug.LogError("boom");

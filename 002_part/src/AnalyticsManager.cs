@@ -133,5 +133,7 @@ public class AnalyticsManager : MonoBehaviour
 		quit = true;
 		ReportLevel();
 		ReportSession();
+		// The session's length goes once: a re-run for a later event reports that event alone.
+		sessionStart = -1f;
 	}
 }
