@@ -36,9 +36,15 @@ public static class Program
 			if (a[0] == "facebook" || a[0] == "twitter")
 			{
 				Dictionary<string, string> friends = new Dictionary<string, string>();
+				string wrong = a.Length < (a[0] == "facebook" ? 3 : 2) ? "no name" : null;
 				for (int j = 3; j < a.Length; j++)
-					friends[a[j].Split('=')[0]] = a[j].Split('=')[1];
-				if (a[0] == "facebook")
+					if (a[j].Contains('='))
+						friends[a[j].Split('=')[0]] = a[j].Split('=')[1];
+					else
+						wrong = "friend " + a[j] + " without =NAME";
+				if (wrong != null)
+					Console.WriteLine("Skipped " + args[i] + ": " + wrong);
+				else if (a[0] == "facebook")
 					DALVEROFacebookBinding.SetAccount(a[1], a[2], friends);
 				else
 					TwitterAndroid.SetAccount(a[1]);
@@ -70,6 +76,11 @@ public static class Program
 				{
 					GameObject g = GameObject.Find(obj);
 					Type t = typeof(GameManager).Assembly.GetType(type);
+					if (g == null || !typeof(Behaviour).IsAssignableFrom(t))
+					{
+						Console.WriteLine("Skipped enable: no " + (g == null ? "object " + obj : "component " + type));
+						return;
+					}
 					Behaviour c = (Behaviour)(g.GetComponent(t) ?? g.AddComponent(t));
 					c.enabled = true;
 				});

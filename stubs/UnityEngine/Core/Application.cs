@@ -43,7 +43,7 @@ namespace UnityEngine
 		public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
 
 		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
-		public static void OpenURL(string url) { openedURLs.Add(url); }
+		public static void OpenURL(string url) { openedURLs.Add(url); System.Console.Out.WriteLine("Application.OpenURL: " + url); }
 		public static void Quit() { quitRequested = true; }
 
 		public static int loadedLevel { get { return PlayerLoop.loadedLevel; } }
