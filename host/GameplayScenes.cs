@@ -174,10 +174,14 @@ public static class GameplayScenes
 		Kicker(240f);
 		QuarterPipe(40f, 420f);
 
-		GameObject destructable = Go("Destructable", null, On(0f, 330f, 1f));
-		Box(destructable, new Vector3(3f, 2f, 2f), true);
-		destructable.AddComponent<Destructable>().playersAllowed = DestructablePlayersAllowed.AllPlayers;
-		Go("DestructableMesh", destructable.transform, Vector3.zero, typeof(MeshRenderer));
+		// A destructable for every rider on the line, and beside it a secret for skiers (left) and one for snowboarders (right).
+		foreach (DestructablePlayersAllowed allowed in Enum.GetValues(typeof(DestructablePlayersAllowed)))
+		{
+			GameObject destructable = Go(allowed == DestructablePlayersAllowed.AllPlayers ? "Destructable" : allowed.ToString(), null, On(new[] { 0f, -5f, 5f }[(int)allowed], 330f, 1f));
+			Box(destructable, new Vector3(3f, 2f, 2f), true);
+			destructable.AddComponent<Destructable>().playersAllowed = allowed;
+			Go("DestructableMesh", destructable.transform, Vector3.zero, typeof(MeshRenderer));
+		}
 
 		// A low rail beside the line, its top 0.4 above the snow, tagged as a rail with its spline along the top.
 		GameObject rail = Go("Rail", null, On(-8f, 370f, 0.2f));
@@ -232,6 +236,12 @@ public static class GameplayScenes
 		}
 		foreach (string name in new[] { "FX_LandingBling", "FX_JumpCloud" })
 			all.Add(Go(name, null, Vector3.zero, typeof(LineRenderer), typeof(LineEffect), typeof(FXScaler_LineEffect)));
+		// The clouds, which the game spawns at each landing, bail or jump and leaves, end themselves as one-shot bursts.
+		foreach (GameObject cloud in all.FindAll(g => g.name.EndsWith("Cloud")))
+		{
+			cloud.AddComponent<ParticleEmitter>().oneShot = true;
+			cloud.AddComponent<ParticleAnimator>().autodestruct = true;
+		}
 		foreach (GameObject g in all)
 			PlayerLoop.RegisterResource("GameplayScenes/" + g.name, g);
 		return all;

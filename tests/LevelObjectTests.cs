@@ -26,17 +26,15 @@ public class LevelObjectTests
 	public void J44_DestructableScoresAndRiderTypeSecretsOpenOnlyToTheirRider()
 	{
 		Skater s = Run.Start();
-		Destructable d = GameObject.Find("Destructable").GetComponent<Destructable>();
-		d.playersAllowed = s.isSkier ? DestructablePlayersAllowed.SnowboardersOnly : DestructablePlayersAllowed.SkiersOnly;
-		Run.Place(s, 0f, 315f, 12f);
+		GameObject mine = GameObject.Find(s.isSkier ? "SkiersOnly" : "SnowboardersOnly"), other = GameObject.Find(s.isSkier ? "SnowboardersOnly" : "SkiersOnly");
+		Run.Place(s, other.transform.position.x, 315f, 12f);
 		PlayerLoop.Run(45);
 		Assert.True(s.transform.position.z > 340f);
-		Assert.True(d.gameObject.activeSelf);
+		Assert.True(other.activeSelf);
 		Assert.Equal(0f, GameManager.instance.score);
 
-		d.playersAllowed = s.isSkier ? DestructablePlayersAllowed.SkiersOnly : DestructablePlayersAllowed.SnowboardersOnly;
-		Run.Place(s, 0f, 315f, 12f);
-		Assert.True(Harness.RunUntil(() => !d.gameObject.activeSelf, 45), "smashed");
+		Run.Place(s, mine.transform.position.x, 315f, 12f);
+		Assert.True(Harness.RunUntil(() => !mine.activeSelf, 45), "smashed");
 		Assert.Equal(2500f * GameManager.instance.Multiplier, GameManager.instance.score, 2);
 	}
 

@@ -45,6 +45,7 @@ public class PresentationTests
 		PlayerLoop.Run(10);
 		Assert.NotEqual(frame, cloud.renderer.material.GetTextureOffset("_MainTex"));
 		Assert.True(Vector3.Angle(cloud.transform.forward, Camera.main.transform.position - cloud.transform.position) < 1f);
+		Assert.True(Harness.RunUntil(() => !cloud, 120), "the cloud ends itself");
 	}
 
 	[Fact]

@@ -115,6 +115,7 @@ namespace UnityEngine
 			Each("Update");
 			Coroutine.StepAll();
 			Each("LateUpdate");
+			ParticleAnimator.Tick(dt);
 			GUI.BeginFrame();
 			Each("OnGUI");
 			foreach (KeyValuePair<Object, float> p in Object.toDestroy.ToArray())
