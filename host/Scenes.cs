@@ -151,7 +151,8 @@ public static class Scenes
 		Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
 		Transform root = Obj("GUIInitializer", null, typeof(GUIInitializer)).transform;
 		Screen<GUIPersistentScreen>(root, null, 4f, 2.9f, setup: s => Key<BitmapTextRenderer>(s.text_cash, "details"));
-		Screen<GUILandingScreen>(root);
+		// One placeholder text for each graphics quality, shown only with that setting.
+		Screen<GUILandingScreen>(root, setup: s => { s.lowEndOnlyElements = new[] { Label(s.transform, "lowEndOnly", "low-end graphics") }; s.highEndOnlyElements = new[] { Label(s.transform, "highEndOnly", "high-end graphics") }; });
 		Screen<GUIMainMenuScreen>(root, setup: s => Keys(s.levelSelectElement, false));
 		Screen<GUILevelSelectScreen>(root, "progression");
 		Screen<GUICharacterSelectScreen>(root, "characters");
@@ -176,7 +177,8 @@ public static class Scenes
 		Transform root = Obj("GUIInitializer", null, typeof(GUIInitializer)).transform;
 		Screen<GUIHudScreen>(root, setup: h => { TrickGrid(h); h.goalCompleteScreen.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "HudGoalCompleteOn"); });
 		Screen<GUIPauseScreen>(root, null, 4f);
-		Screen<GUIResultsScreen>(root);
+		// The win and lose texts of a friend's race show in its challenge item, hidden with it in other runs.
+		Screen<GUIResultsScreen>(root, setup: s => { s.text_win.text = "win"; s.text_lose.text = "lose"; s.text_win.transform.parent = s.text_lose.transform.parent = s.friendChallengeItem; });
 		Screen<GUIWarmupScreen>(root);
 		Screen<GUISnowSplatterScreen>(root);
 		Screen<GUIResumeScreen>(root);
@@ -231,13 +233,24 @@ public static class Scenes
 		setting.transform.position = new Vector3(-3f, y, 5f);
 	}
 
-	/// <summary>A prefab (kept out of the scene) holding a child for every replacement key the code fills, its buttons in a grid of cols, step apart.</summary>
-	static Transform Prefab(string name, bool inAssetManager = true, int cols = 3, float step = 0.6f)
+	/// <summary>
+	/// A prefab (kept out of the scene) holding a child for every replacement key the code fills, its buttons in a grid
+	/// of cols, step apart; a dialog's in front of a background that takes the taps around them, as a modal dialog's does.
+	/// </summary>
+	static Transform Prefab(string name, bool inAssetManager = true, int cols = 3, float step = 0.6f, bool dialog = true)
 	{
 		Transform t = Obj(name, null).transform;
 		t.position = new Vector3(-0.6f, 0.6f, 2f);
 		Keys(t, true);
 		Layout(t, -0.35f, 0.35f, cols, 2f, step);
+		if (dialog)
+		{
+			MUIElement background = Obj("background", t, typeof(MUIElement), typeof(BoxCollider)).GetComponent<MUIElement>();
+			background.soundType = MUISoundType.Quiet;
+			background.gameObject.layer = Hud;
+			background.transform.position = new Vector3(0f, 0f, 2.1f);
+			background.GetComponent<BoxCollider>().size = new Vector3(12f, 7f, 0f);
+		}
 		PlayerLoop.RegisterResource("host/" + name, t.gameObject);
 		if (inAssetManager)
 			prefabs.Add(t.gameObject);
@@ -247,7 +260,7 @@ public static class Scenes
 	/// <summary>A list row: a prefab with its buttons in one narrow line, so that 28 rows fit on the screen.</summary>
 	static Transform Row(string name, bool inAssetManager = true)
 	{
-		return Prefab(name, inAssetManager, buttonKeys.Length, 0.25f);
+		return Prefab(name, inAssetManager, buttonKeys.Length, 0.25f, false);
 	}
 
 	static void Overlay(string row, string button)
@@ -277,6 +290,14 @@ public static class Scenes
 		}
 		if (loadingBar)
 			Key<Replaceable>(t, "loading_bar").gameObject.AddComponent<Animation>().AddClip(new AnimationClip(), "LoadingBar");
+	}
+
+	/// <summary>A placeholder text under parent, showing text.</summary>
+	static GameObject Label(Transform parent, string name, string text)
+	{
+		BitmapTextRenderer t = Key<BitmapTextRenderer>(parent, name);
+		t.text = text;
+		return t.gameObject;
 	}
 
 	static T Key<T>(Transform parent, string key) where T : Replaceable

@@ -13,6 +13,8 @@ public class DialogTests
 		dm.DoTwoButtonDialog("Quit?", "Quit", e => ok++, "Yes", e => cancel++, "No");
 		Assert.Equal("Quit?", Part<BitmapTextRenderer>("TwoButtonDialog", "message").text);
 		Assert.Equal("No", Part<BitmapTextRenderer>("TwoButtonDialog", "cancelbuttontext").text);
+		Harness.Tap(GUILandingScreen.instance.button_settings); // behind the dialog: takes no tap
+		Assert.False(GUIOptionsScreen.instance.gameObject.activeInHierarchy);
 		dm.DoOneButtonDialog("Saved", "Done", e => single++);
 		Assert.Null(Part<MUIButton>("TwoButtonDialog", "ok_button"));
 		Harness.Tap(Part<MUIButton>("OneButtonDialog", "ok_button"));

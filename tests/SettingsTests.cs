@@ -37,20 +37,18 @@ public class SettingsTests
 		Assert.Equal("high", QualitySettings.names[QualitySettings.GetQualityLevel()]);
 		Assert.Equal(int.MaxValue, Shader.globalMaximumLOD);
 		GUIOptionsScreen options = GUIOptionsScreen.instance;
-		GameObject low = new GameObject("low"), high = new GameObject("high");
-		options.lowEndOnlyElements = new[] { low };
-		options.highEndOnlyElements = new[] { high };
+		GameObject low = GUILandingScreen.instance.lowEndOnlyElements[0], high = GUILandingScreen.instance.highEndOnlyElements[0];
+		Assert.True(high.activeSelf && !low.activeSelf);
 		Harness.Tap(GUILandingScreen.instance.button_settings);
 		Assert.True(options.highEndGraphicsToggle.GetOn());
-		Assert.True(high.activeSelf && !low.activeSelf);
 
 		Harness.Tap(options.highEndGraphicsToggle);
 		Assert.Equal("low", QualitySettings.names[QualitySettings.GetQualityLevel()]);
 		Assert.Equal(9000, Shader.globalMaximumLOD);
 		Assert.False(options.highEndGraphicsToggle.GetOn());
 		Harness.Tap(GUIPersistentScreen.instance.button_back);
-		Harness.Tap(GUILandingScreen.instance.button_settings);
 		Assert.True(low.activeSelf && !high.activeSelf);
+		Harness.Tap(GUILandingScreen.instance.button_settings);
 
 		Harness.Tap(options.highEndGraphicsToggle);
 		Assert.Equal("low", QualitySettings.names[QualitySettings.GetQualityLevel()]);
