@@ -90,7 +90,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void J15_EachTapBuysOneMoreBoostAndTheRowCountsThem()
+	public void J15_BoughtBoostsAreUsedOneOfEachByTheNextRunForDoublePointsAndCash()
 	{
 		Harness.BootToMenu();
 		Harness.Tap(GUILandingScreen.instance.button_play);
@@ -98,12 +98,37 @@ public class ShopTests
 		Assert.True(GUIMainMenuScreen.instance.gameObject.activeSelf);
 		MUIButton buy = Row(GUIBoostsScreen.instance, 62);
 		Harness.Tap(buy);
-		Harness.Tap(buy);
-		Assert.Equal(2, InventoryManager.instance.GetItemCount(42));
+		Harness.Tap(Row(GUIBoostsScreen.instance, 63));
 		Assert.Equal(900, InventoryManager.instance.baseCurrency);
-		Assert.Equal("2", Part<BitmapTextRenderer>(buy, "count").text);
-		Harness.Tap(GUIBoostsScreen.instance.button_close);
+		Assert.Equal("1", Part<BitmapTextRenderer>(buy, "count").text);
+		// The header's Back leaves the main menu, and the boosts with it.
+		Harness.Tap(GUIPersistentScreen.instance.button_back);
 		Assert.False(GUIBoostsScreen.instance.gameObject.activeSelf);
+		Harness.Tap(GUILandingScreen.instance.button_play);
+		Harness.Tap(GUIMainMenuScreen.instance.button_play);
+		// A run with one boost of each kind held, then a retry with none: the points and cash gates pay double, then single.
+		GameManager gm = GameManager.instance;
+		for (int boosted = 1; boosted >= 0; boosted--)
+		{
+			Skater s = RunTests.Ride();
+			Run.Place(s, 0f, 50f, 15f);
+			float points = 150f * Upgrades.GetUpgradeValue(UpgradeTypes.ScoreBonus) * gm.Multiplier;
+			Assert.True(Harness.RunUntil(() => gm.cashGatesHit == 1, 300), "rode through the points and cash gates");
+			Assert.Equal((1 + boosted) * points, gm.score, 2);
+			int cash = (1 + boosted) * Mathf.RoundToInt(Upgrades.GetUpgradeValue(UpgradeTypes.CashBonus));
+			Assert.Equal(cash, gm.coins);
+			// Past the checkpoint, whose snapshot a teleport restores, on to the finish.
+			Assert.True(Harness.RunUntil(() => s.transform.position.z > 190f, 300), "past the checkpoint");
+			s.Teleport(((EndOfRun)Object.FindObjectOfType(typeof(EndOfRun))).transform.position - new Vector3(0f, 0f, 12f), Quaternion.identity, 12f);
+			Assert.True(Harness.RunUntil(() => GUIResultsScreen.instance.gameObject.activeInHierarchy, 300), "results");
+			Assert.Equal(cash.ToString(), GUIResultsScreen.instance.text_cash.text);
+			Assert.Equal(boosted, gm.boostDoublePointsUsed);
+			Assert.Equal(boosted, gm.boostDoubleCashUsed);
+			Assert.Equal(0, InventoryManager.instance.GetItemCount(42) + InventoryManager.instance.GetItemCount(43));
+			Assert.Equal(1, PlayerPrefs.GetInt("TotalBoostDoublePoints"));
+			Assert.Equal(1, PlayerPrefs.GetInt("TotalBoostDoubleCash"));
+			Harness.Tap(GUIResultsScreen.instance.button_retry);
+		}
 	}
 
 	[Fact]

@@ -362,7 +362,7 @@ public class GameManager : MonoBehaviour
 	
 	public void AddCoins(int number)
 	{
-		coins += number;
+		coins += number * (1 + boostDoubleCashUsed);
 		UpdateCoinsText();
 	}
 	
@@ -377,7 +377,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public float AddScore(float s, GoalTrickLimitation limitation)
 	{
-		float value = s * Multiplier;
+		float value = s * Multiplier * (1 + boostDoublePointsUsed);
 		score += value;
 		GoalEntry.GotPoints(Mathf.RoundToInt(value), limitation);
 		UpdateScoreText();
@@ -410,6 +410,10 @@ public class GameManager : MonoBehaviour
 		saved_coins = 0;
 		saved_score = 0f;
 		saved_multiplier = 0f;
+		// A run that starts with a boost held uses one: the boosts data lists double points, then double cash.
+		PurchasableCountEntry[] boosts = ((PurchasableCountEntryData)JsonManager.GetJsonData(typeof(PurchasableCountEntryData))).entries;
+		boostDoublePointsUsed = UseBoost(boosts[0].item.id);
+		boostDoubleCashUsed = UseBoost(boosts[1].item.id);
 		isQuickComboActive = false;
 		quickComboTimer = 0f;
 		quickComboCount = 0;
@@ -431,6 +435,17 @@ public class GameManager : MonoBehaviour
 		UpdateCoinsText();
 		UpdateScoreText();
 		UpdateMultiplierText();
+	}
+	
+	/// <summary>
+	/// Takes one of the boost item if one is held: 1 if one was used, else 0.
+	/// </summary>
+	private int UseBoost(int item)
+	{
+		int count = InventoryManager.instance.GetItemCount(item);
+		if (count > 0)
+			InventoryManager.instance.SetItemCount(item, count - 1);
+		return Math.Min(count, 1);
 	}
 	
 	/// <summary>

@@ -702,6 +702,11 @@ public class GUIMainMenuScreen : GUIScreenBase
                 this.firstTimeThrough = false;
             }
         }
+        else
+        {
+            // The boosts screen opened over the menu goes with it.
+            GUIBoostsScreen.instance.SetEnabled(false);
+        }
     }
 
     private System.Collections.IEnumerator GrabLatestMessages()
