@@ -122,7 +122,7 @@ public static class Scenes
 	/// <summary>Missing art: a blank asset of the type each lookup asks for, under the name the data or the code gives.</summary>
 	static void BlankArt()
 	{
-		foreach (string n in "Icon_Boost Icon_Cash Icon_Challenge Icon_Level_01 Icon_Level_02 Icon_ProSnowboard Icon_Skier Icon_Skis Icon_Snowboard Icon_Snowboarder Icon_Sponsor Icon_Upgrade InputGrid_A InputGrid_AB InputGrid_ABCDA InputGrid_B Loading_Skier Loading_Snowboarder Logo_Left Logo_Right".Split(' '))
+		foreach (string n in "Icon_Boost Icon_Cash Icon_Challenge Icon_Level_01 Icon_Level_02 Icon_ProSkis Icon_ProSnowboard Icon_Skier Icon_Skis Icon_Snowboard Icon_Snowboarder Icon_Sponsor Icon_Upgrade InputGrid_A InputGrid_AB InputGrid_ABCDA InputGrid_B Loading_Skier Loading_Snowboarder Logo_Left Logo_Right".Split(' '))
 		{
 			MUITextureAsset t = ScriptableObject.CreateInstance<MUITextureAsset>();
 			t.name = n;
@@ -130,7 +130,7 @@ public static class Scenes
 			prefabs.Add(t);
 		}
 		prefabs.AddRange(GameplayScenes.Effects());
-		foreach (string n in "Mat_ProSnowboard Mat_Skier Mat_Skis Mat_Snowboard Mat_Snowboarder".Split(' '))
+		foreach (string n in "Mat_ProSkis Mat_ProSnowboard Mat_Skier Mat_Skis Mat_Snowboard Mat_Snowboarder".Split(' '))
 			prefabs.Add(new Material((Shader)null) { name = n });
 		foreach (string n in "Mesh_ProSnowboard Mesh_ProSnowboard_Alt Mesh_Snowboard Mesh_Snowboard_Alt".Split(' '))
 			prefabs.Add(new Mesh { name = n });

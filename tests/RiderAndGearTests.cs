@@ -55,13 +55,18 @@ public class RiderAndGearTests
 	}
 
 	[Fact]
-	public void J12_SnowboardsAreBoughtAndPickedIntoTheBoardSlotOnly()
+	public void J12_SkisAndSnowboardsAreBoughtAndPickedIntoTheirOwnSlots()
 	{
 		Harness.BootToMenu();
 		Harness.Tap(GUILandingScreen.instance.button_play);
 		Harness.Tap(GUIMainMenuScreen.instance.button_equipment);
-		Assert.True(GUIEquipmentSkiSelectScreen.instance.gameObject.activeSelf);
-		Harness.Tap(GUIPersistentScreen.instance.button_back);
+		MUIList skis = GUIEquipmentSkiSelectScreen.instance.theList;
+		EquippableEntry proSkis = JsonManager.GetItem<EquippableEntry>(25);
+		Harness.Tap(RowButton(skis, proSkis, "purchaseButton"));
+		Assert.Same(proSkis, GameManager.activeSkis);
+		Assert.True(ChallengeManager.instance.IsComplete(ProgressionType.Challenge_Gear_Skis));
+		Harness.Tap(RowButton(skis, proSkis, "buttonSelect"));
+		Assert.Equal(proSkis.displayName, GUIMainMenuScreen.instance.equipmentName.text);
 		Harness.Tap(GUIMainMenuScreen.instance.button_character);
 		MUIList riders = GUICharacterSelectScreen.instance.theList;
 		CharacterEntry rider = JsonManager.GetItem<CharacterEntry>(1413221124);
@@ -75,17 +80,17 @@ public class RiderAndGearTests
 		MenuTests.Swipe(boards, -100f);
 		Assert.Same(board, GameManager.activeEquipment);
 		Harness.Tap(RowButton(boards, pro, "purchaseButton"));
-		Assert.Equal(500, InventoryManager.instance.baseCurrency);
+		Assert.Equal(1000 - proSkis.baseCurrencyCost - rider.baseCurrencyCost, InventoryManager.instance.baseCurrency);
 		Assert.True(DialogManager.instance.DialogActive());
 		DialogManager.instance.CloseDialog(true);
 		InventoryManager.instance.AddBaseCurrency(5000);
 		Harness.Tap(RowButton(boards, pro, "purchaseButton"));
 		Assert.Same(pro, GameManager.activeEquipment);
-		Assert.Equal(500, InventoryManager.instance.baseCurrency);
+		Assert.Equal(1000 - proSkis.baseCurrencyCost - rider.baseCurrencyCost, InventoryManager.instance.baseCurrency);
 		MenuTests.Swipe(boards, 100f);
 		Assert.Same(board, GameManager.activeEquipment);
 		Assert.Equal(33, EquipmentManager.instance.equipmentSlots[GameManager.slot_Snowboard]);
-		Assert.Equal(32, EquipmentManager.instance.equipmentSlots[GameManager.slot_Skis]);
+		Assert.Equal(35, EquipmentManager.instance.equipmentSlots[GameManager.slot_Skis]);
 		Harness.Tap(RowButton(boards, board, "buttonSelect"));
 		Assert.Equal(board.displayName, GUIMainMenuScreen.instance.equipmentName.text);
 		Restart();
