@@ -49,8 +49,8 @@ public static class GameplayScenes
 		"WallReactFront", "TurnLeftSlow", "TurnRightSlow", "SlowHopForward" };
 	static readonly string[] turns = { "TurnRight", "TurnLeft", "ReTurnRight", "ReTurnLeft", "UnTurnRight", "UnTurnLeft", "TurnRightIdle", "TurnLeftIdle" };
 
-	public static List<AnimationSet> SkierSets() { return Sets("Ski", "A", "B", "AB"); }
-	public static List<AnimationSet> SnowboardSets() { return Sets("Snowboard", "A", "B", "AB", "ABCDA"); }
+	public static List<AnimationSet> SkierSets() { return Sets("Ski", "A", "B", "C", "D", "AB"); }
+	public static List<AnimationSet> SnowboardSets() { return Sets("Snowboard", "A", "B", "C", "D", "AB", "ABCDA"); }
 
 	static List<AnimationSet> Sets(string kind, params string[] tricks)
 	{
@@ -264,6 +264,10 @@ public static class GameplayScenes
 		jump.landingZone = landing.GetComponent<BoxCollider>();
 		jump.isNailTheTrickJump = true;
 		jump.nailTheTrickParent = Go("NailTheTrick", jumpBox.transform, new Vector3(0f, 4f, 0f)).transform;
+		// Its sign: the picture of the input it asks for, under a toggle.
+		Replaceable sign = Go("icon_toggle", jump.nailTheTrickParent, Vector3.zero).AddComponent<Replaceable>();
+		sign.replacementKey = "icon_toggle";
+		Go("icon", sign.transform, Vector3.zero).AddComponent<MUIImage>().replacementKey = "icon";
 	}
 
 	// A raised flat pad at the side of the slope ending (along +x, at x0) in a quarter pipe of radius 4: ten flat

@@ -122,7 +122,7 @@ public static class Scenes
 	/// <summary>Missing art: a blank asset of the type each lookup asks for, under the name the data or the code gives.</summary>
 	static void BlankArt()
 	{
-		foreach (string n in "Icon_Boost Icon_Cash Icon_Challenge Icon_Level_01 Icon_Level_02 Icon_ProSkis Icon_ProSnowboard Icon_Skier Icon_Skis Icon_Snowboard Icon_Snowboarder Icon_Sponsor Icon_Upgrade InputGrid_A InputGrid_AB InputGrid_ABCDA InputGrid_B Loading_Skier Loading_Snowboarder Logo_Left Logo_Right".Split(' '))
+		foreach (string n in "Icon_Boost Icon_Cash Icon_Challenge Icon_Level_01 Icon_Level_02 Icon_ProSkis Icon_ProSnowboard Icon_Skier Icon_Skis Icon_Snowboard Icon_Snowboarder Icon_Sponsor Icon_Upgrade InputGrid_A InputGrid_AB InputGrid_ABCDA InputGrid_B InputGrid_C InputGrid_D Loading_Skier Loading_Snowboarder Logo_Left Logo_Right".Split(' '))
 		{
 			MUITextureAsset t = ScriptableObject.CreateInstance<MUITextureAsset>();
 			t.name = n;
@@ -416,6 +416,10 @@ public static class Scenes
 			if (p == null && !string.IsNullOrEmpty(t.text))
 				sb.AppendLine("  " + t.transform.parent.name + "/" + t.name + ": " + t.text.Replace("\n", " / "));
 		}
+		// The picture of the input that a kicker's nail-the-trick sign shows.
+		foreach (Jump j in Object.FindObjectsOfType(typeof(Jump)))
+			foreach (MUIImage i in j.nailTheTrickParent.GetComponentsInChildren<MUIImage>())
+				sb.AppendLine("  " + j.name + "/" + i.name + ": " + i.textureAsset.name);
 		return sb.ToString();
 	}
 

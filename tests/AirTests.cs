@@ -67,11 +67,12 @@ public class AirTests
 	[Fact]
 	public void J39_GrabDrawnOnTheTrickGridScoresAndNailsTheTrick()
 	{
+		// With this seed the kicker asks for D.
+		UnityEngine.Random.seed = 5;
 		Skater s = Run.Start();
 		Jump jump = GameObject.Find("Jump").GetComponent<Jump>();
-		// The kicker's nail target, drawn again until it is one this rider has a trick for (C and D have none).
-		while (TrickEntry.GetTrickEntry(jump.requiredInput) == null)
-			jump.ActivateNailTheTrick();
+		// The kicker's sign shows the input to nail.
+		Assert.Equal("InputGrid_" + jump.requiredInput, jump.nailTheTrickParent.GetComponentInChildren<MUIImage>().textureAsset.name);
 		TrickEntry trick = TrickEntry.GetTrickEntry(jump.requiredInput);
 		Run.Place(s, 0f, 215f, 30f);
 		Assert.True(Harness.RunUntil(() => s.AirState() && GUIHudScreen.instance.IsTrickInputActive(), 60), "trick input on in the air");
