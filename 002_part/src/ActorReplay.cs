@@ -94,6 +94,15 @@ class ActorReplay : MonoBehaviour {
 	public void RenderTransform(out Vector3 pos, out Quaternion rot, out Vector3 vel, out float turnCommit, out bool fakey, float timestamp) {
 		vel = Vector3.zero;
 
+		//no samples to play, keep the skater where it is
+		if (replayData.transforms.Count == 0) {
+			pos = this.skater.transform.position;
+			rot = this.skater.transform.rotation;
+			turnCommit = this.skater.riding.turnCommitment;
+			fakey = this.skater.fakey;
+			return;
+		}
+
 		//run out of replay
 		if (transformRenderIndex >= replayData.transforms.Count) {
 			GeneratedPlugin.DebugLog("Replay ran out of entries");
