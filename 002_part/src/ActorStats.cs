@@ -191,7 +191,7 @@ public class ActorStats : MonoBehaviour
 			return;
 		}
 
-		AddModelFromPrefab(prefab as Transform, materials, transforms, bones);
+		AddModelFromPrefab(((GameObject)prefab).transform, materials, transforms, bones);
 	}
 	
 	/// <summary>
