@@ -16,8 +16,8 @@ public class Animating_Texture_Script : MonoBehaviour
 		frame = (frame + this.startFrame) % (this.uvAnimationTileX * this.uvAnimationTileY);
 		frame = Mathf.Max(0f, Mathf.Min(this.uvAnimationTileX * this.uvAnimationTileY - 1f, frame));
 		Vector2 size = new Vector2(1f / this.uvAnimationTileX, 1f / this.uvAnimationTileY);
-		float column = frame % this.uvAnimationTileX;
-		float row = frame / this.uvAnimationTileX;
+		float column = Mathf.Floor(frame) % this.uvAnimationTileX;
+		float row = Mathf.Floor(Mathf.Floor(frame) / this.uvAnimationTileX);
 		Vector2 offset = new Vector2(column * size.x, 1f - size.y - row * size.y);
 		base.renderer.material.SetTextureOffset("_MainTex", offset);
 		base.renderer.material.SetTextureScale("_MainTex", size);
