@@ -173,7 +173,7 @@ public class AssetManager : UnityEngine.MonoBehaviour
                 string childSearch = name.Substring(plusIndex + 1);
                 name = name.Substring(0, plusIndex);
                 if (assets.ContainsKey(name))
-                    t = assets[name] as T;
+                    t = (assets[name] is GameObject) ? ((GameObject)assets[name]).transform as T : assets[name] as T;
                 t = (T)GetAsset(t, name, typeof(T));
 
                 UnityEngine.Transform parent = t as UnityEngine.Transform;
@@ -187,6 +187,7 @@ public class AssetManager : UnityEngine.MonoBehaviour
                             return child as T;
                         }
                     }
+                    t = null;
                 }
                 else
                     GeneratedPlugin.DebugLog("couldn't find " + name);
