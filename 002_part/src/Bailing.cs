@@ -141,7 +141,7 @@ public class Bailing : MonoBehaviour
 		SkinnedMeshRenderer[] renderers = dollInstance.GetComponentsInChildren<SkinnedMeshRenderer>();
 		foreach(SkinnedMeshRenderer skaterRenderer in renderers)
 		{
-			Destroy(skaterRenderer);
+			DestroyImmediate(skaterRenderer);
 		}
 		
 		
