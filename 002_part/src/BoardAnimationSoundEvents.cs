@@ -110,8 +110,10 @@ public class BoardAnimationSoundEvents : MonoBehaviour
 		}
 		if(snowBoard == null)
 		{
+			if (skater == null) return;
 			snowBoard = skater.board;
 		}
+		if (boardSoundMachine == null) return;
         
         // While sliding and the skater has sped up since the slide sound began, its pitch drops by
         // 0.003 each frame, so the fall rate depends on frame rate.
@@ -402,7 +404,7 @@ public class BoardAnimationSoundEvents : MonoBehaviour
         if (!GetMySounds()) return;
 
 		boardSounds = TerrainSoundManager.instance.GetTerrainSounds(snowBoard.boardTerrain);
-		if(boardSounds.boardBailDeck != null)
+		if(boardSounds != null && boardSounds.boardBailDeck != null)
 		{
 			if (boardSounds.boardBailDeck.Length > 0 && canPlayBail)
 			{
@@ -435,7 +437,7 @@ public class BoardAnimationSoundEvents : MonoBehaviour
 	{
         if (!GetMySounds()) return;
 		boardSounds = TerrainSoundManager.instance.GetTerrainSounds(snowBoard.bodyTerrain);
-		if(boardSounds.boardBounce != null)
+		if(boardSounds != null && boardSounds.boardBounce != null)
 		{
 			if (boardSounds.boardBounce.Length > 0)
 			{
@@ -466,7 +468,7 @@ public class BoardAnimationSoundEvents : MonoBehaviour
         if (!GetMySounds()) return;
 
 		boardSounds = TerrainSoundManager.instance.GetTerrainSounds(snowBoard.bodyTerrain);
-		if(boardSounds.boardBounce != null)
+		if(boardSounds != null && boardSounds.boardBounce != null)
 		{
 			if (boardSounds.boardBounce.Length > 0)
 			{
