@@ -117,6 +117,7 @@ public class GUIResultsScreen : GUIScreenBase
 					if (LoginFacebookFriends.facebookEntries.ContainsKey(GameManager.replayFacebookId))
 					{
 						GeneratedPlugin.DebugLog("found entry for :"+GameManager.replayFacebookId);
+						Util.SetActive(friendChallengeItem.gameObject, true, false);
 						FacebookEntry challengeFriend = LoginFacebookFriends.facebookEntries[GameManager.replayFacebookId];
 						
 						if( challengeFriend.icon != null )
