@@ -65,7 +65,7 @@ public class GameMessage
 	public static GameMessage Parse(string s)
 	{
 		string[] sp = s.Split('|');
-		return new GameMessage(){fromPlayer = sp[0], fromPlayerId = sp[1], type = sp[2], objectId = sp[3], created = DateTime.Parse(sp[4]), expires = DateTime.Parse(sp[5]), unread = Boolean.Parse(sp[6]), message = sp[7], messageData = ParseInboxMessageInterface.instance.StringToHash(sp[8])};
+		return new GameMessage(){fromPlayer = sp[0], fromPlayerId = sp[1], type = sp[2], objectId = sp[3], created = DateTime.Parse(sp[4]), expires = DateTime.Parse(sp[5]), unread = Boolean.Parse(sp[6]), message = string.Join("|", sp, 7, sp.Length - 8), messageData = ParseInboxMessageInterface.instance.StringToHash(sp[sp.Length - 1])};
 	}
 }
 
