@@ -1082,11 +1082,12 @@ public class Jumping : MonoBehaviour
 		{
 			Vector3 b = this.landPos - this.skater.myTransform.position;
 			b.y = 0f;
+			float num = b.magnitude;
 			b.Normalize();
-			// Divides a unit horizontal direction by the remaining time, so this speed ignores the
-			// actual distance to landPos. The remaining time is floored at 0.1 s to avoid dividing
-			// by zero.
-			b /= Mathf.Max(0.1f, this.transferTime - this.timeInTransfer);
+			// Scales the horizontal direction by the distance to landPos over the remaining time,
+			// so the rider reaches landPos as the time runs out. The remaining time is floored at
+			// 0.1 s to avoid dividing by zero.
+			b *= num / Mathf.Max(0.1f, this.transferTime - this.timeInTransfer);
 			Vector3 velocity = this.velocity;
 			velocity.x = b.x;
 			velocity.z = b.z;
@@ -1869,9 +1870,17 @@ public class Jumping : MonoBehaviour
 			{
 				num = Mathf.Min((int)Mathf.Abs(this.facingSpeed * num2 - num4), 1440) / 180;
 			}
-			// num2 is airTime − 0.25. For an airTime of 0.25 or less it is zero or negative, which
-			// gives a division by zero or a reversed spin rate.
-			this.facingSpeed = ((float)num * 180f + num4) / num2;
+			// num2 is airTime − 0.25. For an airTime of 0.25 or less there is no time left to
+			// spin, so no spin is set.
+			if (num2 > 0f)
+			{
+				this.facingSpeed = ((float)num * 180f + num4) / num2;
+			}
+			else
+			{
+				num = 0;
+				this.facingSpeed = 0f;
+			}
 			this.idealSpins = (float)num;
 			GeneratedPlugin.DebugLog(string.Concat(new object[]
 			{
