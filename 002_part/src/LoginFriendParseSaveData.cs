@@ -40,7 +40,7 @@ public class LoginFriendParseSaveData : LoginObject
 		{
 			entries.Add( "FB000000000" );
 		}
-		else
+		else if(LoginFacebookFriends.facebookEntries != null)
 		{
 			foreach(KeyValuePair<string, FacebookEntry> kvp in LoginFacebookFriends.facebookEntries)
 			{
