@@ -299,10 +299,12 @@ public class SimpleBundleManager : Saveable
 				else if(levelLoadData.additive)
 				{
 					Application.LoadLevelAdditive(levelLoadData.scene);
+					yield return 0;
 				}
 				else
 				{
 					Application.LoadLevel(levelLoadData.scene);
+					yield return 0;
 				}
 				// Unloading with false keeps the objects the scene already loaded from the bundle.
 				loader.Unload(false);
