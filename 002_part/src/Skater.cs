@@ -2853,7 +2853,7 @@ public class Skater : ActorBase {
 		// below the feet.
 		if (Physics.Raycast(myTransform.position + 1 * myTransform.up, -myTransform.up, out hit, 1.75f, Skater.collisionMask))
 		{
-			if (hit.normal.y < 0.01 && !TagComponent.IsNoRide(hit.collider.gameObject))
+			if (hit.normal.y > 0.01 && !TagComponent.IsNoRide(hit.collider.gameObject))
 			{
 				// The rider is only lifted onto the hit point, never pulled down more than 0.1
 				// below its position.
