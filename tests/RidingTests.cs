@@ -111,6 +111,15 @@ public class RidingTests
 		GameManager.instance.AddScore(500f, GoalTrickLimitation.NoLimitation);
 		Assert.True(Harness.RunUntil(() => Vector3.Distance(s.transform.position, checkpoint.transform.position) < 2f, 90), "respawned: " + s.transform.position + Time.frameCount);
 		Assert.Equal(saved, GameManager.instance.score);
+
+		// Back on the slope within two seconds of dropping off the other side, the rider stays; the next fall is sent back again.
+		s.Teleport(new Vector3(-80f, 150f, 300f), Quaternion.identity, 0f);
+		PlayerLoop.Run(5);
+		Run.Place(s, 0f, 300f, 10f);
+		PlayerLoop.Run(70);
+		Assert.True(s.transform.position.z > 300f, "not sent back: " + s.transform.position);
+		s.Teleport(new Vector3(80f, 150f, 300f), Quaternion.identity, 0f);
+		Assert.True(Harness.RunUntil(() => Vector3.Distance(s.transform.position, checkpoint.transform.position) < 2f, 90), "respawned again: " + s.transform.position);
 	}
 
 }

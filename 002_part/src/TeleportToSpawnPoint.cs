@@ -34,6 +34,10 @@ public class TeleportToSpawnPoint : MonoBehaviour
 	// Token: 0x06001505 RID: 5381 RVA: 0x0006D605 File Offset: 0x0006B805
 	private void OnTriggerExit()
 	{
+		if (this.hasEntered)
+		{
+			TeleportToSpawnPoint.isOutOfBounds = false;
+		}
 		this.hasEntered = false;
 		this.skater = null;
 	}
