@@ -1,4 +1,4 @@
-// Issue 7: the extra content downloaded at start, scenes from bundles, the legacy bundle manager and its tools.
+// The extra content downloaded at start, scenes from bundles, the legacy bundle manager and its tools.
 using System;
 using System.IO;
 using System.Linq;
