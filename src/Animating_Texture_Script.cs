@@ -1,10 +1,8 @@
 using UnityEngine;
 
-// Token: 0x0200020A RID: 522
 [AddComponentMenu("FX/Animating Texture")]
 public class Animating_Texture_Script : MonoBehaviour
 {
-	// Token: 0x060011EC RID: 4588 RVA: 0x000685A8 File Offset: 0x000667A8
 	private void Update()
 	{
 		float frame = Time.time * this.framesPerSecond;
@@ -23,18 +21,13 @@ public class Animating_Texture_Script : MonoBehaviour
 		base.renderer.material.SetTextureScale("_MainTex", size);
 	}
 
-	// Token: 0x04000FDE RID: 4062
 	public float startFrame;
 
-	// Token: 0x04000FDF RID: 4063
 	public bool reverse;
 
-	// Token: 0x04000FE0 RID: 4064
 	public float uvAnimationTileX = 4f;
 
-	// Token: 0x04000FE1 RID: 4065
 	public float uvAnimationTileY = 2f;
 
-	// Token: 0x04000FE2 RID: 4066
 	public float framesPerSecond = 10f;
 }

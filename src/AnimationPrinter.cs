@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class AnimationPrinter : MonoBehaviour
 {
-	// Token: 0x06001119 RID: 4377 RVA: 0x0006A350 File Offset: 0x00068550
 	private void OnGUI()
 	{
 		Rect position = new Rect(50f, 50f, 500f, 200f);

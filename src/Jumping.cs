@@ -1,244 +1,164 @@
 using System;
 using UnityEngine;
 
-// Token: 0x02000140 RID: 320
 public class Jumping : MonoBehaviour
 {
-	// Token: 0x0400073F RID: 1855
 	public bool debug;
 
-	// Token: 0x0400074A RID: 1866
 	public float aerialDrag = 0.001f;
 
-	// Token: 0x0400074B RID: 1867
 	public bool floatRampJumps = true;
 
-	// Token: 0x0400074C RID: 1868
 	public float jumpLaunchSpeedY = 2.25f;
 
-	// Token: 0x0400074E RID: 1870
 	public float vertJumpPreWindow = 0.3f;
 
-	// Token: 0x0400074F RID: 1871
 	public float vertJumpTrickWindow = 0.2f;
 
-	// Token: 0x0400074D RID: 1869
 	public float vertLaunchSpeed = 5f;
 
-	// Token: 0x04000750 RID: 1872
 	public float maxVertSpeedLevel1 = 10f;
 
-	// Token: 0x04000751 RID: 1873
 	public float maxVertSpeedLevel100 = 30f;
 
-	// Token: 0x04000752 RID: 1874
 	public float jumpThrustLevel1 = 1f;
 
-	// Token: 0x04000753 RID: 1875
 	public float jumpThrustLevel100 = 4f;
 
-	// Token: 0x04000754 RID: 1876
 	public float airTurnSpeed = 200f;
 
-	// Token: 0x04000755 RID: 1877
 	public float ollieTurnSpeed = 400f;
 
-	// Token: 0x04000756 RID: 1878
 	public float vertTurnSpeed = 180f;
 
-	// Token: 0x04000757 RID: 1879
 	internal float ollieMinTime = 0.46f;
 
-	// Token: 0x04000758 RID: 1880
 	internal float ollieMaxTime = 0.46f;
 
-	// Token: 0x04000759 RID: 1881
 	public float shoveItMaxTime = 0.3f;
 
-	// Token: 0x0400075C RID: 1884
 	public float flipRate = 180f;
 
-	// Token: 0x0400075D RID: 1885
 	public float flipTrickCrouchTime = 0.2f;
 
-	// Token: 0x0400075E RID: 1886
 	public float trickDebounceTime = 0.2f;
 
-	// Token: 0x0400075F RID: 1887
 	public float maxLandingSpeedLevel1 = 15f;
 
-	// Token: 0x04000760 RID: 1888
 	public float maxLandingSpeedLevel100 = 60f;
 
-	// Token: 0x04000761 RID: 1889
 	public float acidDropPredictTime = 1f;
 
-	// Token: 0x0400076E RID: 1902
 	public float spinMultiplierLevel1 = 0.8f;
 
-	// Token: 0x0400076F RID: 1903
 	public float spinMultiplierLevel100 = 1.2f;
 
-	// Token: 0x04000770 RID: 1904
 	public int maxSpin = 1440;
 
-	// Token: 0x04000771 RID: 1905
 	public int maxFlip = 1080;
 
-	// Token: 0x04000772 RID: 1906
 	public float edgeDownSeek = 0.5f;
 
-	// Token: 0x04000773 RID: 1907
 	public float acidDropVelModTolerance = 0.75f;
 
-	// Token: 0x04000738 RID: 1848
 	internal float postCrouchTimer;
 
-	// Token: 0x04000739 RID: 1849
 	internal bool trickAdded;
 
-	// Token: 0x0400073A RID: 1850
 	internal float flipAngle;
 
-	// Token: 0x0400073B RID: 1851
 	internal bool flipping;
 
-	// Token: 0x0400073C RID: 1852
 	internal bool flippable;
 
-	// Token: 0x04000762 RID: 1890
 	internal Vector3 preJumpVel;
 
 	internal Vector3 addedJumpVel;
 
-	// Token: 0x04000764 RID: 1892
 	internal bool transferOut;
 
-	// Token: 0x04000765 RID: 1893
 	internal bool acidDrop;
 
-	// Token: 0x04000766 RID: 1894
 	internal bool acidDropLastFrame;
 
-	// Token: 0x04000767 RID: 1895
 	internal bool transferAccident;
 
-	// Token: 0x04000768 RID: 1896
 	internal bool vertAirBack;
 
-	// Token: 0x0400076A RID: 1898
 	internal float transferTime;
 
-	// Token: 0x0400076B RID: 1899
 	internal float timeInTransfer;
 
-	// Token: 0x0400076C RID: 1900
 	internal Vector3 landPos;
 
-	// Token: 0x0400076D RID: 1901
 	internal Vector3 landNorm;
 
 	internal Vector3 landForward;
 
-	// Token: 0x04000774 RID: 1908
 	internal float airTime;
 
-	// Token: 0x0400077B RID: 1915
 	internal bool jumpLaunch;
 
-	// Token: 0x0400077D RID: 1917
 	internal float postReleaseTimer;
 
-	// Token: 0x04000780 RID: 1920
 	internal bool vertJumpLaunch;
 
-	// Token: 0x04000781 RID: 1921
 	internal float postVertReleaseTimer;
 
-	// Token: 0x04000782 RID: 1922
 	internal Vector3 stateVector;
 
-	// Token: 0x04000783 RID: 1923
 	internal bool bTrickReleasedUp;
 
-	// Token: 0x04000784 RID: 1924
 	internal bool bTrickReleasedDown;
 
-	// Token: 0x04000785 RID: 1925
 	internal bool bTrickReleasedLeft;
 
-	// Token: 0x04000786 RID: 1926
 	internal bool bTrickReleasedRight;
 
-	// Token: 0x04000787 RID: 1927
 	internal Jump jumpBox;
 
-	// Token: 0x0400073D RID: 1853
 	private Skater skater;
 
-	// Token: 0x04000792 RID: 1938
 	private Vector3 lastGroundPos = default(Vector3);
 
-	// Token: 0x04000793 RID: 1939
 	public bool bDebugLines;
 
-	// Token: 0x04000796 RID: 1942
 	internal bool blowLeft;
 
-	// Token: 0x04000797 RID: 1943
 	internal bool blowRight;
 
-	// Token: 0x04000798 RID: 1944
 	private float spinInAir;
 
-	// Token: 0x04000799 RID: 1945
 	private float lastVelY;
 
-	// Token: 0x0400079A RID: 1946
 	private Jump lastBox;
 
-	// Token: 0x0400079B RID: 1947
 	private float lastFacing;
 
-	// Token: 0x0400079C RID: 1948
 	internal float landingImpact;
 
-	// Token: 0x0400079E RID: 1950
 	internal Vector3 landingVel;
 
-	// Token: 0x0400079F RID: 1951
 	public float idealSpins;
 
-	// Token: 0x040007A0 RID: 1952
 	internal int flips;
 
-	// Token: 0x040007A1 RID: 1953
 	internal bool backFlip;
 
-	// Token: 0x040007A2 RID: 1954
 	private bool isFakey;
 
-	// Token: 0x040007A3 RID: 1955
 	internal Vector3 unblownVel;
 
-	// Token: 0x040007A4 RID: 1956
 	private Ray probeDown;
 
-	// Token: 0x040007A5 RID: 1957
 	private Ray probeParallel;
 
-	// Token: 0x040007A6 RID: 1958
 	private Ray probeAcross;
 
-	// Token: 0x040007A7 RID: 1959
 	private RaycastHit hit;
 
-	// Token: 0x040007A8 RID: 1960
 	private RaycastHit hit1;
 
-	// Token: 0x1700010E RID: 270
-	// (get) Token: 0x06000A32 RID: 2610 RVA: 0x0002E5A0 File Offset: 0x0002C7A0
-	// (set) Token: 0x06000A33 RID: 2611 RVA: 0x0002E5AD File Offset: 0x0002C7AD
 	private Skater.TrickType trickType
 	{
 		get
@@ -251,9 +171,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700010F RID: 271
-	// (get) Token: 0x06000A34 RID: 2612 RVA: 0x0002E5BB File Offset: 0x0002C7BB
-	// (set) Token: 0x06000A35 RID: 2613 RVA: 0x0002E5C8 File Offset: 0x0002C7C8
 	private Skater.TrickType lastTrick
 	{
 		get
@@ -266,9 +183,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000110 RID: 272
-	// (get) Token: 0x06000A36 RID: 2614 RVA: 0x0002E5D6 File Offset: 0x0002C7D6
-	// (set) Token: 0x06000A37 RID: 2615 RVA: 0x0002E5E3 File Offset: 0x0002C7E3
 	private Vector3 velocity
 	{
 		get
@@ -281,9 +195,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000111 RID: 273
-	// (get) Token: 0x06000A38 RID: 2616 RVA: 0x0002E5F1 File Offset: 0x0002C7F1
-	// (set) Token: 0x06000A39 RID: 2617 RVA: 0x0002E5FE File Offset: 0x0002C7FE
 	private Quaternion idealRotation
 	{
 		get
@@ -296,9 +207,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000112 RID: 274
-	// (get) Token: 0x06000A3A RID: 2618 RVA: 0x0002E60C File Offset: 0x0002C80C
-	// (set) Token: 0x06000A3B RID: 2619 RVA: 0x0002E619 File Offset: 0x0002C819
 	private bool turnLeft
 	{
 		get
@@ -311,9 +219,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000113 RID: 275
-	// (get) Token: 0x06000A3C RID: 2620 RVA: 0x0002E627 File Offset: 0x0002C827
-	// (set) Token: 0x06000A3D RID: 2621 RVA: 0x0002E634 File Offset: 0x0002C834
 	private bool turnRight
 	{
 		get
@@ -326,9 +231,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000114 RID: 276
-	// (get) Token: 0x06000A3E RID: 2622 RVA: 0x0002E642 File Offset: 0x0002C842
-	// (set) Token: 0x06000A3F RID: 2623 RVA: 0x0002E64F File Offset: 0x0002C84F
 	private bool grindJump
 	{
 		get
@@ -341,9 +243,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000115 RID: 277
-	// (get) Token: 0x06000A40 RID: 2624 RVA: 0x0002E65D File Offset: 0x0002C85D
-	// (set) Token: 0x06000A41 RID: 2625 RVA: 0x0002E66A File Offset: 0x0002C86A
 	private SkateBoard board
 	{
 		get
@@ -356,9 +255,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000116 RID: 278
-	// (get) Token: 0x06000A42 RID: 2626 RVA: 0x0002E678 File Offset: 0x0002C878
-	// (set) Token: 0x06000A43 RID: 2627 RVA: 0x0002E685 File Offset: 0x0002C885
 	private Skater.Loco state
 	{
 		get
@@ -371,9 +267,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000117 RID: 279
-	// (get) Token: 0x06000A44 RID: 2628 RVA: 0x0002E693 File Offset: 0x0002C893
-	// (set) Token: 0x06000A45 RID: 2629 RVA: 0x0002E6A0 File Offset: 0x0002C8A0
 	private float timer
 	{
 		get
@@ -386,9 +279,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000118 RID: 280
-	// (get) Token: 0x06000A46 RID: 2630 RVA: 0x0002E6AE File Offset: 0x0002C8AE
-	// (set) Token: 0x06000A47 RID: 2631 RVA: 0x0002E6BB File Offset: 0x0002C8BB
 	private float minTime
 	{
 		get
@@ -401,9 +291,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000119 RID: 281
-	// (get) Token: 0x06000A48 RID: 2632 RVA: 0x0002E6C9 File Offset: 0x0002C8C9
-	// (set) Token: 0x06000A49 RID: 2633 RVA: 0x0002E6D6 File Offset: 0x0002C8D6
 	private float maxTime
 	{
 		get
@@ -416,9 +303,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700011A RID: 282
-	// (get) Token: 0x06000A4A RID: 2634 RVA: 0x0002E6E4 File Offset: 0x0002C8E4
-	// (set) Token: 0x06000A4B RID: 2635 RVA: 0x0002E6F1 File Offset: 0x0002C8F1
 	private float gravity
 	{
 		get
@@ -431,8 +315,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700011B RID: 283
-	// (get) Token: 0x06000A4C RID: 2636 RVA: 0x0002E6FF File Offset: 0x0002C8FF
 	private float originalGravity
 	{
 		get
@@ -441,9 +323,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700011C RID: 284
-	// (get) Token: 0x06000A4D RID: 2637 RVA: 0x0002E70C File Offset: 0x0002C90C
-	// (set) Token: 0x06000A4E RID: 2638 RVA: 0x0002E719 File Offset: 0x0002C919
 	private float dT
 	{
 		get
@@ -456,9 +335,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700011D RID: 285
-	// (get) Token: 0x06000A4F RID: 2639 RVA: 0x0002E727 File Offset: 0x0002C927
-	// (set) Token: 0x06000A50 RID: 2640 RVA: 0x0002E734 File Offset: 0x0002C934
 	private bool iTrickUpReleased
 	{
 		get
@@ -471,9 +347,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700011E RID: 286
-	// (get) Token: 0x06000A51 RID: 2641 RVA: 0x0002E742 File Offset: 0x0002C942
-	// (set) Token: 0x06000A52 RID: 2642 RVA: 0x0002E74F File Offset: 0x0002C94F
 	private bool iTrickDownReleased
 	{
 		get
@@ -486,9 +359,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x1700011F RID: 287
-	// (get) Token: 0x06000A53 RID: 2643 RVA: 0x0002E75D File Offset: 0x0002C95D
-	// (set) Token: 0x06000A54 RID: 2644 RVA: 0x0002E76A File Offset: 0x0002C96A
 	private bool iTrickLeftReleased
 	{
 		get
@@ -501,9 +371,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000120 RID: 288
-	// (get) Token: 0x06000A55 RID: 2645 RVA: 0x0002E778 File Offset: 0x0002C978
-	// (set) Token: 0x06000A56 RID: 2646 RVA: 0x0002E785 File Offset: 0x0002C985
 	private bool iTrickRightReleased
 	{
 		get
@@ -516,9 +383,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000121 RID: 289
-	// (get) Token: 0x06000A57 RID: 2647 RVA: 0x0002E793 File Offset: 0x0002C993
-	// (set) Token: 0x06000A58 RID: 2648 RVA: 0x0002E7A0 File Offset: 0x0002C9A0
 	private bool iJumpHeld
 	{
 		get
@@ -531,9 +395,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000122 RID: 290
-	// (get) Token: 0x06000A59 RID: 2649 RVA: 0x0002E7AE File Offset: 0x0002C9AE
-	// (set) Token: 0x06000A5A RID: 2650 RVA: 0x0002E7BB File Offset: 0x0002C9BB
 	private bool iTweakHeld
 	{
 		get
@@ -546,9 +407,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000123 RID: 291
-	// (get) Token: 0x06000A5B RID: 2651 RVA: 0x0002E7C9 File Offset: 0x0002C9C9
-	// (set) Token: 0x06000A5C RID: 2652 RVA: 0x0002E7D6 File Offset: 0x0002C9D6
 	private bool iJumpReleased
 	{
 		get
@@ -561,9 +419,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000124 RID: 292
-	// (get) Token: 0x06000A5D RID: 2653 RVA: 0x0002E7E4 File Offset: 0x0002C9E4
-	// (set) Token: 0x06000A5E RID: 2654 RVA: 0x0002E7F1 File Offset: 0x0002C9F1
 	private bool iSpinPressedThisState
 	{
 		get
@@ -576,9 +431,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000125 RID: 293
-	// (get) Token: 0x06000A5F RID: 2655 RVA: 0x0002E7FF File Offset: 0x0002C9FF
-	// (set) Token: 0x06000A60 RID: 2656 RVA: 0x0002E80C File Offset: 0x0002CA0C
 	private float facingSpeed
 	{
 		get
@@ -591,9 +443,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000126 RID: 294
-	// (get) Token: 0x06000A61 RID: 2657 RVA: 0x0002E81A File Offset: 0x0002CA1A
-	// (set) Token: 0x06000A62 RID: 2658 RVA: 0x0002E827 File Offset: 0x0002CA27
 	private float pitchSpeed
 	{
 		get
@@ -606,9 +455,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x17000127 RID: 295
-	// (get) Token: 0x06000A63 RID: 2659 RVA: 0x0002E835 File Offset: 0x0002CA35
-	// (set) Token: 0x06000A64 RID: 2660 RVA: 0x0002E842 File Offset: 0x0002CA42
 	private float rollSpeed
 	{
 		get
@@ -621,24 +467,20 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A65 RID: 2661 RVA: 0x0002E850 File Offset: 0x0002CA50
 	private void Awake()
 	{
 		this.skater = base.GetComponent<Skater>();
 	}
 
-	// Token: 0x06000A66 RID: 2662 RVA: 0x0000EA88 File Offset: 0x0000CC88
 	private void Start()
 	{
 	}
 
-	// Token: 0x06000A67 RID: 2663 RVA: 0x0002E85E File Offset: 0x0002CA5E
 	public void Reset()
 	{
 		this.flipAngle = 0f;
 	}
 
-	// Token: 0x06000A68 RID: 2664 RVA: 0x0002E86C File Offset: 0x0002CA6C
 	public void UpdateSenses()
 	{
 		if (this.skater.groundSnapping)
@@ -694,13 +536,11 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A69 RID: 2665 RVA: 0x0002E9DB File Offset: 0x0002CBDB
 	public float JumpThrustFromCrouchTime()
 	{
 		return jumpLaunchSpeedY;
 	}
 
-	// Token: 0x06000A6A RID: 2666 RVA: 0x0002E9E3 File Offset: 0x0002CBE3
 	public void StateEnter()
 	{
 		this.flippable = false;
@@ -709,7 +549,6 @@ public class Jumping : MonoBehaviour
 		this.jumpLaunch = false;
 	}
 
-	// Token: 0x06000A6B RID: 2667 RVA: 0x0002EA00 File Offset: 0x0002CC00
 	public void JumpFromGround(Skater.TrickType jump)
 	{
 		this.jumpLaunch = false;
@@ -721,7 +560,6 @@ public class Jumping : MonoBehaviour
 		this.OllieEnterCommon(false);
 	}
 
-	// Token: 0x06000A6C RID: 2668 RVA: 0x0002EA60 File Offset: 0x0002CC60
 	public void JumpFromGrind(Skater.TrickType jump)
 	{
 		this.trickType = jump;
@@ -750,7 +588,6 @@ public class Jumping : MonoBehaviour
 		this.OllieEnterCommon(this.turnLeft || this.turnRight);
 	}
 
-	// Token: 0x06000A6D RID: 2669 RVA: 0x0002EB80 File Offset: 0x0002CD80
 	public void OllieEnterCommon(bool b)
 	{
 		this.grindJump = false;
@@ -797,7 +634,6 @@ public class Jumping : MonoBehaviour
 		this.blowRight = false;
 	}
 
-	// Token: 0x06000A6E RID: 2670 RVA: 0x0002ED30 File Offset: 0x0002CF30
 	public void OllieExit()
 	{
 		// Enum order matters here: types before Kickflip count as jump types and are cleared on
@@ -810,7 +646,6 @@ public class Jumping : MonoBehaviour
 		this.FlushTrickInputs();
 	}
 
-	// Token: 0x06000A6F RID: 2671 RVA: 0x0002ED68 File Offset: 0x0002CF68
 	public void OllieUpdate()
 	{
 		this.flipAngle = 0f;
@@ -840,7 +675,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A70 RID: 2672 RVA: 0x0002EE70 File Offset: 0x0002D070
 	public void CurbPopEnter()
 	{
 		this.velocity += this.skater.myTransform.up * this.skater.riding.curbPopBoost;
@@ -857,7 +691,6 @@ public class Jumping : MonoBehaviour
 		this.skater.onBackWheels = true;
 	}
 
-	// Token: 0x06000A71 RID: 2673 RVA: 0x0002EF1C File Offset: 0x0002D11C
 	public void CurbPopUpdate()
 	{
 		if (this.timer > this.maxTime && !this.jumpLaunch)
@@ -868,7 +701,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A72 RID: 2674 RVA: 0x0002EF9C File Offset: 0x0002D19C
 	public void CapVertByStat()
 	{
 		Vector3 vector = this.velocity;
@@ -879,7 +711,6 @@ public class Jumping : MonoBehaviour
 		this.velocity = vector;
 	}
 
-	// Token: 0x06000A73 RID: 2675 RVA: 0x0002EFF1 File Offset: 0x0002D1F1
 	public void VertPreFallEnter()
 	{
 		this.idealRotation = Quaternion.LookRotation(this.velocity, this.board.myTransform.up);
@@ -887,7 +718,6 @@ public class Jumping : MonoBehaviour
 		this.ConvertVelocityToVertical();
 	}
 
-	// Token: 0x06000A74 RID: 2676 RVA: 0x0002F028 File Offset: 0x0002D228
 	public void VertLaunch()
 	{
 		this.skater.animFlag = false;
@@ -936,7 +766,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A75 RID: 2677 RVA: 0x0002F1F0 File Offset: 0x0002D3F0
 	public void VertLaunchUpdate()
 	{
 		if (this.vertJumpLaunch && this.postVertReleaseTimer > 0f)
@@ -993,12 +822,10 @@ public class Jumping : MonoBehaviour
 		this.timeInTransfer += dT;
 	}
 
-	// Token: 0x06000A76 RID: 2678 RVA: 0x0000EA88 File Offset: 0x0000CC88
 	public void VertLaunchExit()
 	{
 	}
 
-	// Token: 0x06000A77 RID: 2679 RVA: 0x0002F394 File Offset: 0x0002D594
 	public void VertAirEnter()
 	{
 		this.jumpLaunch = false;
@@ -1024,7 +851,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A78 RID: 2680 RVA: 0x0002F444 File Offset: 0x0002D644
 	public void VertAirUpdate()
 	{
 		this.DetermineGrab(Skater.TrickType.NumTricks);
@@ -1054,7 +880,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A79 RID: 2681 RVA: 0x0002F53C File Offset: 0x0002D73C
 	public void VertAirExit()
 	{
 		if (this.state != Skater.Loco.Falling && this.state != Skater.Loco.VertSwitchFeet)
@@ -1064,7 +889,6 @@ public class Jumping : MonoBehaviour
 		this.FlushTrickInputs();
 	}
 
-	// Token: 0x06000A7A RID: 2682 RVA: 0x0002F55A File Offset: 0x0002D75A
 	public void VertPrelandingEnter()
 	{
 		this.AlignWithPredicted();
@@ -1075,7 +899,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A7B RID: 2683 RVA: 0x0002F598 File Offset: 0x0002D798
 	public void VertPrelandingUpdate()
 	{
 		if (!this.transferOut && this.velocity.y <= 0f)
@@ -1110,7 +933,6 @@ public class Jumping : MonoBehaviour
 		this.AcidDrop();
 	}
 
-	// Token: 0x06000A7C RID: 2684 RVA: 0x0002F6E8 File Offset: 0x0002D8E8
 	public void VertPrelandingExit()
 	{
 		// The quarter-pipe exit speed boost uses the same square-root stat curve as CapVertByStat.
@@ -1120,7 +942,6 @@ public class Jumping : MonoBehaviour
 		this.FlushTrickInputs();
 	}
 
-	// Token: 0x06000A7D RID: 2685 RVA: 0x0002F774 File Offset: 0x0002D974
 	public void FallEnter()
 	{
 		this.jumpLaunch = false;
@@ -1152,7 +973,6 @@ public class Jumping : MonoBehaviour
 		this.lastVelY = this.velocity.y;
 	}
 
-	// Token: 0x06000A7E RID: 2686 RVA: 0x0002F88C File Offset: 0x0002DA8C
 	private void ClampLandPosToJumpBox()
 	{
 		BoxCollider component = this.jumpBox.landingZone.GetComponent<BoxCollider>();
@@ -1220,7 +1040,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A7F RID: 2687 RVA: 0x0002FBBC File Offset: 0x0002DDBC
 	public void SetVelToJumpBox()
 	{
 		if (this.jumpBox != null)
@@ -1263,7 +1082,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A80 RID: 2688 RVA: 0x0002FD04 File Offset: 0x0002DF04
 	public void FallingUpdate()
 	{
 		// Wraps the yaw delta into [−180, 180] so crossing 0/360 does not register as a near-full
@@ -1304,7 +1122,6 @@ public class Jumping : MonoBehaviour
 		this.lastVelY = this.velocity.y;
 	}
 
-	// Token: 0x06000A81 RID: 2689 RVA: 0x0002FE70 File Offset: 0x0002E070
 	public void FallingExit()
 	{
 		if (this.state != Skater.Loco.VertAir)
@@ -1314,7 +1131,6 @@ public class Jumping : MonoBehaviour
 		this.FlushTrickInputs();
 	}
 
-	// Token: 0x06000A82 RID: 2690 RVA: 0x0002FE90 File Offset: 0x0002E090
 	public void Landing()
 	{
 		GameSounds.PlayClip(GameSounds.instance.jumpLanded);
@@ -1374,7 +1190,6 @@ public class Jumping : MonoBehaviour
 		this.skater.board.magicFactorOfGroundSnapping = 100f;
 	}
 
-	// Token: 0x06000A83 RID: 2691 RVA: 0x000300E8 File Offset: 0x0002E2E8
 	public void BadLanding()
 	{
 		if (this.skater.AirState(this.skater.lastFrameLstate))
@@ -1412,7 +1227,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A84 RID: 2692 RVA: 0x00030248 File Offset: 0x0002E448
 	public void PrelandingEnter()
 	{
 		if (this.skater == GameManager.skater || this.skater == GameManager.skaterP2)
@@ -1443,12 +1257,10 @@ public class Jumping : MonoBehaviour
 		}));
 	}
 
-	// Token: 0x06000A85 RID: 2693 RVA: 0x0000EA88 File Offset: 0x0000CC88
 	public void PrelandingUpdate()
 	{
 	}
 
-	// Token: 0x06000A86 RID: 2694 RVA: 0x00030364 File Offset: 0x0002E564
 	public bool TrajectoryPrediction(bool notVelBased, Vector3 offset)
 	{
 		bool flag = this.skater.OllieState(this.state);
@@ -1539,7 +1351,6 @@ public class Jumping : MonoBehaviour
 		return false;
 	}
 
-	// Token: 0x06000A87 RID: 2695 RVA: 0x0000ED23 File Offset: 0x0000CF23
 	public bool AlignWithPredicted()
 	{
 		if (!this.grindJump)
@@ -1576,13 +1387,11 @@ public class Jumping : MonoBehaviour
 		return false;
 	}
 
-	// Token: 0x06000A88 RID: 2696 RVA: 0x0000ED35 File Offset: 0x0000CF35
 	internal Skater.TrickType TrickInInventory(TrickSlot controlSlot)
 	{
 		return Skater.TrickType.NumTricks;
 	}
 
-	// Token: 0x06000A89 RID: 2697 RVA: 0x00030660 File Offset: 0x0002E860
 	public void DetermineGrab(Skater.TrickType t)
 	{
 		if (GameManager.instance.IsGameplay())
@@ -1741,7 +1550,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A8A RID: 2698 RVA: 0x00030C77 File Offset: 0x0002EE77
 	private void SetAirTime(float t)
 	{
 		// This check reads airTime before it is assigned, so it tests the previous value and not
@@ -1913,7 +1721,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A8C RID: 2700 RVA: 0x00031470 File Offset: 0x0002F670
 	public void Turn()
 	{
 		this.pitchSpeed = 0f;
@@ -1946,7 +1753,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A8D RID: 2701 RVA: 0x00031538 File Offset: 0x0002F738
 	private void UpdateAirControl()
 	{
 		if (this.skater.cam != null && !this.skater.cam.bigAirMode)
@@ -2037,7 +1843,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A8E RID: 2702 RVA: 0x00031844 File Offset: 0x0002FA44
 	public void UpdateTrickReleases()
 	{
 		if (this.iTrickLeftReleased)
@@ -2079,7 +1884,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A8F RID: 2703 RVA: 0x0003195A File Offset: 0x0002FB5A
 	public void FlushTrickInputs()
 	{
 		this.bTrickReleasedUp = false;
@@ -2088,7 +1892,6 @@ public class Jumping : MonoBehaviour
 		this.bTrickReleasedRight = false;
 	}
 
-	// Token: 0x06000A90 RID: 2704 RVA: 0x00031978 File Offset: 0x0002FB78
 	private void AcidDrop()
 	{
 		this.timeInTransfer += dT;
@@ -2125,7 +1928,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A91 RID: 2705 RVA: 0x00031AC4 File Offset: 0x0002FCC4
 	private void ConvertVelocityToVertical()
 	{
 		Vector3 vector = this.velocity;
@@ -2149,7 +1951,6 @@ public class Jumping : MonoBehaviour
 		this.skater.velNorm = this.velocity.normalized;
 	}
 
-	// Token: 0x06000A92 RID: 2706 RVA: 0x00031BE0 File Offset: 0x0002FDE0
 	private void DetermineTransfer()
 	{
 		this.transferOut = false;
@@ -2222,7 +2023,6 @@ public class Jumping : MonoBehaviour
 		this.transferTime = num * 2f;
 	}
 
-	// Token: 0x06000A93 RID: 2707 RVA: 0x00031EE4 File Offset: 0x000300E4
 	private bool DetectPipeTopEdge(Vector3 startPos, Vector3 probeAt, Vector3 probeUp, out Vector3 edgePos, out Vector3 edgeNorm)
 	{
 		edgePos = Vector3.zero;
@@ -2313,7 +2113,6 @@ public class Jumping : MonoBehaviour
 		return false;
 	}
 
-	// Token: 0x06000A94 RID: 2708 RVA: 0x00032362 File Offset: 0x00030562
 	private bool DetectFarEdge(Vector3 startPos, Vector3 apex, out Vector3 edgePos, out Vector3 edgeNorm)
 	{
 		edgePos = Vector3.zero;
@@ -2440,7 +2239,6 @@ public class Jumping : MonoBehaviour
 		return false;
 	}
 
-	// Token: 0x06000A95 RID: 2709 RVA: 0x00032384 File Offset: 0x00030584
 	private bool DetectFarEdge2(Vector3 startPos, Vector3 apex, out Vector3 edgePos, out Vector3 edgeNorm)
 	{
 		edgePos = Vector3.zero;
@@ -2583,7 +2381,6 @@ public class Jumping : MonoBehaviour
 		return true;
 	}
 
-	// Token: 0x06000A96 RID: 2710 RVA: 0x000329C4 File Offset: 0x00030BC4
 	public void LookForDrop()
 	{
 		// Up to 4 coarse probes, then 3 refinement steps.
@@ -2835,7 +2632,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A97 RID: 2711 RVA: 0x000333D4 File Offset: 0x000315D4
 	private void LookForDropDEPRACATED()
 	{
 		Vector3 vector = this.skater.myTransform.position;
@@ -2938,7 +2734,6 @@ public class Jumping : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06000A98 RID: 2712 RVA: 0x000338D0 File Offset: 0x00031AD0
 	private void AlignWithPipe()
 	{
 		if (this.velocity.y <= 0f)

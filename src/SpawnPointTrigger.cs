@@ -3,13 +3,10 @@ using UnityEngine;
 
 public class SpawnPointTrigger : MonoBehaviour
 {
-	// Token: 0x040009D7 RID: 2519
 	public SpawnPoint spawnPoint;
 
-	// Token: 0x040009D8 RID: 2520
 	private static List<SpawnPointTrigger> activeSpawnPointTriggers = new List<SpawnPointTrigger>();
 
-	// Token: 0x06000C0F RID: 3087 RVA: 0x00046FE0 File Offset: 0x000451E0
 	public static void Reset()
 	{
 		for (int i = 0; i < SpawnPointTrigger.activeSpawnPointTriggers.Count; i++)
@@ -23,7 +20,6 @@ public class SpawnPointTrigger : MonoBehaviour
 		SpawnPoint.activeSpawnPoint = null;
 	}
 
-	// Token: 0x06000C10 RID: 3088 RVA: 0x0004703C File Offset: 0x0004523C
 	private void OnTriggerEnter(Collider coll)
 	{
 		if (this.spawnPoint == null)

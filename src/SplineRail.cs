@@ -1,15 +1,12 @@
 using UnityEngine;
 
-// Token: 0x02000247 RID: 583
 [RequireComponent(typeof(Spline))]
 public class SplineRail : MonoBehaviour
 {
-	// Token: 0x060013A1 RID: 5025 RVA: 0x000685A4 File Offset: 0x000667A4
 	private void Awake()
 	{
 	}
 
-	// Token: 0x060013A2 RID: 5026 RVA: 0x000685A8 File Offset: 0x000667A8
 	private void Start()
 	{
 		Spline[] components = base.GetComponents<Spline>();
@@ -36,7 +33,6 @@ public class SplineRail : MonoBehaviour
 		}
 	}
 
-	// Token: 0x060013A3 RID: 5027 RVA: 0x00068684 File Offset: 0x00066884
 	public int GetClosestIndex(Vector3 point, out int nextBestIndex)
 	{
 		int result = -1;
@@ -70,18 +66,13 @@ public class SplineRail : MonoBehaviour
 		return result;
 	}
 
-	// Token: 0x04000EF4 RID: 3828
 	public bool top;
 
-	// Token: 0x04000EF5 RID: 3829
 	public bool reverse;
 
-	// Token: 0x04000EF6 RID: 3830
 	private Spline spline;
 
-	// Token: 0x04000EF7 RID: 3831
 	public Vector3[] points;
 
-	// Token: 0x04000EF8 RID: 3832
 	public int num = 1;
 }

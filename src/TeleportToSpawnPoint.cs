@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// Token: 0x02000291 RID: 657
 public class TeleportToSpawnPoint : MonoBehaviour
 {
 	private bool hasEntered;
@@ -9,10 +8,8 @@ public class TeleportToSpawnPoint : MonoBehaviour
 
 	private float timer;
 
-	// Token: 0x0400111C RID: 4380
 	private static bool isOutOfBounds = false;
 
-	// Token: 0x06001504 RID: 5380 RVA: 0x0006D400 File Offset: 0x0006B600
 	private void OnTriggerEnter(Collider other)
 	{
 		if (TeleportToSpawnPoint.isOutOfBounds || this.hasEntered)
@@ -31,7 +28,6 @@ public class TeleportToSpawnPoint : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06001505 RID: 5381 RVA: 0x0006D605 File Offset: 0x0006B805
 	private void OnTriggerExit()
 	{
 		if (this.hasEntered)
@@ -42,7 +38,6 @@ public class TeleportToSpawnPoint : MonoBehaviour
 		this.skater = null;
 	}
 
-	// Token: 0x06001506 RID: 5382 RVA: 0x0006D615 File Offset: 0x0006B815
 	public void Update()
 	{
 		if (!this.hasEntered)
