@@ -47,10 +47,10 @@ public class MUIAtlasTextureNode
 		{
 			// Calls the public Insert, so each child recomputes aspect from its own rect rather
 			// than keeping the root's.
-			MUIAtlasTextureNode mUIAtlasTextureNode = children[0].Insert(texture);
-			if (mUIAtlasTextureNode != null)
+			MUIAtlasTextureNode insertedNode = children[0].Insert(texture);
+			if (insertedNode != null)
 			{
-				return mUIAtlasTextureNode;
+				return insertedNode;
 			}
 			return children[1].Insert(texture);
 		}
@@ -70,12 +70,12 @@ public class MUIAtlasTextureNode
 		children = new MUIAtlasTextureNode[2];
 		children[0] = new MUIAtlasTextureNode();
 		children[1] = new MUIAtlasTextureNode();
-		float num = rect.width - (float)texture.width;
-		float num2 = (rect.height - (float)texture.height) * aspect;
+		float leftoverWidth = rect.width - (float)texture.width;
+		float leftoverHeight = (rect.height - (float)texture.height) * aspect;
 		// Splits along the axis with more leftover space; child 0 is sized to the texture and
 		// child 1 gets the rest minus the 3 px padding, within this node's own rect so it never
 		// takes in the gap kept beside this node.
-		if (num > num2)
+		if (leftoverWidth > leftoverHeight)
 		{
 			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width + 3, rectWithPadding.height);
 			children[0].rect = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width, rect.height);
