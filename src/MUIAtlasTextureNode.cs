@@ -58,11 +58,11 @@ public class MUIAtlasTextureNode
 		{
 			return null;
 		}
-		if ((float)texture.width > rect.width || (float)texture.height > rect.height)
+		if (texture.width > rect.width || texture.height > rect.height)
 		{
 			return null;
 		}
-		if ((float)texture.width == rect.width && (float)texture.height == rect.height)
+		if (texture.width == rect.width && texture.height == rect.height)
 		{
 			this.texture = texture;
 			return this;
@@ -70,8 +70,8 @@ public class MUIAtlasTextureNode
 		children = new MUIAtlasTextureNode[2];
 		children[0] = new MUIAtlasTextureNode();
 		children[1] = new MUIAtlasTextureNode();
-		float leftoverWidth = rect.width - (float)texture.width;
-		float leftoverHeight = (rect.height - (float)texture.height) * aspect;
+		float leftoverWidth = rect.width - texture.width;
+		float leftoverHeight = (rect.height - texture.height) * aspect;
 		// Splits along the axis with more leftover space; child 0 is sized to the texture and
 		// child 1 gets the rest minus the 3 px padding, within this node's own rect so it never
 		// takes in the gap kept beside this node.
@@ -79,15 +79,15 @@ public class MUIAtlasTextureNode
 		{
 			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width + 3, rectWithPadding.height);
 			children[0].rect = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width, rect.height);
-			children[1].rectWithPadding = new Rect(rectWithPadding.xMin + (float)texture.width + 3f, rectWithPadding.yMin, rectWithPadding.width - (float)texture.width - 3f, rectWithPadding.height);
-			children[1].rect = new Rect(children[1].rectWithPadding.xMin, rect.yMin, rect.width - (float)texture.width - 3f, rect.height);
+			children[1].rectWithPadding = new Rect(rectWithPadding.xMin + texture.width + 3f, rectWithPadding.yMin, rectWithPadding.width - texture.width - 3f, rectWithPadding.height);
+			children[1].rect = new Rect(children[1].rectWithPadding.xMin, rect.yMin, rect.width - texture.width - 3f, rect.height);
 		}
 		else
 		{
 			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, rectWithPadding.width, texture.height + 3);
 			children[0].rect = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, rect.width, texture.height);
-			children[1].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin + (float)texture.height + 3f, rectWithPadding.width, rectWithPadding.height - (float)texture.height - 3f);
-			children[1].rect = new Rect(rect.xMin, children[1].rectWithPadding.yMin, rect.width, rect.height - (float)texture.height - 3f);
+			children[1].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin + texture.height + 3f, rectWithPadding.width, rectWithPadding.height - texture.height - 3f);
+			children[1].rect = new Rect(rect.xMin, children[1].rectWithPadding.yMin, rect.width, rect.height - texture.height - 3f);
 		}
 		// Child 0 now matches the texture on one side, so recursion either fits it exactly or
 		// splits once more along the other axis.
