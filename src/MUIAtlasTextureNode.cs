@@ -77,17 +77,17 @@ public class MUIAtlasTextureNode
 		// takes in the gap kept beside this node.
 		if (leftoverWidth > leftoverHeight)
 		{
-			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width + 3, rectWithPadding.height);
+			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width + defaultPadding, rectWithPadding.height);
 			children[0].rect = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, texture.width, rect.height);
-			children[1].rectWithPadding = new Rect(rectWithPadding.xMin + texture.width + 3f, rectWithPadding.yMin, rectWithPadding.width - texture.width - 3f, rectWithPadding.height);
-			children[1].rect = new Rect(children[1].rectWithPadding.xMin, rect.yMin, rect.width - texture.width - 3f, rect.height);
+			children[1].rectWithPadding = new Rect(rectWithPadding.xMin + texture.width + defaultPadding, rectWithPadding.yMin, rectWithPadding.width - texture.width - defaultPadding, rectWithPadding.height);
+			children[1].rect = new Rect(children[1].rectWithPadding.xMin, rect.yMin, rect.width - texture.width - defaultPadding, rect.height);
 		}
 		else
 		{
-			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, rectWithPadding.width, texture.height + 3);
+			children[0].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, rectWithPadding.width, texture.height + defaultPadding);
 			children[0].rect = new Rect(rectWithPadding.xMin, rectWithPadding.yMin, rect.width, texture.height);
-			children[1].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin + texture.height + 3f, rectWithPadding.width, rectWithPadding.height - texture.height - 3f);
-			children[1].rect = new Rect(rect.xMin, children[1].rectWithPadding.yMin, rect.width, rect.height - texture.height - 3f);
+			children[1].rectWithPadding = new Rect(rectWithPadding.xMin, rectWithPadding.yMin + texture.height + defaultPadding, rectWithPadding.width, rectWithPadding.height - texture.height - defaultPadding);
+			children[1].rect = new Rect(rect.xMin, children[1].rectWithPadding.yMin, rect.width, rect.height - texture.height - defaultPadding);
 		}
 		// Child 0 now matches the texture on one side, so recursion either fits it exactly or
 		// splits once more along the other axis.
