@@ -43,10 +43,10 @@ public class MUIAtlasGenerator
 			{
 				// IndexOf removes only the first matching entry, so a texture registered twice
 				// needs to appear twice in the array to be removed fully.
-				int num = newTextures.IndexOf(textures[i]);
-				if (num != -1)
+				int index = newTextures.IndexOf(textures[i]);
+				if (index != -1)
 				{
-					newTextures.RemoveAt(num);
+					newTextures.RemoveAt(index);
 				}
 			}
 		}
@@ -75,28 +75,28 @@ public class MUIAtlasGenerator
 		List<List<Rect>> newTexLocations;
 		List<MUIAtlasTextureNode> atlasNodes;
 		GenerateAtlasLayout_Full(out atlases, out newTexLocations, out atlasNodes);
-		List<Texture2D> list = new List<Texture2D>();
-		List<int> list2 = new List<int>();
+		List<Texture2D> uniqueTextures = new List<Texture2D>();
+		List<int> atlasIndices = new List<int>();
 		for (int i = 0; i < atlases.Count; i++)
 		{
-			List<Texture2D> list3 = new List<Texture2D>();
+			List<Texture2D> texturesInAtlas = new List<Texture2D>();
 			for (int j = 0; j < atlases[i].Count; j++)
 			{
-				list3.Add(newTextures[atlases[i][j]]);
+				texturesInAtlas.Add(newTextures[atlases[i][j]]);
 			}
-			for (int num = 0; num < list3.Count; num++)
+			for (int j = 0; j < texturesInAtlas.Count; j++)
 			{
 				// A texture registered more than once is reported once, mapped to the first atlas
 				// that holds it.
-				if (!list.Contains(list3[num]))
+				if (!uniqueTextures.Contains(texturesInAtlas[j]))
 				{
-					list.Add(list3[num]);
-					list2.Add(i);
+					uniqueTextures.Add(texturesInAtlas[j]);
+					atlasIndices.Add(i);
 				}
 			}
 		}
-		textures = list.ToArray();
-		atlasTextureMap = list2.ToArray();
+		textures = uniqueTextures.ToArray();
+		atlasTextureMap = atlasIndices.ToArray();
 		atlasSizes = new Vector2[atlasNodes.Count];
 		for (int k = 0; k < atlasNodes.Count; k++)
 		{
@@ -121,20 +121,20 @@ public class MUIAtlasGenerator
 		List<List<Rect>> newTexLocations;
 		List<MUIAtlasTextureNode> atlasNodes;
 		GenerateAtlasLayout_Full(out atlases, out newTexLocations, out atlasNodes);
-		Texture2D[] array = new Texture2D[atlases.Count];
-		List<Texture2D> list = new List<Texture2D>();
-		List<Rect> list2 = new List<Rect>();
-		List<int> list3 = new List<int>();
+		Texture2D[] atlasTextures = new Texture2D[atlases.Count];
+		List<Texture2D> textures = new List<Texture2D>();
+		List<Rect> texCoords = new List<Rect>();
+		List<int> atlasPerTexture = new List<int>();
 		for (int i = 0; i < atlases.Count; i++)
 		{
-			List<Texture2D> list4 = new List<Texture2D>();
+			List<Texture2D> texturesInAtlas = new List<Texture2D>();
 			for (int j = 0; j < atlases[i].Count; j++)
 			{
-				list4.Add(newTextures[atlases[i][j]]);
+				texturesInAtlas.Add(newTextures[atlases[i][j]]);
 			}
 			Texture2D atlas = null;
-			CreateAtlas(atlasNodes[i], list4, newTexLocations[i], out atlas);
-			array[i] = atlas;
+			CreateAtlas(atlasNodes[i], texturesInAtlas, newTexLocations[i], out atlas);
+			atlasTextures[i] = atlas;
 			if (newTexLocations[i] == null)
 			{
 				GeneratedPlugin.DebugLogError("failed to create atlas");
@@ -143,26 +143,26 @@ public class MUIAtlasGenerator
 			{
 				atlas.Compress(highQuality: true);
 			}
-			for (int k = 0; k < list4.Count; k++)
+			for (int k = 0; k < texturesInAtlas.Count; k++)
 			{
-				Rect rect = new Rect(0f, 0f, list4[k].width, list4[k].height);
-				// Because rect starts at 0,0, num and num2 are always zero and the final position
+				Rect rect = new Rect(0f, 0f, texturesInAtlas[k].width, texturesInAtlas[k].height);
+				// Because rect starts at 0,0, offsetX and offsetY are always zero and the final position
 				// is the packed location alone.
-				float num = rect.xMin / (float)list4[k].width * (float)atlas.width;
-				float num2 = rect.yMin / (float)list4[k].height * (float)atlas.height;
-				float num3 = num + newTexLocations[i][k].x;
-				float num4 = num2 + newTexLocations[i][k].y;
-				Rect item = new Rect(num3, num4, rect.width, rect.height);
-				float yMin = item.yMin;
+				float offsetX = rect.xMin / (float)texturesInAtlas[k].width * (float)atlas.width;
+				float offsetY = rect.yMin / (float)texturesInAtlas[k].height * (float)atlas.height;
+				float x = offsetX + newTexLocations[i][k].x;
+				float y = offsetY + newTexLocations[i][k].y;
+				Rect texCoord = new Rect(x, y, rect.width, rect.height);
+				float yMin = texCoord.yMin;
 				// Flips the rectangle vertically: with a 1024-high atlas, a 32-high image at y 0
 				// ends up spanning 992 to 1024.
-				item.yMin = (float)atlas.height - item.yMax;
-				item.yMax = (float)atlas.height - yMin;
-				if (!list.Contains(list4[k]))
+				texCoord.yMin = (float)atlas.height - texCoord.yMax;
+				texCoord.yMax = (float)atlas.height - yMin;
+				if (!textures.Contains(texturesInAtlas[k]))
 				{
-					list.Add(list4[k]);
-					list2.Add(item);
-					list3.Add(i);
+					textures.Add(texturesInAtlas[k]);
+					texCoords.Add(texCoord);
+					atlasPerTexture.Add(i);
 				}
 			}
 		}
@@ -170,10 +170,10 @@ public class MUIAtlasGenerator
 		{
 			// Fully transparent pixels are forced to black so colour hidden under zero alpha
 			// cannot bleed in when the atlas is filtered.
-			Texture2D[] array2 = array;
-			foreach (Texture2D texture2D in array2)
+			Texture2D[] array2 = atlasTextures;
+			foreach (Texture2D atlasTexture in array2)
 			{
-				Color[] pixels = texture2D.GetPixels();
+				Color[] pixels = atlasTexture.GetPixels();
 				for (int l = 0; l < pixels.Length; l++)
 				{
 					if (pixels[l].a == 0f)
@@ -181,16 +181,16 @@ public class MUIAtlasGenerator
 						pixels[l] = new Color(0f, 0f, 0f, 0f);
 					}
 				}
-				texture2D.SetPixels(pixels);
-				texture2D.Apply(updateMipmaps: false, makeNoLongerReadable: false);
+				atlasTexture.SetPixels(pixels);
+				atlasTexture.Apply(updateMipmaps: false, makeNoLongerReadable: false);
 			}
 		}
 		return new MUIAtlasOutput
 		{
-			atlases = array,
-			textures = list.ToArray(),
-			texCoords = list2.ToArray(),
-			atlasPerTexture = list3.ToArray()
+			atlases = atlasTextures,
+			textures = textures.ToArray(),
+			texCoords = texCoords.ToArray(),
+			atlasPerTexture = atlasPerTexture.ToArray()
 		};
 	}
 
@@ -210,48 +210,48 @@ public class MUIAtlasGenerator
 		}
 		// Only the last atlas is shrunk; earlier sheets are full-size by construction, since
 		// packing moves on only once a sheet is full.
-		int num = (int)atlasNodes[atlases.Count - 1].rect.width;
-		int num2 = (int)atlasNodes[atlases.Count - 1].rect.height;
-		int num3 = 0;
-		List<int> list = null;
-		List<Rect> list2 = null;
-		MUIAtlasTextureNode mUIAtlasTextureNode = null;
+		int width = (int)atlasNodes[atlases.Count - 1].rect.width;
+		int height = (int)atlasNodes[atlases.Count - 1].rect.height;
+		int attempts = 0;
+		List<int> reducedAtlas = null;
+		List<Rect> reducedTexLocations = null;
+		MUIAtlasTextureNode reducedAtlasNode = null;
 		// Halves both sides each pass, e.g. 1024x1024 to 512x512 to 256x256, and keeps the
 		// smallest size that still holds every texture of the last sheet in one atlas.
-		while (num2 > 1 && num > 1)
+		while (height > 1 && width > 1)
 		{
-			int num4 = num;
-			int num5 = num2;
-			num4 /= 2;
-			num5 /= 2;
+			int trialWidth = width;
+			int trialHeight = height;
+			trialWidth /= 2;
+			trialHeight /= 2;
 			for (int i = 0; i < atlases[atlases.Count - 1].Count; i++)
 			{
 				// Unmarking the last sheet's textures lets the trial layout repack just those into
 				// the smaller size.
 				processedTextures[atlases[atlases.Count - 1][i]] = false;
 			}
-			num3++;
-			List<List<int>> atlases2 = new List<List<int>>();
-			List<List<Rect>> newTexLocations2 = new List<List<Rect>>();
-			List<MUIAtlasTextureNode> atlasNodes2 = new List<MUIAtlasTextureNode>();
-			GenerateAtlasLayout(processedTextures, atlases2, newTexLocations2, atlasNodes2, num4, num5);
-			if (atlasNodes2.Count != 1)
+			attempts++;
+			List<List<int>> trialAtlases = new List<List<int>>();
+			List<List<Rect>> trialTexLocations = new List<List<Rect>>();
+			List<MUIAtlasTextureNode> trialAtlasNodes = new List<MUIAtlasTextureNode>();
+			GenerateAtlasLayout(processedTextures, trialAtlases, trialTexLocations, trialAtlasNodes, trialWidth, trialHeight);
+			if (trialAtlasNodes.Count != 1)
 			{
 				break;
 			}
-			num = num4;
-			num2 = num5;
-			list = atlases2[0];
-			list2 = newTexLocations2[0];
-			mUIAtlasTextureNode = atlasNodes2[0];
+			width = trialWidth;
+			height = trialHeight;
+			reducedAtlas = trialAtlases[0];
+			reducedTexLocations = trialTexLocations[0];
+			reducedAtlasNode = trialAtlasNodes[0];
 		}
-		// num3 counts attempts, including the failing one, so it reaches 2 only after at least one
-		// halving succeeded and list, list2 and the node are set.
-		if (num3 >= 2)
+		// attempts includes the failing one, so it reaches 2 only after at least one
+		// halving succeeded and reducedAtlas, reducedTexLocations and the node are set.
+		if (attempts >= 2)
 		{
-			atlases[atlases.Count - 1] = list;
-			newTexLocations[atlases.Count - 1] = list2;
-			atlasNodes[atlases.Count - 1] = mUIAtlasTextureNode;
+			atlases[atlases.Count - 1] = reducedAtlas;
+			newTexLocations[atlases.Count - 1] = reducedTexLocations;
+			atlasNodes[atlases.Count - 1] = reducedAtlasNode;
 		}
 	}
 
@@ -261,57 +261,57 @@ public class MUIAtlasGenerator
 	/// </summary>
 	private void GenerateAtlasLayout(bool[] processedTextures, List<List<int>> atlases, List<List<Rect>> newTexLocations, List<MUIAtlasTextureNode> atlasNodes, int atlasWidth, int atlasHeight)
 	{
-		int num = 0;
+		int atlasIndex = 0;
 		while (true)
 		{
-			int num2 = FindLargestTexture(newTextures, processedTextures);
-			if (num2 == -1)
+			int largestIndex = FindLargestTexture(newTextures, processedTextures);
+			if (largestIndex == -1)
 			{
 				break;
 			}
 			atlases.Add(new List<int>());
 			newTexLocations.Add(new List<Rect>());
-			Texture2D texture2D = newTextures[num2];
-			int num3 = atlasWidth;
+			Texture2D largestTexture = newTextures[largestIndex];
+			int sheetWidth = atlasWidth;
 			// A texture bigger than the limit gets a sheet doubled as often as needed, e.g. limit
 			// 1024 and width 1500 gives 2048.
-			while (num3 < texture2D.width)
+			while (sheetWidth < largestTexture.width)
 			{
-				num3 *= 2;
+				sheetWidth *= 2;
 			}
-			int num4 = atlasHeight;
-			while (num4 < texture2D.height)
+			int sheetHeight = atlasHeight;
+			while (sheetHeight < largestTexture.height)
 			{
-				num4 *= 2;
+				sheetHeight *= 2;
 			}
-			MUIAtlasTextureNode mUIAtlasTextureNode = new MUIAtlasTextureNode(new Rect(0f, 0f, num3, num4));
-			atlasNodes.Add(mUIAtlasTextureNode);
-			MUIAtlasTextureNode mUIAtlasTextureNode2 = mUIAtlasTextureNode.Insert(newTextures[num2]);
-			int num5;
+			MUIAtlasTextureNode rootNode = new MUIAtlasTextureNode(new Rect(0f, 0f, sheetWidth, sheetHeight));
+			atlasNodes.Add(rootNode);
+			MUIAtlasTextureNode insertedNode = rootNode.Insert(newTextures[largestIndex]);
+			int duplicateIndex;
 			// Consecutive equal entries are duplicates of one texture and all share the single
 			// inserted rectangle.
-			for (num5 = num2; num5 < newTextures.Count && newTextures[num5] == newTextures[num2]; num5++)
+			for (duplicateIndex = largestIndex; duplicateIndex < newTextures.Count && newTextures[duplicateIndex] == newTextures[largestIndex]; duplicateIndex++)
 			{
-				atlases[num].Add(num5);
-				newTexLocations[num].Add(mUIAtlasTextureNode2.rect);
-				processedTextures[num5] = true;
+				atlases[atlasIndex].Add(duplicateIndex);
+				newTexLocations[atlasIndex].Add(insertedNode.rect);
+				processedTextures[duplicateIndex] = true;
 			}
 			while (true)
 			{
 				Rect newLocation;
-				int num6 = AddLargestTextureThatFits(newTextures, processedTextures, mUIAtlasTextureNode, out newLocation);
-				if (num6 == -1)
+				int fittedIndex = AddLargestTextureThatFits(newTextures, processedTextures, rootNode, out newLocation);
+				if (fittedIndex == -1)
 				{
 					break;
 				}
-				for (num5 = num6; num5 < newTextures.Count && newTextures[num5] == newTextures[num6]; num5++)
+				for (duplicateIndex = fittedIndex; duplicateIndex < newTextures.Count && newTextures[duplicateIndex] == newTextures[fittedIndex]; duplicateIndex++)
 				{
-					atlases[num].Add(num5);
-					newTexLocations[num].Add(newLocation);
-					processedTextures[num5] = true;
+					atlases[atlasIndex].Add(duplicateIndex);
+					newTexLocations[atlasIndex].Add(newLocation);
+					processedTextures[duplicateIndex] = true;
 				}
 			}
-			num++;
+			atlasIndex++;
 		}
 	}
 
@@ -323,31 +323,31 @@ public class MUIAtlasGenerator
 	{
 		for (int i = 0; i < textures.Count; i++)
 		{
-			// With an empty list this loop never runs; num stays -1 only if every remaining
+			// With an empty list this loop never runs; largestIndex stays -1 only if every remaining
 			// texture has zero area.
-			int num = -1;
-			int num2 = 0;
+			int largestIndex = -1;
+			int largestArea = 0;
 			for (int j = i; j < textures.Count; j++)
 			{
-				int num3 = textures[j].width * textures[j].height;
-				if (num3 > num2)
+				int area = textures[j].width * textures[j].height;
+				if (area > largestArea)
 				{
-					num2 = num3;
-					num = j;
+					largestArea = area;
+					largestIndex = j;
 				}
 			}
-			Texture2D val = textures[i];
-			textures[i] = textures[num];
-			textures[num] = val;
-			int num4 = 0;
-			for (int k = num + 1; k < textures.Count; k++)
+			Texture2D swap = textures[i];
+			textures[i] = textures[largestIndex];
+			textures[largestIndex] = swap;
+			int duplicateCount = 0;
+			for (int k = largestIndex + 1; k < textures.Count; k++)
 			{
 				if (textures[i] == textures[k])
 				{
-					num4++;
-					val = textures[i + num4];
-					textures[i + num4] = textures[k];
-					textures[k] = val;
+					duplicateCount++;
+					swap = textures[i + duplicateCount];
+					textures[i + duplicateCount] = textures[k];
+					textures[k] = swap;
 				}
 			}
 		}
@@ -357,16 +357,16 @@ public class MUIAtlasGenerator
 	{
 		// The sheet is cleared to transparent black so gaps and padding carry no leftover data.
 		atlas = new Texture2D((int)rootNode.rect.width, (int)rootNode.rect.height, TextureFormat.ARGB32, mipmap: false);
-		int num = (int)rootNode.rect.width;
-		int num2 = (int)rootNode.rect.height;
-		int num3 = num * num2;
-		Color[] array = new Color[num3];
+		int width = (int)rootNode.rect.width;
+		int height = (int)rootNode.rect.height;
+		int pixelCount = width * height;
+		Color[] clearPixels = new Color[pixelCount];
 		Color color = new Color(0f, 0f, 0f, 0f);
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < clearPixels.Length; i++)
 		{
-			array[i] = color;
+			clearPixels[i] = color;
 		}
-		atlas.SetPixels(array);
+		atlas.SetPixels(clearPixels);
 		for (int j = 0; j < textures.Count; j++)
 		{
 			Color[] pixels = textures[j].GetPixels();
@@ -378,15 +378,15 @@ public class MUIAtlasGenerator
 	private int FindLargestTexture(List<Texture2D> textures, bool[] processedTextures)
 	{
 		int result = -1;
-		int num = 0;
+		int largestArea = 0;
 		for (int i = 0; i < textures.Count; i++)
 		{
 			if (!processedTextures[i])
 			{
-				int num2 = textures[i].width * textures[i].height;
-				if (num2 > num)
+				int area = textures[i].width * textures[i].height;
+				if (area > largestArea)
 				{
-					num = num2;
+					largestArea = area;
 					result = i;
 				}
 			}
@@ -397,38 +397,38 @@ public class MUIAtlasGenerator
 	private int AddLargestTextureThatFits(List<Texture2D> textures, bool[] processedTextures, MUIAtlasTextureNode node, out Rect newLocation)
 	{
 		newLocation = default(Rect);
-		bool[] array = new bool[textures.Count];
+		bool[] skippedTextures = new bool[textures.Count];
 		// A private copy of the flags lets textures that don't fit be skipped without marking them
 		// processed for later sheets.
-		System.Array.Copy(processedTextures, array, processedTextures.Length);
+		System.Array.Copy(processedTextures, skippedTextures, processedTextures.Length);
 		while (true)
 		{
-			int num = 0;
-			int num2 = -1;
+			int largestArea = 0;
+			int largestIndex = -1;
 			for (int i = 0; i < textures.Count; i++)
 			{
-				if (!array[i])
+				if (!skippedTextures[i])
 				{
-					int num3 = textures[i].width * textures[i].height;
-					if (num3 > num)
+					int area = textures[i].width * textures[i].height;
+					if (area > largestArea)
 					{
-						num = num3;
-						num2 = i;
+						largestArea = area;
+						largestIndex = i;
 					}
 				}
 			}
-			if (num2 == -1)
+			if (largestIndex == -1)
 			{
 				break;
 			}
-			MUIAtlasTextureNode mUIAtlasTextureNode = node.Insert(textures[num2]);
-			if (mUIAtlasTextureNode != null)
+			MUIAtlasTextureNode insertedNode = node.Insert(textures[largestIndex]);
+			if (insertedNode != null)
 			{
-				newLocation = mUIAtlasTextureNode.rect;
-				return num2;
+				newLocation = insertedNode.rect;
+				return largestIndex;
 			}
 			// This texture won't fit this sheet; try the next largest one.
-			array[num2] = true;
+			skippedTextures[largestIndex] = true;
 		}
 		return -1;
 	}
