@@ -148,16 +148,16 @@ public class MUIAtlasGenerator
 				Rect rect = new Rect(0f, 0f, texturesInAtlas[k].width, texturesInAtlas[k].height);
 				// Because rect starts at 0,0, offsetX and offsetY are always zero and the final position
 				// is the packed location alone.
-				float offsetX = rect.xMin / (float)texturesInAtlas[k].width * (float)atlas.width;
-				float offsetY = rect.yMin / (float)texturesInAtlas[k].height * (float)atlas.height;
+				float offsetX = rect.xMin / texturesInAtlas[k].width * atlas.width;
+				float offsetY = rect.yMin / texturesInAtlas[k].height * atlas.height;
 				float x = offsetX + newTexLocations[i][k].x;
 				float y = offsetY + newTexLocations[i][k].y;
 				Rect texCoord = new Rect(x, y, rect.width, rect.height);
 				float yMin = texCoord.yMin;
 				// Flips the rectangle vertically: with a 1024-high atlas, a 32-high image at y 0
 				// ends up spanning 992 to 1024.
-				texCoord.yMin = (float)atlas.height - texCoord.yMax;
-				texCoord.yMax = (float)atlas.height - yMin;
+				texCoord.yMin = atlas.height - texCoord.yMax;
+				texCoord.yMax = atlas.height - yMin;
 				if (!textures.Contains(texturesInAtlas[k]))
 				{
 					textures.Add(texturesInAtlas[k]);
