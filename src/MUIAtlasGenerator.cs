@@ -150,9 +150,7 @@ public class MUIAtlasGenerator
 				// is the packed location alone.
 				float offsetX = rect.xMin / texturesInAtlas[k].width * atlas.width;
 				float offsetY = rect.yMin / texturesInAtlas[k].height * atlas.height;
-				float x = offsetX + newTexLocations[i][k].x;
-				float y = offsetY + newTexLocations[i][k].y;
-				Rect texCoord = new Rect(x, y, rect.width, rect.height);
+				Rect texCoord = new Rect(offsetX + newTexLocations[i][k].x, offsetY + newTexLocations[i][k].y, rect.width, rect.height);
 				float yMin = texCoord.yMin;
 				// Flips the rectangle vertically: with a 1024-high atlas, a 32-high image at y 0
 				// ends up spanning 992 to 1024.
@@ -170,8 +168,7 @@ public class MUIAtlasGenerator
 		{
 			// Fully transparent pixels are forced to black so colour hidden under zero alpha
 			// cannot bleed in when the atlas is filtered.
-			Texture2D[] array2 = atlasTextures;
-			foreach (Texture2D atlasTexture in array2)
+			foreach (Texture2D atlasTexture in atlasTextures)
 			{
 				Color[] pixels = atlasTexture.GetPixels();
 				for (int l = 0; l < pixels.Length; l++)
@@ -359,8 +356,7 @@ public class MUIAtlasGenerator
 		atlas = new Texture2D((int)rootNode.rect.width, (int)rootNode.rect.height, TextureFormat.ARGB32, mipmap: false);
 		int width = (int)rootNode.rect.width;
 		int height = (int)rootNode.rect.height;
-		int pixelCount = width * height;
-		Color[] clearPixels = new Color[pixelCount];
+		Color[] clearPixels = new Color[width * height];
 		Color color = new Color(0f, 0f, 0f, 0f);
 		for (int i = 0; i < clearPixels.Length; i++)
 		{
