@@ -184,24 +184,24 @@ public class PlayerInput : MonoBehaviour
 
 	private void UpdateLocoStick()
 	{
-		float axisRaw = InputEx.GetAxisRaw("LeftVertical");
-		float axisRaw2 = InputEx.GetAxisRaw("LeftHorizontal");
-		if (axisRaw > 0f)
+		float leftVertical = InputEx.GetAxisRaw("LeftVertical");
+		float leftHorizontal = InputEx.GetAxisRaw("LeftHorizontal");
+		if (leftVertical > 0f)
 		{
 			this.skater.iLeftUp = true;
 			this.skater.iFlipPressedThisState = true;
 		}
-		if (axisRaw < 0f)
+		if (leftVertical < 0f)
 		{
 			this.skater.iLeftDown = true;
 			this.skater.iFlipPressedThisState = true;
 		}
-		if (axisRaw2 > 0f)
+		if (leftHorizontal > 0f)
 		{
 			this.skater.iRight = true;
 			this.skater.iSpinHeldThisState = true;
 		}
-		if (axisRaw2 < 0f)
+		if (leftHorizontal < 0f)
 		{
 			this.skater.iLeft = true;
 			this.skater.iSpinHeldThisState = true;
@@ -295,8 +295,7 @@ public class PlayerInput : MonoBehaviour
 	private void UpdateTouch()
 	{
 		this.ClearLeftRightStatus();
-		PlayerInput.BoardTouchState boardTouchState = this.DetermineTouchState();
-		this.EnterTouchState(boardTouchState);
+		this.EnterTouchState(this.DetermineTouchState());
 		if (InputEx.GetMouseButtonDown(0))
 		{
 			// Two mouse-button presses less than 0.3 s apart (real time, so pausing does not
@@ -359,25 +358,25 @@ public class PlayerInput : MonoBehaviour
 		// A pressed direction reports a huge velocity so it beats every swipe threshold. With no
 		// direction pressed y stays 100, which gives an up-swipe angle of 90 degrees but a
 		// magnitude that may fall below the threshold.
-		float num = 100000f;
+		float pressedVelocity = 100000f;
 		Vector2 result = Vector2.zero;
 		result.y += 100f;
 		// Left takes priority over right, and up over down, when both of a pair are held.
 		if (UnityEngine.Input.GetKey(KeyCode.LeftArrow) || GreenThrottle.GetKey(20, this.skater.skaterIndex))
 		{
-			result.x = -num;
+			result.x = -pressedVelocity;
 		}
 		else if (UnityEngine.Input.GetKey(KeyCode.RightArrow) || GreenThrottle.GetKey(21, this.skater.skaterIndex))
 		{
-			result.x = num;
+			result.x = pressedVelocity;
 		}
 		if (UnityEngine.Input.GetKey(KeyCode.UpArrow) || GreenThrottle.GetKey(18, this.skater.skaterIndex))
 		{
-			result.y = num;
+			result.y = pressedVelocity;
 		}
 		else if (UnityEngine.Input.GetKey(KeyCode.DownArrow) || GreenThrottle.GetKey(19, this.skater.skaterIndex))
 		{
-			result.y = -num;
+			result.y = -pressedVelocity;
 		}
 		return result;
 	}
@@ -400,12 +399,12 @@ public class PlayerInput : MonoBehaviour
 				this.numTouchSamplesForVel
 			}));
 		}
-		Vector2 a = Vector2.zero;
+		Vector2 sum = Vector2.zero;
 		for (int i = 0; i < steps; i++)
 		{
-			a += this.touchVel[i];
+			sum += this.touchVel[i];
 		}
-		return a / (float)steps;
+		return sum / steps;
 	}
 
 	public Vector2 GetTouchVelBest(int steps)
@@ -417,34 +416,34 @@ public class PlayerInput : MonoBehaviour
 		// Works on a copy so the chosen slots can be zeroed out without changing the history.
 		// Example: with steps 2 and magnitudes 3, 8, 5, slots 1 and 2 are picked and their average
 		// is returned.
-		Vector2[] array = new Vector2[this.touchVel.Length];
-		this.touchVel.CopyTo(array, 0);
-		int[] array2 = new int[steps];
+		Vector2[] remaining = new Vector2[this.touchVel.Length];
+		this.touchVel.CopyTo(remaining, 0);
+		int[] bestSlots = new int[steps];
 		for (int i = 0; i < steps; i++)
 		{
-			float num = float.MinValue;
-			int num2 = -1;
-			for (int j = 0; j < array.Length; j++)
+			float bestMagnitude = float.MinValue;
+			int bestSlot = -1;
+			for (int j = 0; j < remaining.Length; j++)
 			{
-				float magnitude = array[j].magnitude;
-				if (magnitude > num)
+				float magnitude = remaining[j].magnitude;
+				if (magnitude > bestMagnitude)
 				{
-					num = magnitude;
-					num2 = j;
+					bestMagnitude = magnitude;
+					bestSlot = j;
 				}
 			}
-			array2[i] = num2;
-			// If every remaining magnitude is float.MinValue or NaN, num2 stays -1 and this index
+			bestSlots[i] = bestSlot;
+			// If every remaining magnitude is float.MinValue or NaN, bestSlot stays -1 and this index
 			// throws, so steps must be at least 1 and no more than the array length.
-			array[num2] = Vector2.zero;
+			remaining[bestSlot] = Vector2.zero;
 		}
-		Vector2 a = Vector2.zero;
+		Vector2 sum = Vector2.zero;
 		for (int k = 0; k < steps; k++)
 		{
-			a += this.touchVel[array2[k]];
+			sum += this.touchVel[bestSlots[k]];
 		}
-		a /= (float)steps;
-		return a;
+		sum /= steps;
+		return sum;
 	}
 
 	private void ClearLeftRightStatus()
@@ -482,59 +481,58 @@ public class PlayerInput : MonoBehaviour
 
 	private void DetermineCarveAndVelFromTouch()
 	{
-		Vector2 a = Vector2.zero;
+		Vector2 touchPos = Vector2.zero;
 		// Integer division happens first; an odd width such as 1081 gives 540.
-		a.x = (float)(Screen.width / 2);
+		touchPos.x = (float)(Screen.width / 2);
 		this.carveValue = 0f;
 		if (this.dragOverCenterOffset)
 		{
 			if (UnityEngine.Input.GetMouseButton(0) && InputEx.mousePosition.y < Screen.height)
 			{
-				a = InputEx.mousePosition;
-				a.x = Mathf.Clamp(a.x, 0f, (float)Screen.width);
+				touchPos = InputEx.mousePosition;
+				touchPos.x = Mathf.Clamp(touchPos.x, 0f, Screen.width);
 				// The carve comes from the drag distance since the press, scaled by
 				// dragTouchXBound per screen width. Example: width 1000, bound 5, a 100 px drag
 				// gives 0.5.
-				this.carveValue = (a.x - InputEx.mouseDownPos.x) * this.dragTouchXBound / (float)Screen.width;
+				this.carveValue = (touchPos.x - InputEx.mouseDownPos.x) * this.dragTouchXBound / Screen.width;
 				this.carveValue = Mathf.Clamp(this.carveValue, -1f, 1f);
 				this.leftDown = true;
 			}
 		}
 		else if (UnityEngine.Input.GetMouseButton(0) && InputEx.mousePosition.y < Screen.height)
 		{
-			a = InputEx.mousePosition;
-			a.x = Mathf.Clamp(a.x, 0f, (float)Screen.width);
+			touchPos = InputEx.mousePosition;
+			touchPos.x = Mathf.Clamp(touchPos.x, 0f, Screen.width);
 			// Maps the screen x position to -1..1 across the screen: x 0 gives -1, the centre
 			// gives 0, and the right edge gives 1.
-			this.carveValue = -((float)Screen.width / 2f - a.x) / ((float)Screen.width / 2f);
+			this.carveValue = -(Screen.width / 2f - touchPos.x) / (Screen.width / 2f);
 			this.leftDown = true;
 		}
 		else
 		{
-			float num = 0.75f;
+			float carveScale = 0.75f;
 			if (UnityEngine.Input.GetKey(KeyCode.A))
 			{
-				this.carveValue = -1f * num;
+				this.carveValue = -1f * carveScale;
 			}
 			else if (UnityEngine.Input.GetKey(KeyCode.D))
 			{
-				this.carveValue = 1f * num;
+				this.carveValue = 1f * carveScale;
 			}
 			else
 			{
 				// A gamepad stick left at 0 leaves the carve at 0.
-				this.carveValue = -GreenThrottle.GetAxis(0, 0, this.skater.skaterIndex) * num;
+				this.carveValue = -GreenThrottle.GetAxis(0, 0, this.skater.skaterIndex) * carveScale;
 			}
 		}
 		// Velocity is added only on the ground, and only when the current and last y are both zero
 		// or both non-zero. This skips the jump from or to the centre rest point when a touch
 		// starts or ends.
-		if (!this.skater.AirState() && (a.y != 0f || this.lastTouchPos.y == 0f) && (this.lastTouchPos.y != 0f || a.y == 0f))
+		if (!this.skater.AirState() && (touchPos.y != 0f || this.lastTouchPos.y == 0f) && (this.lastTouchPos.y != 0f || touchPos.y == 0f))
 		{
-			Vector2 tv = (a - this.lastTouchPos) / Time.deltaTime;
-			this.TouchVelAdd(tv);
+			this.TouchVelAdd((touchPos - this.lastTouchPos) / Time.deltaTime);
 		}
-		this.lastTouchPos = a;
+		this.lastTouchPos = touchPos;
 	}
 
 	private void TranslateCarveStatusToSkaterInputs()
@@ -553,41 +551,41 @@ public class PlayerInput : MonoBehaviour
 
 	private void TranslateCarveStatusToSkaterInputsWhileRiding()
 	{
-		float num = this.carveValue;
+		float carve = this.carveValue;
 		// Order matters: slide is checked first, then carve, then turn, so the larger threshold
 		// wins. The carve check also uses last frame's value, so a carve holds for one extra
 		// frame.
-		if (num <= -this.GetSlideTouchOffset())
+		if (carve <= -this.GetSlideTouchOffset())
 		{
 			this.skater.iLeftDown = true;
 			this.skater.iLeft = true;
 		}
-		else if (num >= this.GetSlideTouchOffset())
+		else if (carve >= this.GetSlideTouchOffset())
 		{
 			this.skater.iLeftDown = true;
 			this.skater.iRight = true;
 		}
-		else if (num <= -this.GetCarveTouchOffset() || this.lastCarveAvg <= -this.GetCarveTouchOffset())
+		else if (carve <= -this.GetCarveTouchOffset() || this.lastCarveAvg <= -this.GetCarveTouchOffset())
 		{
 			this.skater.iLeft = true;
 			this.skater.iCarve = true;
 		}
-		else if (num >= this.GetCarveTouchOffset() || this.lastCarveAvg >= this.GetCarveTouchOffset())
+		else if (carve >= this.GetCarveTouchOffset() || this.lastCarveAvg >= this.GetCarveTouchOffset())
 		{
 			this.skater.iRight = true;
 			this.skater.iCarve = true;
 		}
-		else if (num <= -this.GetTurnTouchOffset())
+		else if (carve <= -this.GetTurnTouchOffset())
 		{
 			this.skater.iLeft = true;
 		}
-		else if (num >= this.GetTurnTouchOffset())
+		else if (carve >= this.GetTurnTouchOffset())
 		{
 			this.skater.iRight = true;
 		}
 		// This compares touchVelAvg from the previous frame, because it is refreshed only at the
 		// end of this method.
-		if (Mathf.Abs(this.touchVelAvg.x) > this.slideThreshold * (float)Screen.width)
+		if (Mathf.Abs(this.touchVelAvg.x) > this.slideThreshold * Screen.width)
 		{
 			if (Mathf.Sign(this.touchVelAvg.x) > 0f)
 			{
@@ -598,23 +596,23 @@ public class PlayerInput : MonoBehaviour
 				this.carveValue = -1f;
 			}
 		}
-		this.lastCarveAvg = num;
+		this.lastCarveAvg = carve;
 		this.touchVelAvg = this.GetTouchVelAvg(3);
 	}
 
 	public void TranslateTouchAndVelToSkaterInputsWhileJumping()
 	{
 		this.swipeAngle = -1f;
-		float num = Screen.dpi;
+		float dpi = Screen.dpi;
 		// Screen.dpi is 0 when the platform does not report it. Then width/6 is used instead, so
 		// 1200 px gives 200 and a threshold of 0.05 * 200 = 10.
-		if (num == 0f)
+		if (dpi == 0f)
 		{
-			num = (float)(Screen.width / 6);
+			dpi = (float)(Screen.width / 6);
 		}
-		float num2 = this.spinFlipVelThreshold * num;
+		float velThreshold = this.spinFlipVelThreshold * dpi;
 		Vector2 touchVelBest = this.GetTouchVelBest(2);
-		if (touchVelBest.magnitude > num2)
+		if (touchVelBest.magnitude > velThreshold)
 		{
 			TutorialManager.StageDone(TutorialStage.Spinning);
 			// Converts radians to degrees and wraps the result into 0..360. Here 0 means right and
@@ -691,8 +689,8 @@ public class PlayerInput : MonoBehaviour
 				{
 					if (InputEx.GetTouchPressed(i))
 					{
-						Vector3 to = InputEx.GetTouchPos(i) - InputEx.GetTouchDownPos(i);
-						if (to.magnitude > this.GetTweakOffset())
+						Vector3 touchDrag = InputEx.GetTouchPos(i) - InputEx.GetTouchDownPos(i);
+						if (touchDrag.magnitude > this.GetTweakOffset())
 						{
 							this.skater.iTweakHeld = true;
 						}
@@ -700,8 +698,8 @@ public class PlayerInput : MonoBehaviour
 				}
 				else if (UnityEngine.Input.GetMouseButton(0))
 				{
-					Vector2 to2 = InputEx.mousePosition - InputEx.mouseDownPos;
-					if (to2.magnitude > this.GetTweakOffset())
+					Vector2 mouseDrag = InputEx.mousePosition - InputEx.mouseDownPos;
+					if (mouseDrag.magnitude > this.GetTweakOffset())
 					{
 						this.skater.iTweakHeld = true;
 					}
