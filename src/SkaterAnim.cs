@@ -903,8 +903,7 @@ public class SkaterAnim : AnimBase
     /// </summary>
     private void PowerCarvingLeft()
     {
-        bool flag = skater.speed > skater.riding.glideSpeedLevel1 * 2;
-        if (flag)
+        if (skater.speed > skater.riding.glideSpeedLevel1 * 2)
         {
             DownhillSlideLeft();
         }
