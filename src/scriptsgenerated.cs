@@ -775,8 +775,7 @@ public class GUIOptionsScreen : GUIScreenBase
             // the slider moved.
             this.startingMusicVolume = this.sliderMusic.GetSliderValue();
             this.startingSFXVolume = this.sliderSFX.GetSliderValue();
-            bool on2 = TutorialManager.IsTutorialActive();
-            this.ToggleTutorial(on2);
+            this.ToggleTutorial(TutorialManager.IsTutorialActive());
             if (((GUIPersistentScreen.instance != ((GUIPersistentScreen)null)) && 1 != 0))
             {
                 GUIPersistentScreen.instance.ChangeScreen(Util.GetLocalizedString(((ManagedEntryRef)1634050296)), this);
