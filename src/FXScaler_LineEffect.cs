@@ -42,7 +42,7 @@ public class FXScaler_LineEffect : FXScaler_Base
 		this.le.lineEndWidth = Mathf.Lerp(this.min_endWidth, this.max_endWidth, pct);
 		this.le.lineStartColor = Color.Lerp(this.min_startColor, this.max_startColor, pct);
 		this.le.lineEndColor = Color.Lerp(this.min_endColor, this.max_endColor, pct);
-		this.le.numZigs = Mathf.RoundToInt(Mathf.Lerp((float)this.min_numZigs, (float)this.max_numZigs, pct));
+		this.le.numZigs = Mathf.RoundToInt(Mathf.Lerp(this.min_numZigs, this.max_numZigs, pct));
 		this.le.minZigScale = Mathf.Lerp(this.min_minZigScale, this.max_minZigScale, pct);
 		this.le.maxZigScale = Mathf.Lerp(this.min_maxZigScale, this.max_maxZigScale, pct);
 		this.le.minZigAmp = Mathf.Lerp(this.min_minZigAmp, this.max_minZigAmp, pct);
