@@ -36,7 +36,6 @@ public class InboxLinkElement : InboxElement
 		byte[] bytes = memoryStream.ToArray();
 		memoryStream.Close();
 
-        CreateResponse r = ParseInboxMessageInterface.instance.SendParseMessage(string.Empty, "Tellalix Snow", "DALVERO", "DALVERO", "Check out our other games!", bytes, "InboxLinkElement");
-        return r;
+        return ParseInboxMessageInterface.instance.SendParseMessage(string.Empty, "Tellalix Snow", "DALVERO", "DALVERO", "Check out our other games!", bytes, "InboxLinkElement");
 	}
 }
