@@ -186,8 +186,8 @@ public class Bailing : MonoBehaviour
 	{
 		dollBoardInstance = (Transform) Instantiate(ragBoard, skater.board.myTransform.position, skater.board.myTransform.rotation);		
 		
-		MeshRenderer boardMesh2 = (MeshRenderer) dollBoardInstance.gameObject.GetComponentInChildren<MeshRenderer>();
-		SkinnedMeshRenderer skaterMesh = (SkinnedMeshRenderer) skater.GetComponentInChildren<SkinnedMeshRenderer>();
+		MeshRenderer boardMesh2 = dollBoardInstance.gameObject.GetComponentInChildren<MeshRenderer>();
+		SkinnedMeshRenderer skaterMesh = skater.GetComponentInChildren<SkinnedMeshRenderer>();
 		// The loose board uses the skater's first shared material, so the board texture has to be
 		// in that material.
 		boardMesh2.sharedMaterial = skaterMesh.sharedMaterial;
