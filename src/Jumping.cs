@@ -563,16 +563,16 @@ public class Jumping : MonoBehaviour
 	public void JumpFromGrind(Skater.TrickType jump)
 	{
 		this.trickType = jump;
-		Vector3 rhs = Vector3.Cross(Vector3.up, this.skater.grinding.grindVect);
+		Vector3 grindRight = Vector3.Cross(Vector3.up, this.skater.grinding.grindVect);
 		if (this.turnLeft)
 		{
-			float magnitude = this.velocity.magnitude;
-			this.velocity = (this.velocity.normalized - rhs).normalized * magnitude;
+			float speed = this.velocity.magnitude;
+			this.velocity = (this.velocity.normalized - grindRight).normalized * speed;
 		}
 		if (this.turnRight)
 		{
-			float magnitude2 = this.velocity.magnitude;
-			this.velocity = (this.velocity.normalized + rhs).normalized * magnitude2;
+			float speed = this.velocity.magnitude;
+			this.velocity = (this.velocity.normalized + grindRight).normalized * speed;
 		}
 		if (!this.grindJump)
 		{
@@ -660,12 +660,12 @@ public class Jumping : MonoBehaviour
 		}
 		if (!this.grindJump && this.timer < this.maxTime)
 		{
-			float num = this.timer - this.dT;
-			if (num > 0f)
+			float lastFrameTimer = this.timer - this.dT;
+			if (lastFrameTimer > 0f)
 			{
 				// Undoes last frame's pop offset and applies this frame's, so the total offset
 				// follows √(2t) and is not summed frame by frame.
-				this.skater.myTransform.position -= this.board.GetGroundNormal() * Mathf.Sqrt(num * 2f);
+				this.skater.myTransform.position -= this.board.GetGroundNormal() * Mathf.Sqrt(lastFrameTimer * 2f);
 			}
 			this.skater.myTransform.position += this.board.GetGroundNormal() * Mathf.Sqrt(this.timer * 2f);
 		}
@@ -678,14 +678,14 @@ public class Jumping : MonoBehaviour
 	public void CurbPopEnter()
 	{
 		this.velocity += this.skater.myTransform.up * this.skater.riding.curbPopBoost;
-		Vector3 vector = Util.ProjectOntoPlane(this.velocity, this.skater.myTransform.up);
+		Vector3 planarVel = Util.ProjectOntoPlane(this.velocity, this.skater.myTransform.up);
 		// Enforces a minimum 3 units/s of planar speed after a curb pop. The new vector keeps the
 		// pre-pop vertical value.
-		if (vector.magnitude < 3f)
+		if (planarVel.magnitude < 3f)
 		{
-			vector = vector.normalized * 3f;
-			vector.y = this.velocity.y;
-			this.velocity = vector;
+			planarVel = planarVel.normalized * 3f;
+			planarVel.y = this.velocity.y;
+			this.velocity = planarVel;
 		}
 		this.jumpLaunch = false;
 		this.skater.onBackWheels = true;
@@ -703,12 +703,12 @@ public class Jumping : MonoBehaviour
 
 	public void CapVertByStat()
 	{
-		Vector3 vector = this.velocity;
+		Vector3 vel = this.velocity;
 		// Caps upward speed by stat on a square-root curve. airStat 100 gives the full
 		// maxVertSpeedLevel100 (30); airStat 25 gives 10 + 20·5/10 = 20.
-		float num = this.maxVertSpeedLevel1 + (this.maxVertSpeedLevel100 - this.maxVertSpeedLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
-		vector.y = Mathf.Min(num, this.velocity.y);
-		this.velocity = vector;
+		float maxVertSpeed = this.maxVertSpeedLevel1 + (this.maxVertSpeedLevel100 - this.maxVertSpeedLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
+		vel.y = Mathf.Min(maxVertSpeed, this.velocity.y);
+		this.velocity = vel;
 	}
 
 	public void VertPreFallEnter()
@@ -737,11 +737,11 @@ public class Jumping : MonoBehaviour
 		}
 		this.ConvertVelocityToVertical();
 		this.CapVertByStat();
-		Vector3 vector = this.velocity;
+		Vector3 vel = this.velocity;
 		// Guarantees at least vertLaunchSpeed upward, applied after the stat cap, so the floor
 		// overrides a lower cap.
-		vector.y = Mathf.Max(this.vertLaunchSpeed, this.velocity.y);
-		this.velocity = vector;
+		vel.y = Mathf.Max(this.vertLaunchSpeed, this.velocity.y);
+		this.velocity = vel;
 		if (this.debug)
 		{
 			GeneratedPlugin.DebugLog("VERT Launch pretransfer " + this.velocity);
@@ -903,18 +903,18 @@ public class Jumping : MonoBehaviour
 	{
 		if (!this.transferOut && this.velocity.y <= 0f)
 		{
-			Vector3 b = this.landPos - this.skater.myTransform.position;
-			b.y = 0f;
-			float num = b.magnitude;
-			b.Normalize();
+			Vector3 toLand = this.landPos - this.skater.myTransform.position;
+			toLand.y = 0f;
+			float distance = toLand.magnitude;
+			toLand.Normalize();
 			// Scales the horizontal direction by the distance to landPos over the remaining time,
 			// so the rider reaches landPos as the time runs out. The remaining time is floored at
 			// 0.1 s to avoid dividing by zero.
-			b *= num / Mathf.Max(0.1f, this.transferTime - this.timeInTransfer);
-			Vector3 velocity = this.velocity;
-			velocity.x = b.x;
-			velocity.z = b.z;
-			this.velocity = velocity;
+			toLand *= distance / Mathf.Max(0.1f, this.transferTime - this.timeInTransfer);
+			Vector3 newVel = this.velocity;
+			newVel.x = toLand.x;
+			newVel.z = toLand.z;
+			this.velocity = newVel;
 			if (this.debug)
 			{
 				GeneratedPlugin.DebugLog(string.Concat(new object[]
@@ -924,7 +924,7 @@ public class Jumping : MonoBehaviour
 					" me ",
 					base.transform.position,
 					" vel ",
-					velocity,
+					newVel,
 					" time ",
 					this.transferTime - this.timeInTransfer
 				}));
@@ -936,8 +936,8 @@ public class Jumping : MonoBehaviour
 	public void VertPrelandingExit()
 	{
 		// The quarter-pipe exit speed boost uses the same square-root stat curve as CapVertByStat.
-		float num = this.skater.riding.quarterPipeBoostLevel1 + (this.skater.riding.quarterPipeBoostLevel100 - this.skater.riding.quarterPipeBoostLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
-		this.velocity *= 1f + num;
+		float boost = this.skater.riding.quarterPipeBoostLevel1 + (this.skater.riding.quarterPipeBoostLevel100 - this.skater.riding.quarterPipeBoostLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
+		this.velocity *= 1f + boost;
 		this.trickType = Skater.TrickType.NumTricks;
 		this.FlushTrickInputs();
 	}
