@@ -617,8 +617,7 @@ public class Jumping : MonoBehaviour
 		{
 			GUIHudScreen.instance.ActivateTrickInput();
 		}
-		bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-		if (flag)
+		if (this.TrajectoryPrediction(false, Vector3.zero))
 		{
 			this.SetVelToJumpBox();
 		}
@@ -796,7 +795,7 @@ public class Jumping : MonoBehaviour
 				}
 				// The result is discarded. The call runs for its side effects on landPos, landNorm
 				// and the timing fields.
-				bool flag = this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
+				this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
 			}
 			else
 			{
@@ -835,8 +834,7 @@ public class Jumping : MonoBehaviour
 		{
 			this.blowLeft = false;
 			this.blowRight = false;
-			bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-			if (flag)
+			if (this.TrajectoryPrediction(false, Vector3.zero))
 			{
 				this.SetVelToJumpBox();
 			}
@@ -955,8 +953,7 @@ public class Jumping : MonoBehaviour
 		{
 			this.blowLeft = false;
 			this.blowRight = false;
-			bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-			if (flag)
+			if (this.TrajectoryPrediction(false, Vector3.zero))
 			{
 				this.SetVelToJumpBox();
 			}
@@ -1235,8 +1232,7 @@ public class Jumping : MonoBehaviour
 		}
 		this.jumpLaunch = false;
 		this.skater.input.touchVelAvg = Vector2.zero;
-		bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-		if (flag && !this.AlignWithPredicted())
+		if (this.TrajectoryPrediction(false, Vector3.zero) && !this.AlignWithPredicted())
 		{
 			GeneratedPlugin.DebugLog("preland could not align with predicted landing normal");
 		}
@@ -1565,8 +1561,7 @@ public class Jumping : MonoBehaviour
 		this.isFakey = this.skater.fakey;
 		// A non-positive swipeAngle means no swipe was captured yet. Input is translated once more
 		// in case a swipe happened during the jump.
-		bool flag = this.skater.input.swipeAngle <= 0f;
-		if (flag)
+		if (this.skater.input.swipeAngle <= 0f)
 		{
 			this.skater.input.TranslateTouchAndVelToSkaterInputsWhileJumping();
 		}
@@ -1801,7 +1796,7 @@ public class Jumping : MonoBehaviour
 						// value before the push.
 						vector2 = vector2.normalized * magnitude;
 						this.velocity = vector2 + Vector3.up * y;
-						bool flag3 = this.TrajectoryPrediction(false, Vector3.zero);
+						this.TrajectoryPrediction(false, Vector3.zero);
 					}
 				}
 			}
@@ -1812,7 +1807,7 @@ public class Jumping : MonoBehaviour
 				// On release the saved horizontal velocity returns and the prediction is rerun to
 				// move the landing spot back.
 				this.velocity = this.unblownVel + Vector3.up * y2;
-				bool flag4 = this.TrajectoryPrediction(false, Vector3.zero);
+				this.TrajectoryPrediction(false, Vector3.zero);
 			}
 			if (flag2 || Input.GetKey(KeyCode.A))
 			{
@@ -1830,7 +1825,7 @@ public class Jumping : MonoBehaviour
 						vector3 = vector3.normalized * magnitude2;
 						this.velocity = vector3 + Vector3.up * y3;
 					}
-					bool flag5 = this.TrajectoryPrediction(false, Vector3.zero);
+					this.TrajectoryPrediction(false, Vector3.zero);
 				}
 			}
 			else if (this.blowLeft)
@@ -1838,7 +1833,7 @@ public class Jumping : MonoBehaviour
 				this.blowLeft = false;
 				float y4 = this.velocity.y;
 				this.velocity = this.unblownVel + Vector3.up * y4;
-				bool flag6 = this.TrajectoryPrediction(false, Vector3.zero);
+				this.TrajectoryPrediction(false, Vector3.zero);
 			}
 		}
 	}
@@ -2005,10 +2000,9 @@ public class Jumping : MonoBehaviour
 		}
 		else
 		{
-			bool flag = this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
 			// A landing surface steeper than about 30° (normal y < 0.86) counts as landing back in
 			// the same ramp, not a transfer.
-			if (flag && this.landNorm.y < 0.86f)
+			if (this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f) && this.landNorm.y < 0.86f)
 			{
 				this.vertAirBack = true;
 				Vector3 b = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
