@@ -705,7 +705,7 @@ public class Jumping : MonoBehaviour
 		Vector3 vel = this.velocity;
 		// Caps upward speed by stat on a square-root curve. airStat 100 gives the full
 		// maxVertSpeedLevel100 (30); airStat 25 gives 10 + 20·5/10 = 20.
-		float maxVertSpeed = this.maxVertSpeedLevel1 + (this.maxVertSpeedLevel100 - this.maxVertSpeedLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
+		float maxVertSpeed = this.maxVertSpeedLevel1 + (this.maxVertSpeedLevel100 - this.maxVertSpeedLevel1) * Mathf.Sqrt(SkaterRPG.airStat) / 10f;
 		vel.y = Mathf.Min(maxVertSpeed, this.velocity.y);
 		this.velocity = vel;
 	}
@@ -934,7 +934,7 @@ public class Jumping : MonoBehaviour
 	public void VertPrelandingExit()
 	{
 		// The quarter-pipe exit speed boost uses the same square-root stat curve as CapVertByStat.
-		float boost = this.skater.riding.quarterPipeBoostLevel1 + (this.skater.riding.quarterPipeBoostLevel100 - this.skater.riding.quarterPipeBoostLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
+		float boost = this.skater.riding.quarterPipeBoostLevel1 + (this.skater.riding.quarterPipeBoostLevel100 - this.skater.riding.quarterPipeBoostLevel1) * Mathf.Sqrt(SkaterRPG.airStat) / 10f;
 		this.velocity *= 1f + boost;
 		this.trickType = Skater.TrickType.NumTricks;
 		this.FlushTrickInputs();
@@ -1650,7 +1650,7 @@ public class Jumping : MonoBehaviour
 			this.flips = Mathf.Max(0, Mathf.Min((int)(this.flipRate * this.airTime - num3), this.maxFlip) / 360);
 			// Recomputes the rate so exactly the whole flips plus the correction angle finish in
 			// airTime. For 1 flip in 2.5 s that is 144°/s.
-			this.flipRate = ((float)this.flips * 360f + num3) / this.airTime;
+			this.flipRate = (this.flips * 360f + num3) / this.airTime;
 			if (this.flips == 0)
 			{
 				this.skater.iFlipForward = false;
@@ -1677,14 +1677,14 @@ public class Jumping : MonoBehaviour
 			// spin, so no spin is set.
 			if (num2 > 0f)
 			{
-				this.facingSpeed = ((float)num * 180f + num4) / num2;
+				this.facingSpeed = (num * 180f + num4) / num2;
 			}
 			else
 			{
 				num = 0;
 				this.facingSpeed = 0f;
 			}
-			this.idealSpins = (float)num;
+			this.idealSpins = num;
 			GeneratedPlugin.DebugLog(string.Concat(new object[]
 			{
 				"air time ",
@@ -2251,7 +2251,7 @@ public class Jumping : MonoBehaviour
 		bool flag = false;
 		for (int i = 0; i < num3; i++)
 		{
-			this.probeDown.origin = startPos + a * (float)i;
+			this.probeDown.origin = startPos + a * i;
 			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
 				if (this.bDebugLines)
@@ -2341,11 +2341,11 @@ public class Jumping : MonoBehaviour
 			num4++;
 			if (flag2)
 			{
-				this.probeDown.origin -= a * Mathf.Pow(0.5f, (float)num4);
+				this.probeDown.origin -= a * Mathf.Pow(0.5f, num4);
 			}
 			else
 			{
-				this.probeDown.origin += a * Mathf.Pow(0.5f, (float)num4);
+				this.probeDown.origin += a * Mathf.Pow(0.5f, num4);
 			}
 			if (Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
@@ -2426,7 +2426,7 @@ public class Jumping : MonoBehaviour
 		bool flag2 = false;
 		while (!flag && num2 < num)
 		{
-			num3 += this.acidDropPredictTime / (float)num;
+			num3 += this.acidDropPredictTime / num;
 			this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
 			this.probeDown.direction = Vector3.down;
 			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
@@ -2470,11 +2470,11 @@ public class Jumping : MonoBehaviour
 				{
 					// Binary search back toward the drop's start: hits that are still steep move
 					// the time earlier, and a flat hit moves it later.
-					num3 += this.acidDropPredictTime / (float)num * Mathf.Pow(0.5f, (float)num2);
+					num3 += this.acidDropPredictTime / num * Mathf.Pow(0.5f, num2);
 				}
 				else
 				{
-					num3 -= this.acidDropPredictTime / (float)num * Mathf.Pow(0.5f, (float)num2);
+					num3 -= this.acidDropPredictTime / num * Mathf.Pow(0.5f, num2);
 				}
 				this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
 				this.probeDown.direction = Vector3.down;
