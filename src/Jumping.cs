@@ -972,36 +972,36 @@ public class Jumping : MonoBehaviour
 
 	private void ClampLandPosToJumpBox()
 	{
-		BoxCollider component = this.jumpBox.landingZone.GetComponent<BoxCollider>();
-		Vector3 center = component.center;
-		Vector3 size = component.size;
+		BoxCollider landingBox = this.jumpBox.landingZone.GetComponent<BoxCollider>();
+		Vector3 center = landingBox.center;
+		Vector3 size = landingBox.size;
 		// Works in the landing zone's local space so the clamp follows the box's rotation. Only x
 		// and z are clamped; local y is replaced later by the ground raycast.
-		Vector3 vector = this.jumpBox.landingZone.transform.InverseTransformPoint(this.landPos);
-		vector.x = Mathf.Clamp(vector.x, center.x - size.x / 2f, center.x + size.x / 2f);
-		vector.z = Mathf.Clamp(vector.z, center.z - size.z / 2f, center.z + size.z / 2f);
-		this.landPos = this.jumpBox.landingZone.transform.TransformPoint(vector);
+		Vector3 localLandPos = this.jumpBox.landingZone.transform.InverseTransformPoint(this.landPos);
+		localLandPos.x = Mathf.Clamp(localLandPos.x, center.x - size.x / 2f, center.x + size.x / 2f);
+		localLandPos.z = Mathf.Clamp(localLandPos.z, center.z - size.z / 2f, center.z + size.z / 2f);
+		this.landPos = this.jumpBox.landingZone.transform.TransformPoint(localLandPos);
 		Util.DrawCross(this.landPos, Color.green);
-		Transform transform = this.jumpBox.landingZone.transform;
-		Vector3 vector2 = this.landPos - transform.position;
-		vector2.y = 0f;
-		float num = Vector3.Dot(transform.forward, vector2);
-		// num is landPos's forward offset from the zone's origin. Adding the scaled half length
+		Transform zoneTransform = this.jumpBox.landingZone.transform;
+		Vector3 fromOrigin = this.landPos - zoneTransform.position;
+		fromOrigin.y = 0f;
+		float forwardOffset = Vector3.Dot(zoneTransform.forward, fromOrigin);
+		// forwardOffset is landPos's forward offset from the zone's origin. Adding the scaled half length
 		// gives the distance back to the near end of the zone along its forward axis.
-		float num2 = component.extents.z * transform.localScale.z + num;
-		Vector3 vector3 = this.landPos + transform.forward * -num2;
-		// vector3 is the near end and vector4 the far end, one full scaled length further along
+		float distToNearEnd = landingBox.extents.z * zoneTransform.localScale.z + forwardOffset;
+		Vector3 nearEnd = this.landPos + zoneTransform.forward * -distToNearEnd;
+		// nearEnd is the near end and farEnd the far end, one full scaled length further along
 		// the zone's forward axis.
-		Vector3 vector4 = vector3 + transform.forward * component.extents.z * transform.localScale.z * 2f;
-		Util.DrawCross(vector3, Color.cyan);
-		Util.DrawCross(vector4, Color.gray);
+		Vector3 farEnd = nearEnd + zoneTransform.forward * landingBox.extents.z * zoneTransform.localScale.z * 2f;
+		Util.DrawCross(nearEnd, Color.cyan);
+		Util.DrawCross(farEnd, Color.gray);
 		if (this.skater.speed < this.jumpBox.minSpeed)
 		{
-			this.landPos = vector3;
+			this.landPos = nearEnd;
 		}
 		else if (this.skater.speed > this.jumpBox.maxSpeed)
 		{
-			this.landPos = vector4;
+			this.landPos = farEnd;
 		}
 		else
 		{
@@ -1009,7 +1009,7 @@ public class Jumping : MonoBehaviour
 			// 20 and speed 15, the spot is halfway. If minSpeed equals maxSpeed the branch is
 			// never reached, because speed must then fall outside the range to pass the two tests
 			// before it.
-			this.landPos = vector3 + (vector4 - vector3) * (this.skater.speed - this.jumpBox.minSpeed) / (this.jumpBox.maxSpeed - this.jumpBox.minSpeed);
+			this.landPos = nearEnd + (farEnd - nearEnd) * (this.skater.speed - this.jumpBox.minSpeed) / (this.jumpBox.maxSpeed - this.jumpBox.minSpeed);
 		}
 		Util.DrawCross(this.landPos, Color.blue);
 		// Casts from 1000 units above, downward over 2000 units, so the spot snaps to the ground
@@ -1019,12 +1019,12 @@ public class Jumping : MonoBehaviour
 		{
 			this.landPos = this.hit.point;
 			this.landNorm = this.hit.normal;
-			Vector3 vector5 = Util.ProjectOntoPlane(this.landPos - base.transform.position, this.landNorm);
+			Vector3 toLand = Util.ProjectOntoPlane(this.landPos - base.transform.position, this.landNorm);
 			// Below half a unit of horizontal travel the direction would be unstable, so the
 			// rider's current forward, flattened onto the landing plane, is used instead.
-			if (vector5.magnitude > 0.5f)
+			if (toLand.magnitude > 0.5f)
 			{
-				this.landForward = vector5.normalized;
+				this.landForward = toLand.normalized;
 			}
 			else
 			{
@@ -1042,32 +1042,32 @@ public class Jumping : MonoBehaviour
 		if (this.jumpBox != null)
 		{
 			this.ClampLandPosToJumpBox();
-			Vector3 velocity = this.velocity;
-			velocity.y = 0f;
-			float num = this.skater.speed;
-			Vector3 vector = this.landPos - base.transform.position;
-			float num2 = Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z);
-			float magnitude = velocity.magnitude;
-			float num3 = Mathf.Atan2(this.velocity.y, magnitude);
+			Vector3 flatVel = this.velocity;
+			flatVel.y = 0f;
+			float speed = this.skater.speed;
+			Vector3 toLand = this.landPos - base.transform.position;
+			float distance = Mathf.Sqrt(toLand.x * toLand.x + toLand.z * toLand.z);
+			float flatSpeed = flatVel.magnitude;
+			float launchAngle = Mathf.Atan2(this.velocity.y, flatSpeed);
 			// Ballistic time of flight squared: for launch angle θ, horizontal distance d and
 			// height change dy, t² = (2·d·tanθ − 2·dy) / g. With d = 10, θ = 45° (tan 1), dy = 0
 			// and g = 9.81, t² ≈ 2.04 and t ≈ 1.43 s.
-			float num4 = (2f * num2 * Mathf.Tan(num3) - vector.y * 2f) / -Physics.gravity.y;
+			float timeSquared = (2f * distance * Mathf.Tan(launchAngle) - toLand.y * 2f) / -Physics.gravity.y;
 			// A negative t² means the box cannot be reached at this launch angle, so velocity,
 			// airTime and jumpBox are left untouched and the box stays set.
-			if (num4 < 0f)
+			if (timeSquared < 0f)
 			{
 				return;
 			}
-			float num5 = Mathf.Sqrt(num4);
-			this.SetAirTime(num5);
+			float flightTime = Mathf.Sqrt(timeSquared);
+			this.SetAirTime(flightTime);
 			// Solves the launch speed from the fixed angle: horizontal speed × t = d, so speed = d
 			// / (t·cosθ). This replaces skater.speed.
-			num = num2 / (num5 * Mathf.Cos(num3));
-			vector.y = 0f;
+			speed = distance / (flightTime * Mathf.Cos(launchAngle));
+			toLand.y = 0f;
 			// Keeps the launch angle but points the horizontal part straight at landPos, so the
 			// jump always lands on the clamped spot.
-			this.velocity = vector.normalized * num * Mathf.Cos(num3) + Vector3.up * Mathf.Sin(num3) * num;
+			this.velocity = toLand.normalized * speed * Mathf.Cos(launchAngle) + Vector3.up * Mathf.Sin(launchAngle) * speed;
 			this.lastBox = this.jumpBox;
 			// The box is used up for this jump. lastBox keeps it so Landing can report the jump
 			// goal and log containment.
@@ -1083,16 +1083,16 @@ public class Jumping : MonoBehaviour
 	{
 		// Wraps the yaw delta into [−180, 180] so crossing 0/360 does not register as a near-full
 		// turn.
-		float num = base.transform.rotation.eulerAngles.y - this.lastFacing;
-		if (num < -180f)
+		float yawDelta = base.transform.rotation.eulerAngles.y - this.lastFacing;
+		if (yawDelta < -180f)
 		{
-			num += 360f;
+			yawDelta += 360f;
 		}
-		if (num > 180f)
+		if (yawDelta > 180f)
 		{
-			num -= 360f;
+			yawDelta -= 360f;
 		}
-		this.spinInAir += num;
+		this.spinInAir += yawDelta;
 		this.lastFacing = base.transform.rotation.eulerAngles.y;
 		if (this.debug)
 		{
@@ -1198,7 +1198,7 @@ public class Jumping : MonoBehaviour
 			SoundManager.data.bypassFx = true;
 			SoundManager.PlayOneShot();
 			this.landingImpact = Vector3.Dot(this.velocity, -this.board.GetGroundNormal());
-			Vector3 velocity = this.velocity;
+			Vector3 lastVel = this.velocity;
 			// A bad landing keeps half the surface-parallel speed.
 			this.velocity = Util.ProjectOntoPlane(this.velocity, this.board.GetGroundNormal()) / 2f;
 			if (this.debug)
@@ -1208,7 +1208,7 @@ public class Jumping : MonoBehaviour
 					"Landing vel ",
 					this.velocity,
 					" last ",
-					velocity,
+					lastVel,
 					" boardNorm ",
 					this.board.GetGroundNormal(),
 					" state ",
