@@ -1259,34 +1259,34 @@ public class Jumping : MonoBehaviour
 
 	public bool TrajectoryPrediction(bool notVelBased, Vector3 offset)
 	{
-		bool flag = this.skater.OllieState(this.state);
-		Vector3 vector = this.velocity;
+		bool inOllie = this.skater.OllieState(this.state);
+		Vector3 simVel = this.velocity;
 		// Starts 0.1 units off the ground along its normal so the first segment does not hit the
 		// surface the rider is standing on.
-		Vector3 a = this.skater.myTransform.position + offset + this.board.GetGroundNormal() * 0.1f;
-		Vector3 vector2 = a;
-		float num = 0f;
+		Vector3 segStart = this.skater.myTransform.position + offset + this.board.GetGroundNormal() * 0.1f;
+		Vector3 segEnd = segStart;
+		float simTime = 0f;
 		// Steps of 0.1 s up to 20 s of flight, at most 200 raycasts. Changing either value trades
 		// accuracy against cost.
-		float num2 = 0.1f;
-		bool flag2 = true;
-		while (num < 20f)
+		float timeStep = 0.1f;
+		bool firstSegment = true;
+		while (simTime < 20f)
 		{
 			// During the ollie pop the state's pop direction adds extra displacement, twice
 			// stateVector per second, to match the height the rider gains while ollieing.
-			if (flag && num < this.ollieMaxTime)
+			if (inOllie && simTime < this.ollieMaxTime)
 			{
-				vector2 += this.stateVector * 2f * num2;
+				segEnd += this.stateVector * 2f * timeStep;
 			}
-			vector2 += vector * num2;
+			segEnd += simVel * timeStep;
 			if (this.debug)
 			{
-				Debug.DrawLine(a, vector2);
+				Debug.DrawLine(segStart, segEnd);
 			}
 			RaycastHit raycastHit;
 			// Casts each segment from the previous sample point to the new one, so the swept path
 			// stays continuous between samples.
-			if (Physics.Raycast(a, (vector2 - a).normalized, out raycastHit, (vector2 - a).magnitude, -16645))
+			if (Physics.Raycast(segStart, (segEnd - segStart).normalized, out raycastHit, (segEnd - segStart).magnitude, -16645))
 			{
 				// Returns false without touching landPos, so the caller keeps its last prediction
 				// and reports that the trajectory failed.
@@ -1297,14 +1297,14 @@ public class Jumping : MonoBehaviour
 				}
 				if (this.debug)
 				{
-					Debug.DrawLine(a, vector2, Color.red);
+					Debug.DrawLine(segStart, segEnd, Color.red);
 				}
 				this.landPos = raycastHit.point;
 				this.landNorm = raycastHit.normal;
-				Vector3 vector3 = Util.ProjectOntoPlane(vector, this.landNorm);
-				if (vector3.magnitude > 0.5f)
+				Vector3 velOnLanding = Util.ProjectOntoPlane(simVel, this.landNorm);
+				if (velOnLanding.magnitude > 0.5f)
 				{
-					this.landForward = vector3.normalized;
+					this.landForward = velOnLanding.normalized;
 				}
 				else
 				{
@@ -1312,13 +1312,13 @@ public class Jumping : MonoBehaviour
 				}
 				// airTime counts the whole flight, including time already spent in the air.
 				// transferTime counts only what remains from now.
-				this.SetAirTime(num + this.skater.timeInAir);
+				this.SetAirTime(simTime + this.skater.timeInAir);
 				this.timeInTransfer = 0f;
-				this.transferTime = num;
+				this.transferTime = simTime;
 				// A hit on the very first segment means the rider is pressed against a wall or
 				// ramp face. The current ground normal replaces the hit normal so the landing
 				// orientation does not snap toward the wall.
-				if (flag2)
+				if (firstSegment)
 				{
 					this.landNorm = this.board.GetGroundNormal();
 					if (this.debug)
@@ -1330,12 +1330,12 @@ public class Jumping : MonoBehaviour
 			}
 			else
 			{
-				num += num2;
+				simTime += timeStep;
 				// Gravity is applied after the step (explicit Euler), so the predicted arc runs
 				// slightly higher and longer than a closed-form arc.
-				vector += this.gravity * num2 * Vector3.up;
-				a = vector2;
-				flag2 = false;
+				simVel += this.gravity * timeStep * Vector3.up;
+				segStart = segEnd;
+				firstSegment = false;
 			}
 		}
 		GeneratedPlugin.DebugLog("Trajectory fail " + this.airTime);
@@ -1351,19 +1351,19 @@ public class Jumping : MonoBehaviour
 	{
 		if (!this.grindJump)
 		{
-			Vector3 normalized = Util.ProjectOntoPlane(this.skater.myTransform.forward, this.landNorm).normalized;
-			Vector3 vector = this.landForward;
+			Vector3 forwardOnLanding = Util.ProjectOntoPlane(this.skater.myTransform.forward, this.landNorm).normalized;
+			Vector3 landDir = this.landForward;
 			// Flips landForward when it points away from the rider, so the aligned rotation never
 			// asks for a 180° turn on landing.
-			if (Vector3.Dot(normalized, this.landForward) < 0f)
+			if (Vector3.Dot(forwardOnLanding, this.landForward) < 0f)
 			{
-				vector *= -1f;
+				landDir *= -1f;
 			}
-			Vector3 rhs = Vector3.Cross(this.landNorm, vector);
+			Vector3 landRight = Vector3.Cross(this.landNorm, landDir);
 			// Re-orthogonalises forward against landNorm so LookRotation gets a forward exactly
 			// perpendicular to up.
-			Vector3 forward = Vector3.Cross(rhs, this.landNorm);
-			Quaternion quaternion = Quaternion.LookRotation(forward, this.landNorm);
+			Vector3 forward = Vector3.Cross(landRight, this.landNorm);
+			Quaternion newRot = Quaternion.LookRotation(forward, this.landNorm);
 			if (this.debug)
 			{
 				GeneratedPlugin.DebugLog(string.Concat(new object[]
@@ -1371,12 +1371,12 @@ public class Jumping : MonoBehaviour
 					"AlignWithPredicted ideal Rot set ",
 					this.idealRotation.eulerAngles,
 					" newRot ",
-					quaternion.eulerAngles,
+					newRot.eulerAngles,
 					" landNorm ",
 					this.landNorm.y
 				}));
 			}
-			this.idealRotation = quaternion;
+			this.idealRotation = newRot;
 			this.skater.idealRotLerpSpeed = 5f;
 			return true;
 		}
@@ -1392,147 +1392,147 @@ public class Jumping : MonoBehaviour
 	{
 		if (GameManager.instance.IsGameplay())
 		{
-			Skater.TrickType trickType = Skater.TrickType.NumTricks;
+			Skater.TrickType grabTrick = Skater.TrickType.NumTricks;
 			// Priority runs: tweaked double grabs, then double grabs, then tweaked single grabs,
 			// then single grabs. The first match wins.
 			if (this.skater.iGrab1 && this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R3_Tweaked);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R2_Tweaked);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R1_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R3_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R2_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R1_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R3_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R2_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R1_Tweaked);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			if (this.skater.iGrab1 && this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R3);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R3);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R2);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R2);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R1);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R1);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R3);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R3);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R2);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R2);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R1);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R1);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R3);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R3);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R2);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R2);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R1);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R1);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			if (this.skater.iGrab1 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.L3_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.L2_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.L1_Tweaked);
 			}
 			else if (this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.R3_Tweaked);
 			}
 			else if (this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.R2_Tweaked);
 			}
 			else if (this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.R1_Tweaked);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			if (this.skater.iGrab1)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L3);
+				grabTrick = this.TrickInInventory(TrickSlot.L3);
 			}
 			else if (this.skater.iGrab2)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L2);
+				grabTrick = this.TrickInInventory(TrickSlot.L2);
 			}
 			else if (this.skater.iGrab3)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L1);
+				grabTrick = this.TrickInInventory(TrickSlot.L1);
 			}
 			else if (this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R3);
+				grabTrick = this.TrickInInventory(TrickSlot.R3);
 			}
 			else if (this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R2);
+				grabTrick = this.TrickInInventory(TrickSlot.R2);
 			}
 			else if (this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R1);
+				grabTrick = this.TrickInInventory(TrickSlot.R1);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			// With no grab input, air tricks in the Kickflip to NumAirTricks range are cleared.
@@ -1555,7 +1555,7 @@ public class Jumping : MonoBehaviour
 			GeneratedPlugin.DebugLogError("negative setair time");
 		}
 		this.airTime = t;
-		int num = 0;
+		int spins = 0;
 		this.idealSpins = 0f;
 		this.backFlip = false;
 		this.isFakey = this.skater.fakey;
@@ -1567,36 +1567,36 @@ public class Jumping : MonoBehaviour
 		}
 		if (this.skater.input.swipeAngle > 0f)
 		{
-			float num2 = this.airTime - 0.25f;
+			float spinTime = this.airTime - 0.25f;
 			this.flips = 0;
 			this.flipRate = 180f * Upgrades.GetUpgradeValue(UpgradeTypes.RotationSpeed);
 			// The extra flip angle is the tilt between the rider's up and the landing normal. It
 			// is signed by whether the rider faces into the slope and by the vertical swipe
 			// direction, so flips finish aligned with the slope.
-			float num3 = Vector3.Angle(this.skater.myTransform.up, this.landNorm);
+			float extraFlip = Vector3.Angle(this.skater.myTransform.up, this.landNorm);
 			if (Vector3.Dot(base.transform.forward, this.landNorm) < 0f)
 			{
-				num3 *= -1f;
+				extraFlip *= -1f;
 			}
 			if (this.skater.input.GetTouchVelBest(2).y < 0f)
 			{
-				num3 *= -1f;
+				extraFlip *= -1f;
 			}
 			Vector3 forward = this.skater.myTransform.forward;
 			forward.y = 0f;
-			Vector3 velocity = this.velocity;
-			velocity.y = 0f;
+			Vector3 flatVel = this.velocity;
+			flatVel.y = 0f;
 			this.facingSpeed = 180f * Upgrades.GetUpgradeValue(UpgradeTypes.RotationSpeed);
 			// The extra spin angle is the yaw offset between facing and travel, signed by side and
 			// by the horizontal swipe direction, so spins finish facing along the velocity.
-			float num4 = Vector3.Angle(forward, velocity);
+			float extraSpin = Vector3.Angle(forward, flatVel);
 			if (Vector3.Dot(this.board.transform.right, this.velocity) < 0f)
 			{
-				num4 *= -1f;
+				extraSpin *= -1f;
 			}
 			if (this.skater.input.GetTouchVelBest(2).x < 0f)
 			{
-				num4 *= -1f;
+				extraSpin *= -1f;
 			}
 			// The swipe circle is split into eight 45° sectors centred on 0, 45, 90 and so on.
 			// Pure up or down (about 0° or 180°) keeps spin but no flip, diagonals scale both by
@@ -1647,10 +1647,10 @@ public class Jumping : MonoBehaviour
 			}
 			// Rounds the rotation that fits in the air time down to whole 360° flips, capped at
 			// maxFlip. With flipRate 180, airTime 2.5 and extra 0: 450 → 1 flip.
-			this.flips = Mathf.Max(0, Mathf.Min((int)(this.flipRate * this.airTime - num3), this.maxFlip) / 360);
+			this.flips = Mathf.Max(0, Mathf.Min((int)(this.flipRate * this.airTime - extraFlip), this.maxFlip) / 360);
 			// Recomputes the rate so exactly the whole flips plus the correction angle finish in
 			// airTime. For 1 flip in 2.5 s that is 144°/s.
-			this.flipRate = (this.flips * 360f + num3) / this.airTime;
+			this.flipRate = (this.flips * 360f + extraFlip) / this.airTime;
 			if (this.flips == 0)
 			{
 				this.skater.iFlipForward = false;
@@ -1665,26 +1665,26 @@ public class Jumping : MonoBehaviour
 			if (this.flips == this.maxFlip && !GameManager.activeCharacter.IsSammyCarlson())
 			{
 				// Spins are rounded to half turns (180°) over airTime minus 0.25 s, leaving a
-				// quarter second to settle before landing. With facingSpeed 180, num2 1.0 and
+				// quarter second to settle before landing. With facingSpeed 180, spinTime 1.0 and
 				// extra 0: 180 → 1 half spin.
-				num = Mathf.Min((int)Mathf.Abs(this.facingSpeed * num2 - num4), this.maxSpin) / 180;
+				spins = Mathf.Min((int)Mathf.Abs(this.facingSpeed * spinTime - extraSpin), this.maxSpin) / 180;
 			}
 			else
 			{
-				num = Mathf.Min((int)Mathf.Abs(this.facingSpeed * num2 - num4), 1440) / 180;
+				spins = Mathf.Min((int)Mathf.Abs(this.facingSpeed * spinTime - extraSpin), 1440) / 180;
 			}
-			// num2 is airTime − 0.25. For an airTime of 0.25 or less there is no time left to
+			// spinTime is airTime − 0.25. For an airTime of 0.25 or less there is no time left to
 			// spin, so no spin is set.
-			if (num2 > 0f)
+			if (spinTime > 0f)
 			{
-				this.facingSpeed = (num * 180f + num4) / num2;
+				this.facingSpeed = (spins * 180f + extraSpin) / spinTime;
 			}
 			else
 			{
-				num = 0;
+				spins = 0;
 				this.facingSpeed = 0f;
 			}
-			this.idealSpins = num;
+			this.idealSpins = spins;
 			GeneratedPlugin.DebugLog(string.Concat(new object[]
 			{
 				"air time ",
@@ -1694,13 +1694,13 @@ public class Jumping : MonoBehaviour
 				" flipRate ",
 				this.flipRate,
 				" extraFlip ",
-				num3,
+				extraFlip,
 				" extra spin ",
-				num4,
+				extraSpin,
 				" flips ",
 				this.flips,
 				" spins ",
-				num,
+				spins,
 				" timeinair ",
 				this.skater.timeInAir,
 				" swipe ",
