@@ -1758,26 +1758,26 @@ public class Jumping : MonoBehaviour
 			}
 			// The sideways axis is perpendicular to travel on the horizontal plane. When moving
 			// almost straight up or down, the predicted landing direction stands in for velocity.
-			Vector3 vector = Vector3.Cross(this.velocity.normalized, Vector3.up);
-			if (vector.magnitude < 0.1f)
+			Vector3 side = Vector3.Cross(this.velocity.normalized, Vector3.up);
+			if (side.magnitude < 0.1f)
 			{
-				vector = Vector3.Cross(this.landForward, Vector3.up);
+				side = Vector3.Cross(this.landForward, Vector3.up);
 			}
-			vector.Normalize();
-			bool flag = false;
-			bool flag2 = false;
+			side.Normalize();
+			bool tiltRight = false;
+			bool tiltLeft = false;
 			// Device tilt past ±0.3 g on the y axis, or the D/A keys, pushes the rider sideways.
 			// Each side is edge-triggered by blowRight or blowLeft, so the push happens once per
 			// hold.
 			if (Input.acceleration.y < -0.3f)
 			{
-				flag = true;
+				tiltRight = true;
 			}
 			else if (Input.acceleration.y > 0.3f)
 			{
-				flag2 = true;
+				tiltLeft = true;
 			}
-			if (flag || Input.GetKey(KeyCode.D))
+			if (tiltRight || Input.GetKey(KeyCode.D))
 			{
 				if (!this.blowRight)
 				{
@@ -1786,16 +1786,16 @@ public class Jumping : MonoBehaviour
 					// the original heading. The vertical part is kept live.
 					this.unblownVel = this.velocity;
 					this.unblownVel.y = 0f;
-					float y = this.velocity.y;
-					Vector3 vector2 = this.unblownVel;
-					float magnitude = vector2.magnitude;
+					float velY = this.velocity.y;
+					Vector3 flatVel = this.unblownVel;
+					float flatSpeed = flatVel.magnitude;
 					if (this.skater.speed < 100f)
 					{
-						vector2 += Util.ProjectOntoPlane(-vector, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * vector2.magnitude;
+						flatVel += Util.ProjectOntoPlane(-side, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * flatVel.magnitude;
 						// The push changes only direction: horizontal speed is renormalised to its
 						// value before the push.
-						vector2 = vector2.normalized * magnitude;
-						this.velocity = vector2 + Vector3.up * y;
+						flatVel = flatVel.normalized * flatSpeed;
+						this.velocity = flatVel + Vector3.up * velY;
 						this.TrajectoryPrediction(false, Vector3.zero);
 					}
 				}
@@ -1803,27 +1803,27 @@ public class Jumping : MonoBehaviour
 			else if (this.blowRight)
 			{
 				this.blowRight = false;
-				float y2 = this.velocity.y;
+				float velY = this.velocity.y;
 				// On release the saved horizontal velocity returns and the prediction is rerun to
 				// move the landing spot back.
-				this.velocity = this.unblownVel + Vector3.up * y2;
+				this.velocity = this.unblownVel + Vector3.up * velY;
 				this.TrajectoryPrediction(false, Vector3.zero);
 			}
-			if (flag2 || Input.GetKey(KeyCode.A))
+			if (tiltLeft || Input.GetKey(KeyCode.A))
 			{
 				if (!this.blowLeft)
 				{
 					this.blowLeft = true;
 					this.unblownVel = this.velocity;
 					this.unblownVel.y = 0f;
-					float y3 = this.velocity.y;
-					Vector3 vector3 = this.unblownVel;
-					float magnitude2 = vector3.magnitude;
+					float velY = this.velocity.y;
+					Vector3 flatVel = this.unblownVel;
+					float flatSpeed = flatVel.magnitude;
 					if (this.skater.speed < 100f)
 					{
-						vector3 += Util.ProjectOntoPlane(vector, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * vector3.magnitude;
-						vector3 = vector3.normalized * magnitude2;
-						this.velocity = vector3 + Vector3.up * y3;
+						flatVel += Util.ProjectOntoPlane(side, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * flatVel.magnitude;
+						flatVel = flatVel.normalized * flatSpeed;
+						this.velocity = flatVel + Vector3.up * velY;
 					}
 					this.TrajectoryPrediction(false, Vector3.zero);
 				}
@@ -1831,8 +1831,8 @@ public class Jumping : MonoBehaviour
 			else if (this.blowLeft)
 			{
 				this.blowLeft = false;
-				float y4 = this.velocity.y;
-				this.velocity = this.unblownVel + Vector3.up * y4;
+				float velY = this.velocity.y;
+				this.velocity = this.unblownVel + Vector3.up * velY;
 				this.TrajectoryPrediction(false, Vector3.zero);
 			}
 		}
@@ -1892,57 +1892,57 @@ public class Jumping : MonoBehaviour
 		this.timeInTransfer += dT;
 		if (this.acidDrop)
 		{
-			Vector3 b = this.landPos - this.skater.myTransform.position;
-			b.y = 0f;
-			if (Vector3.Dot(b, this.velocity) >= 0f)
+			Vector3 toLand = this.landPos - this.skater.myTransform.position;
+			toLand.y = 0f;
+			if (Vector3.Dot(toLand, this.velocity) >= 0f)
 			{
-				Vector3 velocity = this.velocity;
-				velocity.y = 0f;
-				float magnitude = velocity.magnitude;
-				float num = this.transferTime - this.timeInTransfer;
-				float d = num * magnitude;
+				Vector3 flatVel = this.velocity;
+				flatVel.y = 0f;
+				float flatSpeed = flatVel.magnitude;
+				float timeLeft = this.transferTime - this.timeInTransfer;
+				float distLeft = timeLeft * flatSpeed;
 				// Scales horizontal speed so the remaining distance is covered 10% early. When the
-				// remaining time reaches zero, d is 0 and the division produces infinity or NaN.
-				float num2 = 1.1f * b.magnitude / d;
-				b.Normalize();
-				b *= magnitude * num2;
-				Vector3 velocity2 = this.velocity;
-				velocity2.x = b.x;
-				velocity2.z = b.z;
-				this.velocity = velocity2;
+				// remaining time reaches zero, distLeft is 0 and the division produces infinity or NaN.
+				float speedScale = 1.1f * toLand.magnitude / distLeft;
+				toLand.Normalize();
+				toLand *= flatSpeed * speedScale;
+				Vector3 newVel = this.velocity;
+				newVel.x = toLand.x;
+				newVel.z = toLand.z;
+				this.velocity = newVel;
 			}
 			else
 			{
 				// Once past the target, the rider is slowed to half horizontal speed and that
 				// speed is added to the downward fall.
-				Vector3 velocity3 = this.velocity / 2f;
-				velocity3.y = 0f;
-				velocity3.y = this.velocity.y - velocity3.magnitude;
-				this.velocity = velocity3;
+				Vector3 newVel = this.velocity / 2f;
+				newVel.y = 0f;
+				newVel.y = this.velocity.y - newVel.magnitude;
+				this.velocity = newVel;
 			}
 		}
 	}
 
 	private void ConvertVelocityToVertical()
 	{
-		Vector3 vector = this.velocity;
+		Vector3 alongWall = this.velocity;
 		// Averages the first two wheels' ground normals; with only two wheels the first is used
 		// alone. The board must have at least two wheels or the indexing throws.
-		Vector3 a = (this.board.wheel[0].groundNorm + this.board.wheel[1].groundNorm) / 2f;
+		Vector3 wallNormal = (this.board.wheel[0].groundNorm + this.board.wheel[1].groundNorm) / 2f;
 		if (this.board.wheel.Length == 2)
 		{
-			a = this.board.wheel[0].groundNorm;
+			wallNormal = this.board.wheel[0].groundNorm;
 		}
-		a.y = 0f;
-		a.Normalize();
+		wallNormal.y = 0f;
+		wallNormal.Normalize();
 		// Nudges the rider 0.01 units off the ramp wall horizontally so the next frame does not
 		// start in contact with it.
-		this.skater.myTransform.position += 0.01f * a;
+		this.skater.myTransform.position += 0.01f * wallNormal;
 		// Removes the velocity part going into or out of the wall, leaving motion along the wall
 		// and straight up, so the rider goes straight up and comes back down onto the ramp.
-		vector = Util.ProjectOntoPlane(this.velocity, a);
-		float magnitude = vector.magnitude;
-		this.velocity = vector.normalized * magnitude;
+		alongWall = Util.ProjectOntoPlane(this.velocity, wallNormal);
+		float magnitude = alongWall.magnitude;
+		this.velocity = alongWall.normalized * magnitude;
 		this.skater.velNorm = this.velocity.normalized;
 	}
 
@@ -1951,14 +1951,14 @@ public class Jumping : MonoBehaviour
 		this.transferOut = false;
 		this.acidDrop = false;
 		// Time to the apex is −vy/g, with g negative. With vy 10 and g −20, that is 0.5 s.
-		float num = -this.velocity.y / this.originalGravity;
+		float timeToApex = -this.velocity.y / this.originalGravity;
 		// Displacement to the apex: v·t + ½·g·t². The apex point is used to look for the far edge
 		// of a transfer.
-		Vector3 a = num * this.velocity + 0.5f * num * num * this.originalGravity * Vector3.up;
-		Vector3 c = this.skater.myTransform.position + a;
+		Vector3 toApex = timeToApex * this.velocity + 0.5f * timeToApex * timeToApex * this.originalGravity * Vector3.up;
+		Vector3 apex = this.skater.myTransform.position + toApex;
 		if (this.debug)
 		{
-			Util.DrawCross(c, Color.cyan);
+			Util.DrawCross(apex, Color.cyan);
 		}
 		if (this.skater.iLeftUp && this.vertJumpLaunch)
 		{
@@ -1971,21 +1971,21 @@ public class Jumping : MonoBehaviour
 			a2.Normalize();
 			if (this.debug)
 			{
-				GeneratedPlugin.DebugLog("Transfer Over apex " + c + " vel " + this.velocity);
+				GeneratedPlugin.DebugLog("Transfer Over apex " + apex + " vel " + this.velocity);
 			}
-			if (this.DetectFarEdge2(this.skater.myTransform.position, c, out this.landPos, out this.landNorm))
+			if (this.DetectFarEdge2(this.skater.myTransform.position, apex, out this.landPos, out this.landNorm))
 			{
 				// Total transfer time is the rise to the apex plus the fall from apex height to
 				// the landing height: t = √(2·h/|g|).
-				this.transferTime = num + Mathf.Sqrt(2f * (c.y - this.landPos.y) / -this.originalGravity);
+				this.transferTime = timeToApex + Mathf.Sqrt(2f * (apex.y - this.landPos.y) / -this.originalGravity);
 				this.timeInTransfer = 0f;
 				// Moves the landing point back by half the board length so the board lands fully
 				// on the deck.
 				this.landPos -= this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
 				this.landForward = this.skater.velNorm;
 				this.landForward.y *= -1f;
-				Vector3 vector2 = Vector3.Cross(this.landNorm, this.landForward);
-				this.landForward = Vector3.Cross(vector2, this.landNorm);
+				Vector3 landRight = Vector3.Cross(this.landNorm, this.landForward);
+				this.landForward = Vector3.Cross(landRight, this.landNorm);
 				if (this.debug)
 				{
 					Util.DrawCross(this.landPos, Color.blue);
@@ -1994,7 +1994,7 @@ public class Jumping : MonoBehaviour
 			}
 			if (this.debug)
 			{
-				GeneratedPlugin.DebugLog("timeToApex " + num);
+				GeneratedPlugin.DebugLog("timeToApex " + timeToApex);
 			}
 			this.acidDrop = false;
 		}
@@ -2005,8 +2005,8 @@ public class Jumping : MonoBehaviour
 			if (this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f) && this.landNorm.y < 0.86f)
 			{
 				this.vertAirBack = true;
-				Vector3 b = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
-				this.landPos += b;
+				Vector3 boardOffset = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
+				this.landPos += boardOffset;
 				return;
 			}
 		}
@@ -2014,7 +2014,7 @@ public class Jumping : MonoBehaviour
 		this.transferOut = true;
 		// Falling through to here means a transfer out, timed as a symmetric arc of twice the time
 		// to the apex.
-		this.transferTime = num * 2f;
+		this.transferTime = timeToApex * 2f;
 	}
 
 	private bool DetectPipeTopEdge(Vector3 startPos, Vector3 probeAt, Vector3 probeUp, out Vector3 edgePos, out Vector3 edgeNorm)
