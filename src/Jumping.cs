@@ -2021,27 +2021,27 @@ public class Jumping : MonoBehaviour
 	{
 		edgePos = Vector3.zero;
 		edgeNorm = Vector3.zero;
-		float num = probeAt.magnitude;
-		float num2 = num * 0.1f;
-		num2 = Mathf.Max(1f, num2);
+		float probeLength = probeAt.magnitude;
+		float parallelDist = probeLength * 0.1f;
+		parallelDist = Mathf.Max(1f, parallelDist);
 		this.probeDown.origin = startPos - probeUp * 0.25f;
 		this.probeDown.direction = probeAt.normalized;
-		if (Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+		if (Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645))
 		{
 			if (this.hit.normal.y > 0.86)
 			{
 				// Shortens the probe to just past the first flat hit, projected back along the
 				// parallel probe's offset, so the parallel and cross probes reach exactly the lip.
-				num = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, probeUp) * num2 + this.edgeDownSeek;
+				probeLength = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, probeUp) * parallelDist + this.edgeDownSeek;
 				if (this.bDebugLines)
 				{
 					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + probeAt, Color.cyan);
 				}
-				this.probeParallel.origin = startPos + probeUp * num2;
+				this.probeParallel.origin = startPos + probeUp * parallelDist;
 				this.probeParallel.direction = this.probeDown.direction;
 				// A hit on the raised parallel probe means solid geometry continues above the lip,
 				// so no edge is reported.
-				if (Physics.Raycast(this.probeParallel, out this.hit1, num, -16645))
+				if (Physics.Raycast(this.probeParallel, out this.hit1, probeLength, -16645))
 				{
 					if (this.debug)
 					{
@@ -2050,30 +2050,30 @@ public class Jumping : MonoBehaviour
 							"DetectPipeTopEdge -- Paralell probe hit probeUp ",
 							probeUp,
 							" dsit ",
-							num2
+							parallelDist
 						}));
 					}
 					if (this.bDebugLines)
 					{
-						Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * num, Color.yellow);
+						Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * probeLength, Color.yellow);
 					}
 					return false;
 				}
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * num, Color.red);
+					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * probeLength, Color.red);
 				}
-				this.probeAcross.origin = this.probeParallel.origin + this.probeParallel.direction * num;
-				Vector3 a = this.hit.point - this.hit.normal * this.edgeDownSeek;
-				Vector3 b = this.probeParallel.origin + this.probeParallel.direction * num;
-				this.probeAcross.direction = a - b;
+				this.probeAcross.origin = this.probeParallel.origin + this.probeParallel.direction * probeLength;
+				Vector3 crossTarget = this.hit.point - this.hit.normal * this.edgeDownSeek;
+				Vector3 parallelEnd = this.probeParallel.origin + this.probeParallel.direction * probeLength;
+				this.probeAcross.direction = crossTarget - parallelEnd;
 				// The cross probe must hit a steep face (normal y < 0.5) to count as the pipe's
 				// edge.
-				if (Physics.Raycast(this.probeAcross, out this.hit1, (a - b).magnitude, -16645) && this.hit1.normal.y < 0.5f)
+				if (Physics.Raycast(this.probeAcross, out this.hit1, (crossTarget - parallelEnd).magnitude, -16645) && this.hit1.normal.y < 0.5f)
 				{
 					if (this.bDebugLines)
 					{
-						Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (a - b).magnitude, Color.yellow);
+						Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (crossTarget - parallelEnd).magnitude, Color.yellow);
 					}
 					edgePos = this.hit1.point;
 					edgeNorm = this.hit1.normal;
@@ -2081,7 +2081,7 @@ public class Jumping : MonoBehaviour
 				}
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (a - b).magnitude, Color.green);
+					Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (crossTarget - parallelEnd).magnitude, Color.green);
 				}
 				if (this.debug)
 				{
@@ -2101,7 +2101,7 @@ public class Jumping : MonoBehaviour
 				"DetectPipeTopEdge -- probeDown missed probeUp ",
 				probeUp,
 				" dsit ",
-				num2
+				parallelDist
 			}));
 		}
 		return false;
@@ -2112,7 +2112,7 @@ public class Jumping : MonoBehaviour
 		edgePos = Vector3.zero;
 		edgeNorm = Vector3.zero;
 		// Probe length reaches from apex height to 1 unit below the start height.
-		float num = apex.y - startPos.y + 1f;
+		float probeLength = apex.y - startPos.y + 1f;
 		startPos.y = apex.y;
 		this.probeDown.origin = startPos;
 		this.probeDown.direction = Vector3.down;
@@ -2122,11 +2122,11 @@ public class Jumping : MonoBehaviour
 		step = step.normalized / 4f;
 		for (int i = 0; i < 8; i++)
 		{
-			if (Physics.Raycast(this.probeDown, out this.hit, num, -16645) && this.hit.normal.y > 0.86)
+			if (Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645) && this.hit.normal.y > 0.86)
 			{
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.cyan);
+					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.cyan);
 				}
 				if (Physics.Raycast(this.probeDown.origin, step.normalized, step.magnitude, -16645))
 				{
@@ -2137,19 +2137,19 @@ public class Jumping : MonoBehaviour
 				step *= 1.1f;
 				if (this.acidDrop)
 				{
-					float searchDistance = num / 1.5f;
+					float searchDistance = probeLength / 1.5f;
 					this.probeDown.origin += step;
-					num = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
+					probeLength = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
 					float stepCount = Mathf.Min(searchDistance / step.magnitude, 64f);
 					for (int j = 0; j < (int)stepCount; j++)
 					{
-						if (!Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+						if (!Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645))
 						{
 							if (this.bDebugLines)
 							{
-								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.red);
 							}
-							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * num;
+							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * probeLength;
 							this.probeAcross.direction = -step;
 							if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.5f)
 							{
@@ -2177,14 +2177,14 @@ public class Jumping : MonoBehaviour
 				else
 				{
 					this.probeDown.origin -= step;
-					num = (this.hit.point - startPos).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
-					if (!Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+					probeLength = (this.hit.point - startPos).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
+					if (!Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645))
 					{
 						if (this.bDebugLines)
 						{
-							Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+							Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.red);
 						}
-						this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * num;
+						this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * probeLength;
 						this.probeAcross.direction = step;
 						if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.5f)
 						{
@@ -2222,7 +2222,7 @@ public class Jumping : MonoBehaviour
 			}
 			if (this.bDebugLines)
 			{
-				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.red);
 			}
 			this.probeDown.origin += step;
 		}
@@ -2237,21 +2237,21 @@ public class Jumping : MonoBehaviour
 	{
 		edgePos = Vector3.zero;
 		edgeNorm = Vector3.zero;
-		float num = apex.y - startPos.y + 1f;
+		float probeLength = apex.y - startPos.y + 1f;
 		startPos.y = apex.y;
 		this.probeDown.origin = startPos;
 		this.probeDown.direction = Vector3.down;
-		float num2 = 0.5f;
-		Vector3 a = -this.skater.myTransform.up;
-		a.y = 0f;
-		a = a.normalized * num2;
+		float stepLength = 0.5f;
+		Vector3 step = -this.skater.myTransform.up;
+		step.y = 0f;
+		step = step.normalized * stepLength;
 		// The number of 0.5-unit samples grows with apex height. For an apex 4 units up that is (4
 		// + 1) / 0.5 = 10.
-		int num3 = (int)(num / num2);
-		bool flag = false;
-		for (int i = 0; i < num3; i++)
+		int sampleCount = (int)(probeLength / stepLength);
+		bool found = false;
+		for (int i = 0; i < sampleCount; i++)
 		{
-			this.probeDown.origin = startPos + a * i;
+			this.probeDown.origin = startPos + step * i;
 			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
 				if (this.bDebugLines)
@@ -2266,7 +2266,7 @@ public class Jumping : MonoBehaviour
 			{
 				if (Vector3.Dot(Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up).normalized, Util.ProjectOntoPlane(this.hit.normal, Vector3.up).normalized) < -0.5f)
 				{
-					flag = true;
+					found = true;
 					edgePos = this.hit.point;
 					edgeNorm = this.hit.normal;
 					if (this.bDebugLines)
@@ -2290,14 +2290,14 @@ public class Jumping : MonoBehaviour
 				// so one half-step back is retried to catch the wall lip.
 				if (this.hit.point.y < this.skater.myTransform.position.y - 1f)
 				{
-					this.probeDown.origin -= a * 0.5f;
+					this.probeDown.origin -= step * 0.5f;
 					if (Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 					{
 						if (this.hit.normal.y < 0.5)
 						{
 							if (Vector3.Dot(Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up).normalized, Util.ProjectOntoPlane(this.hit.normal, Vector3.up).normalized) < -0.5f)
 							{
-								flag = true;
+								found = true;
 								edgePos = this.hit.point;
 								edgeNorm = this.hit.normal;
 								if (this.bDebugLines)
@@ -2327,25 +2327,25 @@ public class Jumping : MonoBehaviour
 				}
 			}
 		}
-		if (!flag)
+		if (!found)
 		{
 			return false;
 		}
-		bool flag2 = true;
-		int num4 = 0;
+		bool stepBack = true;
+		int refineStep = 0;
 		// Bisection refinement over four halving steps (0.25, 0.125 and so on, times 0.5 units).
 		// Each steeper hit on the right facing wins and keeps the search moving the same way; a
 		// miss reverses it.
-		while (num4 < 4)
+		while (refineStep < 4)
 		{
-			num4++;
-			if (flag2)
+			refineStep++;
+			if (stepBack)
 			{
-				this.probeDown.origin -= a * Mathf.Pow(0.5f, num4);
+				this.probeDown.origin -= step * Mathf.Pow(0.5f, refineStep);
 			}
 			else
 			{
-				this.probeDown.origin += a * Mathf.Pow(0.5f, num4);
+				this.probeDown.origin += step * Mathf.Pow(0.5f, refineStep);
 			}
 			if (Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
@@ -2364,12 +2364,12 @@ public class Jumping : MonoBehaviour
 					{
 						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.grey);
 					}
-					flag2 = !flag2;
+					stepBack = !stepBack;
 				}
 			}
 			else
 			{
-				flag2 = !flag2;
+				stepBack = !stepBack;
 			}
 		}
 		return true;
