@@ -2378,17 +2378,17 @@ public class Jumping : MonoBehaviour
 	public void LookForDrop()
 	{
 		// Up to 4 coarse probes, then 3 refinement steps.
-		int num = 4;
-		int num2 = 1;
-		float num3 = this.acidDropPredictTime;
-		bool flag = false;
-		Vector3 velocity = this.velocity;
-		velocity.y = 0f;
+		int probeCount = 4;
+		int probeIndex = 1;
+		float predictTime = this.acidDropPredictTime;
+		bool found = false;
+		Vector3 flatVel = this.velocity;
+		flatVel.y = 0f;
 		// The first probe is where horizontal travel puts the rider after acidDropPredictTime.
 		// Further probes step out in quarters of that time.
-		this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+		this.probeDown.origin = this.skater.myTransform.position + flatVel * predictTime;
 		this.probeDown.direction = Vector3.down;
-		Vector3 b = this.lastGroundPos;
+		Vector3 lastFlatGround = this.lastGroundPos;
 		if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 		{
 			if (this.debug)
@@ -2397,19 +2397,19 @@ public class Jumping : MonoBehaviour
 			}
 			if (this.debug)
 			{
-				GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+				GeneratedPlugin.DebugLog("Drop probe failed no collision " + probeIndex);
 			}
 			return;
 		}
 		// A candidate is steeper than 45°, faces along the direction of travel (a downslope) and
 		// is rideable.
-		if (this.hit.normal.y < 0.707f && Vector3.Dot(velocity, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
+		if (this.hit.normal.y < 0.707f && Vector3.Dot(flatVel, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
 		{
 			if (this.debug)
 			{
 				Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.red);
 			}
-			flag = true;
+			found = true;
 			this.landPos = this.hit.point;
 			this.landNorm = this.hit.normal;
 		}
@@ -2419,15 +2419,15 @@ public class Jumping : MonoBehaviour
 			{
 				Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
 			}
-			// b tracks the last flat ground seen before the drop and serves as the height base for
+			// lastFlatGround tracks the last flat ground seen before the drop and serves as the height base for
 			// reach.
-			b = this.hit.point;
+			lastFlatGround = this.hit.point;
 		}
-		bool flag2 = false;
-		while (!flag && num2 < num)
+		bool moveLater = false;
+		while (!found && probeIndex < probeCount)
 		{
-			num3 += this.acidDropPredictTime / num;
-			this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+			predictTime += this.acidDropPredictTime / probeCount;
+			this.probeDown.origin = this.skater.myTransform.position + flatVel * predictTime;
 			this.probeDown.direction = Vector3.down;
 			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
@@ -2437,11 +2437,11 @@ public class Jumping : MonoBehaviour
 				}
 				if (this.debug)
 				{
-					GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+					GeneratedPlugin.DebugLog("Drop probe failed no collision " + probeIndex);
 				}
 				break;
 			}
-			if (this.hit.normal.y < 0.707f && Vector3.Dot(velocity, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
+			if (this.hit.normal.y < 0.707f && Vector3.Dot(flatVel, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
 			{
 				if (this.debug)
 				{
@@ -2449,7 +2449,7 @@ public class Jumping : MonoBehaviour
 				}
 				this.landPos = this.hit.point;
 				this.landNorm = this.hit.normal;
-				flag = true;
+				found = true;
 			}
 			else
 			{
@@ -2457,26 +2457,26 @@ public class Jumping : MonoBehaviour
 				{
 					Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
 				}
-				b = this.hit.point;
+				lastFlatGround = this.hit.point;
 			}
-			num2++;
+			probeIndex++;
 		}
-		if (flag)
+		if (found)
 		{
-			num2 = 1;
-			while (num2 < num)
+			probeIndex = 1;
+			while (probeIndex < probeCount)
 			{
-				if (flag2)
+				if (moveLater)
 				{
 					// Binary search back toward the drop's start: hits that are still steep move
 					// the time earlier, and a flat hit moves it later.
-					num3 += this.acidDropPredictTime / num * Mathf.Pow(0.5f, num2);
+					predictTime += this.acidDropPredictTime / probeCount * Mathf.Pow(0.5f, probeIndex);
 				}
 				else
 				{
-					num3 -= this.acidDropPredictTime / num * Mathf.Pow(0.5f, num2);
+					predictTime -= this.acidDropPredictTime / probeCount * Mathf.Pow(0.5f, probeIndex);
 				}
-				this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+				this.probeDown.origin = this.skater.myTransform.position + flatVel * predictTime;
 				this.probeDown.direction = Vector3.down;
 				if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 				{
@@ -2486,17 +2486,17 @@ public class Jumping : MonoBehaviour
 					}
 					if (this.debug)
 					{
-						GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+						GeneratedPlugin.DebugLog("Drop probe failed no collision " + probeIndex);
 					}
 					break;
 				}
-				if (this.hit.normal.y < this.landNorm.y && Vector3.Dot(velocity, this.hit.normal) > 0f)
+				if (this.hit.normal.y < this.landNorm.y && Vector3.Dot(flatVel, this.hit.normal) > 0f)
 				{
 					if (this.debug)
 					{
 						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.red);
 					}
-					flag2 = false;
+					moveLater = false;
 					this.landPos = this.hit.point;
 					this.landNorm = this.hit.normal;
 				}
@@ -2506,71 +2506,71 @@ public class Jumping : MonoBehaviour
 					{
 						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
 					}
-					flag2 = true;
-					b = this.hit.point;
+					moveLater = true;
+					lastFlatGround = this.hit.point;
 				}
-				num2++;
+				probeIndex++;
 			}
 		}
-		Vector3 a = this.landPos - this.skater.myTransform.position;
-		if (flag)
+		Vector3 toLand = this.landPos - this.skater.myTransform.position;
+		if (found)
 		{
-			float num4 = this.skater.myTransform.position.y - b.y;
-			float d = -this.velocity.y / this.gravity;
+			float dropHeight = this.skater.myTransform.position.y - lastFlatGround.y;
+			float timeToApex = -this.velocity.y / this.gravity;
 			// Rough reach estimate: drop height plus vy·(−vy/g). If the drop is further
 			// horizontally than this, the probe rejects it.
-			float num5 = num4 + d * this.velocity.y;
-			a.y = 0f;
-			if (a.magnitude > num5)
+			float reach = dropHeight + timeToApex * this.velocity.y;
+			toLand.y = 0f;
+			if (toLand.magnitude > reach)
 			{
-				flag = false;
+				found = false;
 				if (this.debug)
 				{
 					GeneratedPlugin.DebugLog(string.Concat(new object[]
 					{
 						"Drop probe failed -- further than high ",
-						a.magnitude,
+						toLand.magnitude,
 						" ",
-						num5,
+						reach,
 						" ",
-						num5
+						reach
 					}));
 				}
 			}
 			else
 			{
-				float num6 = this.skater.myTransform.position.y - this.landPos.y;
+				float heightAboveLand = this.skater.myTransform.position.y - this.landPos.y;
 				// The discriminant of y(t) = vy·t + ½g·t² − h. Negative means the rider never
 				// falls to the landing height.
-				float num7 = this.velocity.y * this.velocity.y - 2f * this.gravity * num6;
-				if (num7 < 0f)
+				float discriminant = this.velocity.y * this.velocity.y - 2f * this.gravity * heightAboveLand;
+				if (discriminant < 0f)
 				{
-					flag = false;
+					found = false;
 				}
 				else
 				{
-					this.transferTime = (-this.velocity.y - Mathf.Sqrt(num7)) / this.gravity;
-					Vector3 vector = this.velocity * this.transferTime;
-					vector.y = 0f;
+					this.transferTime = (-this.velocity.y - Mathf.Sqrt(discriminant)) / this.gravity;
+					Vector3 travel = this.velocity * this.transferTime;
+					travel.y = 0f;
 					// The drop is only taken when the needed horizontal distance is between
 					// acidDropVelModTolerance of and all of what current speed covers, so the
 					// velocity override stays at most a small slowdown.
-					if (a.magnitude < vector.magnitude * this.acidDropVelModTolerance || a.magnitude > vector.magnitude)
+					if (toLand.magnitude < travel.magnitude * this.acidDropVelModTolerance || toLand.magnitude > travel.magnitude)
 					{
-						flag = false;
+						found = false;
 					}
 					else
 					{
 						// Sets horizontal velocity to land exactly on landPos in transferTime,
 						// keeping vertical velocity.
-						Vector3 velocity2 = a / this.transferTime;
-						velocity2.y = this.velocity.y;
-						this.velocity = velocity2;
+						Vector3 newVel = toLand / this.transferTime;
+						newVel.y = this.velocity.y;
+						this.velocity = newVel;
 					}
 				}
 			}
 		}
-		if (flag)
+		if (found)
 		{
 			this.acidDrop = true;
 			this.transferOut = false;
@@ -2578,12 +2578,12 @@ public class Jumping : MonoBehaviour
 			{
 				Util.DrawCross(this.landPos, Color.magenta);
 			}
-			Vector3 lhs = Vector3.Cross(this.landNorm, Vector3.up);
+			Vector3 acrossSlope = Vector3.Cross(this.landNorm, Vector3.up);
 			// landForward is the downhill direction of the landing slope.
-			this.landForward = Vector3.Cross(this.landNorm, lhs);
+			this.landForward = Vector3.Cross(this.landNorm, acrossSlope);
 			this.landForward.Normalize();
-			Vector3 b2 = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.landNorm, Vector3.up);
-			this.landPos += b2;
+			Vector3 boardOffset = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.landNorm, Vector3.up);
+			this.landPos += boardOffset;
 			if (this.debug)
 			{
 				GeneratedPlugin.DebugLog(string.Concat(new object[]
@@ -2593,7 +2593,7 @@ public class Jumping : MonoBehaviour
 					" velY ",
 					this.velocity.y,
 					" y ",
-					a.y,
+					toLand.y,
 					"gravity ",
 					this.gravity
 				}));
@@ -2628,12 +2628,12 @@ public class Jumping : MonoBehaviour
 
 	private void LookForDropDEPRACATED()
 	{
-		Vector3 vector = this.skater.myTransform.position;
-		Vector3 vector2 = this.velocity;
-		vector2.y = 0f;
-		Vector3 b = vector2 / 5f;
+		Vector3 startPos = this.skater.myTransform.position;
+		Vector3 flatVel = this.velocity;
+		flatVel.y = 0f;
+		Vector3 step = flatVel / 5f;
 		float maxDistance = 100f;
-		this.probeDown.origin = vector;
+		this.probeDown.origin = startPos;
 		this.probeDown.direction = Vector3.down;
 		for (int i = 0; i < 10; i++)
 		{
@@ -2641,23 +2641,23 @@ public class Jumping : MonoBehaviour
 			{
 				if (this.hit.normal.y > 0.86)
 				{
-					this.probeDown.origin += b;
-					maxDistance = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, b) + 0.5f;
+					this.probeDown.origin += step;
+					maxDistance = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, step) + 0.5f;
 					for (i = 0; i < 10; i++)
 					{
-						this.probeParallel.origin = this.probeDown.origin - b;
-						this.probeParallel.direction = b;
+						this.probeParallel.origin = this.probeDown.origin - step;
+						this.probeParallel.direction = step;
 						if (Physics.Raycast(this.probeParallel, 1f, -16645))
 						{
 							if (this.debug)
 							{
-								Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.red);
+								Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.red);
 							}
 							return;
 						}
 						if (this.debug)
 						{
-							Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.green);
+							Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.green);
 						}
 						if (!Physics.Raycast(this.probeDown, out this.hit, maxDistance, -16645))
 						{
@@ -2666,27 +2666,27 @@ public class Jumping : MonoBehaviour
 								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.red);
 							}
 							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * maxDistance;
-							this.probeAcross.direction = -b;
-							if (Physics.Raycast(this.probeAcross, out this.hit1, b.magnitude, -16645) && this.hit1.normal.y < 0.86f)
+							this.probeAcross.direction = -step;
+							if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.86f)
 							{
 								if (this.debug)
 								{
-									Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - b, Color.yellow);
+									Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - step, Color.yellow);
 								}
 								this.landPos = this.hit1.point;
 								this.landNorm = this.hit1.normal;
-								Vector3 lhs = Vector3.Cross(Vector3.down, this.landNorm);
-								this.landForward = Vector3.Cross(this.landNorm, lhs);
-								float d = this.landPos.y - base.transform.position.y;
-								float d2 = this.velocity.y / this.gravity + Mathf.Sqrt(this.velocity.y * this.velocity.y / (this.gravity * this.gravity) + 2f * d / this.gravity);
-								this.transferTime = d2 + this.timeInTransfer;
+								Vector3 acrossSlope = Vector3.Cross(Vector3.down, this.landNorm);
+								this.landForward = Vector3.Cross(this.landNorm, acrossSlope);
+								float heightDiff = this.landPos.y - base.transform.position.y;
+								float fallTime = this.velocity.y / this.gravity + Mathf.Sqrt(this.velocity.y * this.velocity.y / (this.gravity * this.gravity) + 2f * heightDiff / this.gravity);
+								this.transferTime = fallTime + this.timeInTransfer;
 								this.acidDrop = true;
 								this.transferOut = false;
 								return;
 							}
 							if (this.debug)
 							{
-								Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - b, Color.green);
+								Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - step, Color.green);
 							}
 							if (this.debug)
 							{
@@ -2700,7 +2700,7 @@ public class Jumping : MonoBehaviour
 							{
 								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.yellow);
 							}
-							this.probeDown.origin += b;
+							this.probeDown.origin += step;
 						}
 					}
 					return;
@@ -2711,20 +2711,20 @@ public class Jumping : MonoBehaviour
 				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.red);
 			}
 			this.probeParallel.origin = this.probeDown.origin;
-			this.probeParallel.direction = b;
+			this.probeParallel.direction = step;
 			if (Physics.Raycast(this.probeParallel, 1f, -16645))
 			{
 				if (this.debug)
 				{
-					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.red);
+					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.red);
 				}
 				return;
 			}
 			if (this.debug)
 			{
-				Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.green);
+				Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.green);
 			}
-			this.probeDown.origin += b;
+			this.probeDown.origin += step;
 		}
 	}
 
@@ -2732,47 +2732,47 @@ public class Jumping : MonoBehaviour
 	{
 		if (this.velocity.y <= 0f)
 		{
-			Vector3 vector = this.velocity;
+			Vector3 vel = this.velocity;
 			Vector3 origin = this.skater.myTransform.position - this.skater.myTransform.up * 0.25f;
-			float magnitude = vector.magnitude;
+			float distance = vel.magnitude;
 			RaycastHit raycastHit;
 			// The raised probe sits at max(1, 20% of distance) above the path, to see over a lip.
-			float d = 0.2f;
+			float riseFraction = 0.2f;
 			if (this.bDebugLines)
 			{
-				Debug.DrawLine(origin, origin + vector, Color.cyan);
+				Debug.DrawLine(origin, origin + vel, Color.cyan);
 			}
-			if (Physics.Raycast(origin, vector.normalized, out raycastHit, magnitude, -16645) && raycastHit.normal.y > 0.9f)
+			if (Physics.Raycast(origin, vel.normalized, out raycastHit, distance, -16645) && raycastHit.normal.y > 0.9f)
 			{
-				magnitude = (raycastHit.point - origin).magnitude + 0.05f;
-				float num = Mathf.Max(1f, magnitude * d);
-				Vector3 vector2 = origin + magnitude * vector.normalized + base.transform.up * num;
+				distance = (raycastHit.point - origin).magnitude + 0.05f;
+				float rise = Mathf.Max(1f, distance * riseFraction);
+				Vector3 raisedEnd = origin + distance * vel.normalized + base.transform.up * rise;
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(origin + base.transform.up * num, vector2, Color.cyan);
+					Debug.DrawLine(origin + base.transform.up * rise, raisedEnd, Color.cyan);
 				}
-				if (!Physics.Raycast(origin + this.skater.myTransform.up * num, vector.normalized, magnitude, -16645))
+				if (!Physics.Raycast(origin + this.skater.myTransform.up * rise, vel.normalized, distance, -16645))
 				{
 					if (this.bDebugLines)
 					{
-						Debug.DrawLine(vector2, vector2 - this.skater.myTransform.up * num, Color.cyan);
+						Debug.DrawLine(raisedEnd, raisedEnd - this.skater.myTransform.up * rise, Color.cyan);
 					}
-					if (Physics.Raycast(vector2, -this.skater.myTransform.up, out raycastHit, num, -261) && raycastHit.normal.y < 0.5f)
+					if (Physics.Raycast(raisedEnd, -this.skater.myTransform.up, out raycastHit, rise, -261) && raycastHit.normal.y < 0.5f)
 					{
-						float magnitude2 = this.velocity.magnitude;
+						float speed = this.velocity.magnitude;
 						Vector3 point = raycastHit.point;
-						Vector3 vector3 = magnitude2 * (point + this.skater.myTransform.up * 0.1f - this.skater.myTransform.position).normalized;
+						Vector3 newVel = speed * (point + this.skater.myTransform.up * 0.1f - this.skater.myTransform.position).normalized;
 						// Redirection is limited to under 30° so the correction toward the pipe
 						// edge never reverses the rider.
-						if (Mathf.Abs(Util.ClampAngle180(Vector3.Angle(this.velocity, vector3))) < 30f)
+						if (Mathf.Abs(Util.ClampAngle180(Vector3.Angle(this.velocity, newVel))) < 30f)
 						{
-							this.velocity = vector3;
+							this.velocity = newVel;
 							GeneratedPlugin.DebugLog(string.Concat(new object[]
 							{
 								"Align with pipe vel ",
 								this.velocity,
 								" distance ",
-								magnitude
+								distance
 							}));
 						}
 						else
@@ -2782,7 +2782,7 @@ public class Jumping : MonoBehaviour
 								"Align failed -- > 30 ",
 								this.velocity,
 								" distance ",
-								magnitude
+								distance
 							}));
 						}
 					}
