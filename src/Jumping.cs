@@ -1941,8 +1941,8 @@ public class Jumping : MonoBehaviour
 		// Removes the velocity part going into or out of the wall, leaving motion along the wall
 		// and straight up, so the rider goes straight up and comes back down onto the ramp.
 		alongWall = Util.ProjectOntoPlane(this.velocity, wallNormal);
-		float magnitude = alongWall.magnitude;
-		this.velocity = alongWall.normalized * magnitude;
+		float speed = alongWall.magnitude;
+		this.velocity = alongWall.normalized * speed;
 		this.skater.velNorm = this.velocity.normalized;
 	}
 
