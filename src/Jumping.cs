@@ -563,16 +563,16 @@ public class Jumping : MonoBehaviour
 	public void JumpFromGrind(Skater.TrickType jump)
 	{
 		this.trickType = jump;
-		Vector3 rhs = Vector3.Cross(Vector3.up, this.skater.grinding.grindVect);
+		Vector3 grindRight = Vector3.Cross(Vector3.up, this.skater.grinding.grindVect);
 		if (this.turnLeft)
 		{
-			float magnitude = this.velocity.magnitude;
-			this.velocity = (this.velocity.normalized - rhs).normalized * magnitude;
+			float speed = this.velocity.magnitude;
+			this.velocity = (this.velocity.normalized - grindRight).normalized * speed;
 		}
 		if (this.turnRight)
 		{
-			float magnitude2 = this.velocity.magnitude;
-			this.velocity = (this.velocity.normalized + rhs).normalized * magnitude2;
+			float speed = this.velocity.magnitude;
+			this.velocity = (this.velocity.normalized + grindRight).normalized * speed;
 		}
 		if (!this.grindJump)
 		{
@@ -617,8 +617,7 @@ public class Jumping : MonoBehaviour
 		{
 			GUIHudScreen.instance.ActivateTrickInput();
 		}
-		bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-		if (flag)
+		if (this.TrajectoryPrediction(false, Vector3.zero))
 		{
 			this.SetVelToJumpBox();
 		}
@@ -660,12 +659,12 @@ public class Jumping : MonoBehaviour
 		}
 		if (!this.grindJump && this.timer < this.maxTime)
 		{
-			float num = this.timer - this.dT;
-			if (num > 0f)
+			float lastFrameTimer = this.timer - this.dT;
+			if (lastFrameTimer > 0f)
 			{
 				// Undoes last frame's pop offset and applies this frame's, so the total offset
 				// follows √(2t) and is not summed frame by frame.
-				this.skater.myTransform.position -= this.board.GetGroundNormal() * Mathf.Sqrt(num * 2f);
+				this.skater.myTransform.position -= this.board.GetGroundNormal() * Mathf.Sqrt(lastFrameTimer * 2f);
 			}
 			this.skater.myTransform.position += this.board.GetGroundNormal() * Mathf.Sqrt(this.timer * 2f);
 		}
@@ -678,14 +677,14 @@ public class Jumping : MonoBehaviour
 	public void CurbPopEnter()
 	{
 		this.velocity += this.skater.myTransform.up * this.skater.riding.curbPopBoost;
-		Vector3 vector = Util.ProjectOntoPlane(this.velocity, this.skater.myTransform.up);
+		Vector3 planarVel = Util.ProjectOntoPlane(this.velocity, this.skater.myTransform.up);
 		// Enforces a minimum 3 units/s of planar speed after a curb pop. The new vector keeps the
 		// pre-pop vertical value.
-		if (vector.magnitude < 3f)
+		if (planarVel.magnitude < 3f)
 		{
-			vector = vector.normalized * 3f;
-			vector.y = this.velocity.y;
-			this.velocity = vector;
+			planarVel = planarVel.normalized * 3f;
+			planarVel.y = this.velocity.y;
+			this.velocity = planarVel;
 		}
 		this.jumpLaunch = false;
 		this.skater.onBackWheels = true;
@@ -703,12 +702,12 @@ public class Jumping : MonoBehaviour
 
 	public void CapVertByStat()
 	{
-		Vector3 vector = this.velocity;
+		Vector3 vel = this.velocity;
 		// Caps upward speed by stat on a square-root curve. airStat 100 gives the full
 		// maxVertSpeedLevel100 (30); airStat 25 gives 10 + 20·5/10 = 20.
-		float num = this.maxVertSpeedLevel1 + (this.maxVertSpeedLevel100 - this.maxVertSpeedLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
-		vector.y = Mathf.Min(num, this.velocity.y);
-		this.velocity = vector;
+		float maxVertSpeed = this.maxVertSpeedLevel1 + (this.maxVertSpeedLevel100 - this.maxVertSpeedLevel1) * Mathf.Sqrt(SkaterRPG.airStat) / 10f;
+		vel.y = Mathf.Min(maxVertSpeed, this.velocity.y);
+		this.velocity = vel;
 	}
 
 	public void VertPreFallEnter()
@@ -737,11 +736,11 @@ public class Jumping : MonoBehaviour
 		}
 		this.ConvertVelocityToVertical();
 		this.CapVertByStat();
-		Vector3 vector = this.velocity;
+		Vector3 vel = this.velocity;
 		// Guarantees at least vertLaunchSpeed upward, applied after the stat cap, so the floor
 		// overrides a lower cap.
-		vector.y = Mathf.Max(this.vertLaunchSpeed, this.velocity.y);
-		this.velocity = vector;
+		vel.y = Mathf.Max(this.vertLaunchSpeed, this.velocity.y);
+		this.velocity = vel;
 		if (this.debug)
 		{
 			GeneratedPlugin.DebugLog("VERT Launch pretransfer " + this.velocity);
@@ -796,7 +795,7 @@ public class Jumping : MonoBehaviour
 				}
 				// The result is discarded. The call runs for its side effects on landPos, landNorm
 				// and the timing fields.
-				bool flag = this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
+				this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
 			}
 			else
 			{
@@ -835,8 +834,7 @@ public class Jumping : MonoBehaviour
 		{
 			this.blowLeft = false;
 			this.blowRight = false;
-			bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-			if (flag)
+			if (this.TrajectoryPrediction(false, Vector3.zero))
 			{
 				this.SetVelToJumpBox();
 			}
@@ -903,18 +901,18 @@ public class Jumping : MonoBehaviour
 	{
 		if (!this.transferOut && this.velocity.y <= 0f)
 		{
-			Vector3 b = this.landPos - this.skater.myTransform.position;
-			b.y = 0f;
-			float num = b.magnitude;
-			b.Normalize();
+			Vector3 toLand = this.landPos - this.skater.myTransform.position;
+			toLand.y = 0f;
+			float distance = toLand.magnitude;
+			toLand.Normalize();
 			// Scales the horizontal direction by the distance to landPos over the remaining time,
 			// so the rider reaches landPos as the time runs out. The remaining time is floored at
 			// 0.1 s to avoid dividing by zero.
-			b *= num / Mathf.Max(0.1f, this.transferTime - this.timeInTransfer);
-			Vector3 velocity = this.velocity;
-			velocity.x = b.x;
-			velocity.z = b.z;
-			this.velocity = velocity;
+			toLand *= distance / Mathf.Max(0.1f, this.transferTime - this.timeInTransfer);
+			Vector3 newVel = this.velocity;
+			newVel.x = toLand.x;
+			newVel.z = toLand.z;
+			this.velocity = newVel;
 			if (this.debug)
 			{
 				GeneratedPlugin.DebugLog(string.Concat(new object[]
@@ -924,7 +922,7 @@ public class Jumping : MonoBehaviour
 					" me ",
 					base.transform.position,
 					" vel ",
-					velocity,
+					newVel,
 					" time ",
 					this.transferTime - this.timeInTransfer
 				}));
@@ -936,8 +934,8 @@ public class Jumping : MonoBehaviour
 	public void VertPrelandingExit()
 	{
 		// The quarter-pipe exit speed boost uses the same square-root stat curve as CapVertByStat.
-		float num = this.skater.riding.quarterPipeBoostLevel1 + (this.skater.riding.quarterPipeBoostLevel100 - this.skater.riding.quarterPipeBoostLevel1) * Mathf.Sqrt((float)SkaterRPG.airStat) / 10f;
-		this.velocity *= 1f + num;
+		float boost = this.skater.riding.quarterPipeBoostLevel1 + (this.skater.riding.quarterPipeBoostLevel100 - this.skater.riding.quarterPipeBoostLevel1) * Mathf.Sqrt(SkaterRPG.airStat) / 10f;
+		this.velocity *= 1f + boost;
 		this.trickType = Skater.TrickType.NumTricks;
 		this.FlushTrickInputs();
 	}
@@ -955,8 +953,7 @@ public class Jumping : MonoBehaviour
 		{
 			this.blowLeft = false;
 			this.blowRight = false;
-			bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-			if (flag)
+			if (this.TrajectoryPrediction(false, Vector3.zero))
 			{
 				this.SetVelToJumpBox();
 			}
@@ -975,36 +972,36 @@ public class Jumping : MonoBehaviour
 
 	private void ClampLandPosToJumpBox()
 	{
-		BoxCollider component = this.jumpBox.landingZone.GetComponent<BoxCollider>();
-		Vector3 center = component.center;
-		Vector3 size = component.size;
+		BoxCollider landingBox = this.jumpBox.landingZone.GetComponent<BoxCollider>();
+		Vector3 center = landingBox.center;
+		Vector3 size = landingBox.size;
 		// Works in the landing zone's local space so the clamp follows the box's rotation. Only x
 		// and z are clamped; local y is replaced later by the ground raycast.
-		Vector3 vector = this.jumpBox.landingZone.transform.InverseTransformPoint(this.landPos);
-		vector.x = Mathf.Clamp(vector.x, center.x - size.x / 2f, center.x + size.x / 2f);
-		vector.z = Mathf.Clamp(vector.z, center.z - size.z / 2f, center.z + size.z / 2f);
-		this.landPos = this.jumpBox.landingZone.transform.TransformPoint(vector);
+		Vector3 localLandPos = this.jumpBox.landingZone.transform.InverseTransformPoint(this.landPos);
+		localLandPos.x = Mathf.Clamp(localLandPos.x, center.x - size.x / 2f, center.x + size.x / 2f);
+		localLandPos.z = Mathf.Clamp(localLandPos.z, center.z - size.z / 2f, center.z + size.z / 2f);
+		this.landPos = this.jumpBox.landingZone.transform.TransformPoint(localLandPos);
 		Util.DrawCross(this.landPos, Color.green);
-		Transform transform = this.jumpBox.landingZone.transform;
-		Vector3 vector2 = this.landPos - transform.position;
-		vector2.y = 0f;
-		float num = Vector3.Dot(transform.forward, vector2);
-		// num is landPos's forward offset from the zone's origin. Adding the scaled half length
+		Transform zoneTransform = this.jumpBox.landingZone.transform;
+		Vector3 fromOrigin = this.landPos - zoneTransform.position;
+		fromOrigin.y = 0f;
+		float forwardOffset = Vector3.Dot(zoneTransform.forward, fromOrigin);
+		// forwardOffset is landPos's forward offset from the zone's origin. Adding the scaled half length
 		// gives the distance back to the near end of the zone along its forward axis.
-		float num2 = component.extents.z * transform.localScale.z + num;
-		Vector3 vector3 = this.landPos + transform.forward * -num2;
-		// vector3 is the near end and vector4 the far end, one full scaled length further along
+		float distToNearEnd = landingBox.extents.z * zoneTransform.localScale.z + forwardOffset;
+		Vector3 nearEnd = this.landPos + zoneTransform.forward * -distToNearEnd;
+		// nearEnd is the near end and farEnd the far end, one full scaled length further along
 		// the zone's forward axis.
-		Vector3 vector4 = vector3 + transform.forward * component.extents.z * transform.localScale.z * 2f;
-		Util.DrawCross(vector3, Color.cyan);
-		Util.DrawCross(vector4, Color.gray);
+		Vector3 farEnd = nearEnd + zoneTransform.forward * landingBox.extents.z * zoneTransform.localScale.z * 2f;
+		Util.DrawCross(nearEnd, Color.cyan);
+		Util.DrawCross(farEnd, Color.gray);
 		if (this.skater.speed < this.jumpBox.minSpeed)
 		{
-			this.landPos = vector3;
+			this.landPos = nearEnd;
 		}
 		else if (this.skater.speed > this.jumpBox.maxSpeed)
 		{
-			this.landPos = vector4;
+			this.landPos = farEnd;
 		}
 		else
 		{
@@ -1012,7 +1009,7 @@ public class Jumping : MonoBehaviour
 			// 20 and speed 15, the spot is halfway. If minSpeed equals maxSpeed the branch is
 			// never reached, because speed must then fall outside the range to pass the two tests
 			// before it.
-			this.landPos = vector3 + (vector4 - vector3) * (this.skater.speed - this.jumpBox.minSpeed) / (this.jumpBox.maxSpeed - this.jumpBox.minSpeed);
+			this.landPos = nearEnd + (farEnd - nearEnd) * (this.skater.speed - this.jumpBox.minSpeed) / (this.jumpBox.maxSpeed - this.jumpBox.minSpeed);
 		}
 		Util.DrawCross(this.landPos, Color.blue);
 		// Casts from 1000 units above, downward over 2000 units, so the spot snaps to the ground
@@ -1022,12 +1019,12 @@ public class Jumping : MonoBehaviour
 		{
 			this.landPos = this.hit.point;
 			this.landNorm = this.hit.normal;
-			Vector3 vector5 = Util.ProjectOntoPlane(this.landPos - base.transform.position, this.landNorm);
+			Vector3 toLand = Util.ProjectOntoPlane(this.landPos - base.transform.position, this.landNorm);
 			// Below half a unit of horizontal travel the direction would be unstable, so the
 			// rider's current forward, flattened onto the landing plane, is used instead.
-			if (vector5.magnitude > 0.5f)
+			if (toLand.magnitude > 0.5f)
 			{
-				this.landForward = vector5.normalized;
+				this.landForward = toLand.normalized;
 			}
 			else
 			{
@@ -1045,32 +1042,32 @@ public class Jumping : MonoBehaviour
 		if (this.jumpBox != null)
 		{
 			this.ClampLandPosToJumpBox();
-			Vector3 velocity = this.velocity;
-			velocity.y = 0f;
-			float num = this.skater.speed;
-			Vector3 vector = this.landPos - base.transform.position;
-			float num2 = Mathf.Sqrt(vector.x * vector.x + vector.z * vector.z);
-			float magnitude = velocity.magnitude;
-			float num3 = Mathf.Atan2(this.velocity.y, magnitude);
+			Vector3 flatVel = this.velocity;
+			flatVel.y = 0f;
+			float speed = this.skater.speed;
+			Vector3 toLand = this.landPos - base.transform.position;
+			float distance = Mathf.Sqrt(toLand.x * toLand.x + toLand.z * toLand.z);
+			float flatSpeed = flatVel.magnitude;
+			float launchAngle = Mathf.Atan2(this.velocity.y, flatSpeed);
 			// Ballistic time of flight squared: for launch angle θ, horizontal distance d and
 			// height change dy, t² = (2·d·tanθ − 2·dy) / g. With d = 10, θ = 45° (tan 1), dy = 0
 			// and g = 9.81, t² ≈ 2.04 and t ≈ 1.43 s.
-			float num4 = (2f * num2 * Mathf.Tan(num3) - vector.y * 2f) / -Physics.gravity.y;
+			float timeSquared = (2f * distance * Mathf.Tan(launchAngle) - toLand.y * 2f) / -Physics.gravity.y;
 			// A negative t² means the box cannot be reached at this launch angle, so velocity,
 			// airTime and jumpBox are left untouched and the box stays set.
-			if (num4 < 0f)
+			if (timeSquared < 0f)
 			{
 				return;
 			}
-			float num5 = Mathf.Sqrt(num4);
-			this.SetAirTime(num5);
+			float flightTime = Mathf.Sqrt(timeSquared);
+			this.SetAirTime(flightTime);
 			// Solves the launch speed from the fixed angle: horizontal speed × t = d, so speed = d
 			// / (t·cosθ). This replaces skater.speed.
-			num = num2 / (num5 * Mathf.Cos(num3));
-			vector.y = 0f;
+			speed = distance / (flightTime * Mathf.Cos(launchAngle));
+			toLand.y = 0f;
 			// Keeps the launch angle but points the horizontal part straight at landPos, so the
 			// jump always lands on the clamped spot.
-			this.velocity = vector.normalized * num * Mathf.Cos(num3) + Vector3.up * Mathf.Sin(num3) * num;
+			this.velocity = toLand.normalized * speed * Mathf.Cos(launchAngle) + Vector3.up * Mathf.Sin(launchAngle) * speed;
 			this.lastBox = this.jumpBox;
 			// The box is used up for this jump. lastBox keeps it so Landing can report the jump
 			// goal and log containment.
@@ -1086,16 +1083,16 @@ public class Jumping : MonoBehaviour
 	{
 		// Wraps the yaw delta into [−180, 180] so crossing 0/360 does not register as a near-full
 		// turn.
-		float num = base.transform.rotation.eulerAngles.y - this.lastFacing;
-		if (num < -180f)
+		float yawDelta = base.transform.rotation.eulerAngles.y - this.lastFacing;
+		if (yawDelta < -180f)
 		{
-			num += 360f;
+			yawDelta += 360f;
 		}
-		if (num > 180f)
+		if (yawDelta > 180f)
 		{
-			num -= 360f;
+			yawDelta -= 360f;
 		}
-		this.spinInAir += num;
+		this.spinInAir += yawDelta;
 		this.lastFacing = base.transform.rotation.eulerAngles.y;
 		if (this.debug)
 		{
@@ -1201,7 +1198,7 @@ public class Jumping : MonoBehaviour
 			SoundManager.data.bypassFx = true;
 			SoundManager.PlayOneShot();
 			this.landingImpact = Vector3.Dot(this.velocity, -this.board.GetGroundNormal());
-			Vector3 velocity = this.velocity;
+			Vector3 lastVel = this.velocity;
 			// A bad landing keeps half the surface-parallel speed.
 			this.velocity = Util.ProjectOntoPlane(this.velocity, this.board.GetGroundNormal()) / 2f;
 			if (this.debug)
@@ -1211,7 +1208,7 @@ public class Jumping : MonoBehaviour
 					"Landing vel ",
 					this.velocity,
 					" last ",
-					velocity,
+					lastVel,
 					" boardNorm ",
 					this.board.GetGroundNormal(),
 					" state ",
@@ -1235,8 +1232,7 @@ public class Jumping : MonoBehaviour
 		}
 		this.jumpLaunch = false;
 		this.skater.input.touchVelAvg = Vector2.zero;
-		bool flag = this.TrajectoryPrediction(false, Vector3.zero);
-		if (flag && !this.AlignWithPredicted())
+		if (this.TrajectoryPrediction(false, Vector3.zero) && !this.AlignWithPredicted())
 		{
 			GeneratedPlugin.DebugLog("preland could not align with predicted landing normal");
 		}
@@ -1263,34 +1259,34 @@ public class Jumping : MonoBehaviour
 
 	public bool TrajectoryPrediction(bool notVelBased, Vector3 offset)
 	{
-		bool flag = this.skater.OllieState(this.state);
-		Vector3 vector = this.velocity;
+		bool inOllie = this.skater.OllieState(this.state);
+		Vector3 simVel = this.velocity;
 		// Starts 0.1 units off the ground along its normal so the first segment does not hit the
 		// surface the rider is standing on.
-		Vector3 a = this.skater.myTransform.position + offset + this.board.GetGroundNormal() * 0.1f;
-		Vector3 vector2 = a;
-		float num = 0f;
+		Vector3 segStart = this.skater.myTransform.position + offset + this.board.GetGroundNormal() * 0.1f;
+		Vector3 segEnd = segStart;
+		float simTime = 0f;
 		// Steps of 0.1 s up to 20 s of flight, at most 200 raycasts. Changing either value trades
 		// accuracy against cost.
-		float num2 = 0.1f;
-		bool flag2 = true;
-		while (num < 20f)
+		float timeStep = 0.1f;
+		bool firstSegment = true;
+		while (simTime < 20f)
 		{
 			// During the ollie pop the state's pop direction adds extra displacement, twice
 			// stateVector per second, to match the height the rider gains while ollieing.
-			if (flag && num < this.ollieMaxTime)
+			if (inOllie && simTime < this.ollieMaxTime)
 			{
-				vector2 += this.stateVector * 2f * num2;
+				segEnd += this.stateVector * 2f * timeStep;
 			}
-			vector2 += vector * num2;
+			segEnd += simVel * timeStep;
 			if (this.debug)
 			{
-				Debug.DrawLine(a, vector2);
+				Debug.DrawLine(segStart, segEnd);
 			}
 			RaycastHit raycastHit;
 			// Casts each segment from the previous sample point to the new one, so the swept path
 			// stays continuous between samples.
-			if (Physics.Raycast(a, (vector2 - a).normalized, out raycastHit, (vector2 - a).magnitude, -16645))
+			if (Physics.Raycast(segStart, (segEnd - segStart).normalized, out raycastHit, (segEnd - segStart).magnitude, -16645))
 			{
 				// Returns false without touching landPos, so the caller keeps its last prediction
 				// and reports that the trajectory failed.
@@ -1301,14 +1297,14 @@ public class Jumping : MonoBehaviour
 				}
 				if (this.debug)
 				{
-					Debug.DrawLine(a, vector2, Color.red);
+					Debug.DrawLine(segStart, segEnd, Color.red);
 				}
 				this.landPos = raycastHit.point;
 				this.landNorm = raycastHit.normal;
-				Vector3 vector3 = Util.ProjectOntoPlane(vector, this.landNorm);
-				if (vector3.magnitude > 0.5f)
+				Vector3 velOnLanding = Util.ProjectOntoPlane(simVel, this.landNorm);
+				if (velOnLanding.magnitude > 0.5f)
 				{
-					this.landForward = vector3.normalized;
+					this.landForward = velOnLanding.normalized;
 				}
 				else
 				{
@@ -1316,13 +1312,13 @@ public class Jumping : MonoBehaviour
 				}
 				// airTime counts the whole flight, including time already spent in the air.
 				// transferTime counts only what remains from now.
-				this.SetAirTime(num + this.skater.timeInAir);
+				this.SetAirTime(simTime + this.skater.timeInAir);
 				this.timeInTransfer = 0f;
-				this.transferTime = num;
+				this.transferTime = simTime;
 				// A hit on the very first segment means the rider is pressed against a wall or
 				// ramp face. The current ground normal replaces the hit normal so the landing
 				// orientation does not snap toward the wall.
-				if (flag2)
+				if (firstSegment)
 				{
 					this.landNorm = this.board.GetGroundNormal();
 					if (this.debug)
@@ -1334,12 +1330,12 @@ public class Jumping : MonoBehaviour
 			}
 			else
 			{
-				num += num2;
+				simTime += timeStep;
 				// Gravity is applied after the step (explicit Euler), so the predicted arc runs
 				// slightly higher and longer than a closed-form arc.
-				vector += this.gravity * num2 * Vector3.up;
-				a = vector2;
-				flag2 = false;
+				simVel += this.gravity * timeStep * Vector3.up;
+				segStart = segEnd;
+				firstSegment = false;
 			}
 		}
 		GeneratedPlugin.DebugLog("Trajectory fail " + this.airTime);
@@ -1355,19 +1351,19 @@ public class Jumping : MonoBehaviour
 	{
 		if (!this.grindJump)
 		{
-			Vector3 normalized = Util.ProjectOntoPlane(this.skater.myTransform.forward, this.landNorm).normalized;
-			Vector3 vector = this.landForward;
+			Vector3 forwardOnLanding = Util.ProjectOntoPlane(this.skater.myTransform.forward, this.landNorm).normalized;
+			Vector3 landDir = this.landForward;
 			// Flips landForward when it points away from the rider, so the aligned rotation never
 			// asks for a 180° turn on landing.
-			if (Vector3.Dot(normalized, this.landForward) < 0f)
+			if (Vector3.Dot(forwardOnLanding, this.landForward) < 0f)
 			{
-				vector *= -1f;
+				landDir *= -1f;
 			}
-			Vector3 rhs = Vector3.Cross(this.landNorm, vector);
+			Vector3 landRight = Vector3.Cross(this.landNorm, landDir);
 			// Re-orthogonalises forward against landNorm so LookRotation gets a forward exactly
 			// perpendicular to up.
-			Vector3 forward = Vector3.Cross(rhs, this.landNorm);
-			Quaternion quaternion = Quaternion.LookRotation(forward, this.landNorm);
+			Vector3 forward = Vector3.Cross(landRight, this.landNorm);
+			Quaternion newRot = Quaternion.LookRotation(forward, this.landNorm);
 			if (this.debug)
 			{
 				GeneratedPlugin.DebugLog(string.Concat(new object[]
@@ -1375,12 +1371,12 @@ public class Jumping : MonoBehaviour
 					"AlignWithPredicted ideal Rot set ",
 					this.idealRotation.eulerAngles,
 					" newRot ",
-					quaternion.eulerAngles,
+					newRot.eulerAngles,
 					" landNorm ",
 					this.landNorm.y
 				}));
 			}
-			this.idealRotation = quaternion;
+			this.idealRotation = newRot;
 			this.skater.idealRotLerpSpeed = 5f;
 			return true;
 		}
@@ -1396,147 +1392,147 @@ public class Jumping : MonoBehaviour
 	{
 		if (GameManager.instance.IsGameplay())
 		{
-			Skater.TrickType trickType = Skater.TrickType.NumTricks;
+			Skater.TrickType grabTrick = Skater.TrickType.NumTricks;
 			// Priority runs: tweaked double grabs, then double grabs, then tweaked single grabs,
 			// then single grabs. The first match wins.
 			if (this.skater.iGrab1 && this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R3_Tweaked);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R2_Tweaked);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R1_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R3_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R2_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R1_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R3_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R2_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R1_Tweaked);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			if (this.skater.iGrab1 && this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R3);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R3);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R2);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R2);
 			}
 			else if (this.skater.iGrab1 && this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L3_R1);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L3_R1);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R3);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R3);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R2);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R2);
 			}
 			else if (this.skater.iGrab2 && this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L2_R1);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L2_R1);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R3);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R3);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R2);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R2);
 			}
 			else if (this.skater.iGrab3 && this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.Double_L1_R1);
+				grabTrick = this.TrickInInventory(TrickSlot.Double_L1_R1);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			if (this.skater.iGrab1 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.L3_Tweaked);
 			}
 			else if (this.skater.iGrab2 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.L2_Tweaked);
 			}
 			else if (this.skater.iGrab3 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.L1_Tweaked);
 			}
 			else if (this.skater.iGrab4 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R3_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.R3_Tweaked);
 			}
 			else if (this.skater.iGrab5 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R2_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.R2_Tweaked);
 			}
 			else if (this.skater.iGrab6 && this.iTweakHeld)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R1_Tweaked);
+				grabTrick = this.TrickInInventory(TrickSlot.R1_Tweaked);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			if (this.skater.iGrab1)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L3);
+				grabTrick = this.TrickInInventory(TrickSlot.L3);
 			}
 			else if (this.skater.iGrab2)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L2);
+				grabTrick = this.TrickInInventory(TrickSlot.L2);
 			}
 			else if (this.skater.iGrab3)
 			{
-				trickType = this.TrickInInventory(TrickSlot.L1);
+				grabTrick = this.TrickInInventory(TrickSlot.L1);
 			}
 			else if (this.skater.iGrab4)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R3);
+				grabTrick = this.TrickInInventory(TrickSlot.R3);
 			}
 			else if (this.skater.iGrab5)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R2);
+				grabTrick = this.TrickInInventory(TrickSlot.R2);
 			}
 			else if (this.skater.iGrab6)
 			{
-				trickType = this.TrickInInventory(TrickSlot.R1);
+				grabTrick = this.TrickInInventory(TrickSlot.R1);
 			}
-			if (trickType != Skater.TrickType.NumTricks)
+			if (grabTrick != Skater.TrickType.NumTricks)
 			{
-				this.trickType = trickType;
+				this.trickType = grabTrick;
 				return;
 			}
 			// With no grab input, air tricks in the Kickflip to NumAirTricks range are cleared.
@@ -1559,49 +1555,48 @@ public class Jumping : MonoBehaviour
 			GeneratedPlugin.DebugLogError("negative setair time");
 		}
 		this.airTime = t;
-		int num = 0;
+		int spins = 0;
 		this.idealSpins = 0f;
 		this.backFlip = false;
 		this.isFakey = this.skater.fakey;
 		// A non-positive swipeAngle means no swipe was captured yet. Input is translated once more
 		// in case a swipe happened during the jump.
-		bool flag = this.skater.input.swipeAngle <= 0f;
-		if (flag)
+		if (this.skater.input.swipeAngle <= 0f)
 		{
 			this.skater.input.TranslateTouchAndVelToSkaterInputsWhileJumping();
 		}
 		if (this.skater.input.swipeAngle > 0f)
 		{
-			float num2 = this.airTime - 0.25f;
+			float spinTime = this.airTime - 0.25f;
 			this.flips = 0;
 			this.flipRate = 180f * Upgrades.GetUpgradeValue(UpgradeTypes.RotationSpeed);
 			// The extra flip angle is the tilt between the rider's up and the landing normal. It
 			// is signed by whether the rider faces into the slope and by the vertical swipe
 			// direction, so flips finish aligned with the slope.
-			float num3 = Vector3.Angle(this.skater.myTransform.up, this.landNorm);
+			float extraFlip = Vector3.Angle(this.skater.myTransform.up, this.landNorm);
 			if (Vector3.Dot(base.transform.forward, this.landNorm) < 0f)
 			{
-				num3 *= -1f;
+				extraFlip *= -1f;
 			}
 			if (this.skater.input.GetTouchVelBest(2).y < 0f)
 			{
-				num3 *= -1f;
+				extraFlip *= -1f;
 			}
 			Vector3 forward = this.skater.myTransform.forward;
 			forward.y = 0f;
-			Vector3 velocity = this.velocity;
-			velocity.y = 0f;
+			Vector3 flatVel = this.velocity;
+			flatVel.y = 0f;
 			this.facingSpeed = 180f * Upgrades.GetUpgradeValue(UpgradeTypes.RotationSpeed);
 			// The extra spin angle is the yaw offset between facing and travel, signed by side and
 			// by the horizontal swipe direction, so spins finish facing along the velocity.
-			float num4 = Vector3.Angle(forward, velocity);
+			float extraSpin = Vector3.Angle(forward, flatVel);
 			if (Vector3.Dot(this.board.transform.right, this.velocity) < 0f)
 			{
-				num4 *= -1f;
+				extraSpin *= -1f;
 			}
 			if (this.skater.input.GetTouchVelBest(2).x < 0f)
 			{
-				num4 *= -1f;
+				extraSpin *= -1f;
 			}
 			// The swipe circle is split into eight 45° sectors centred on 0, 45, 90 and so on.
 			// Pure up or down (about 0° or 180°) keeps spin but no flip, diagonals scale both by
@@ -1652,10 +1647,10 @@ public class Jumping : MonoBehaviour
 			}
 			// Rounds the rotation that fits in the air time down to whole 360° flips, capped at
 			// maxFlip. With flipRate 180, airTime 2.5 and extra 0: 450 → 1 flip.
-			this.flips = Mathf.Max(0, Mathf.Min((int)(this.flipRate * this.airTime - num3), this.maxFlip) / 360);
+			this.flips = Mathf.Max(0, Mathf.Min((int)(this.flipRate * this.airTime - extraFlip), this.maxFlip) / 360);
 			// Recomputes the rate so exactly the whole flips plus the correction angle finish in
 			// airTime. For 1 flip in 2.5 s that is 144°/s.
-			this.flipRate = ((float)this.flips * 360f + num3) / this.airTime;
+			this.flipRate = (this.flips * 360f + extraFlip) / this.airTime;
 			if (this.flips == 0)
 			{
 				this.skater.iFlipForward = false;
@@ -1670,26 +1665,26 @@ public class Jumping : MonoBehaviour
 			if (this.flips == this.maxFlip && !GameManager.activeCharacter.IsSammyCarlson())
 			{
 				// Spins are rounded to half turns (180°) over airTime minus 0.25 s, leaving a
-				// quarter second to settle before landing. With facingSpeed 180, num2 1.0 and
+				// quarter second to settle before landing. With facingSpeed 180, spinTime 1.0 and
 				// extra 0: 180 → 1 half spin.
-				num = Mathf.Min((int)Mathf.Abs(this.facingSpeed * num2 - num4), this.maxSpin) / 180;
+				spins = Mathf.Min((int)Mathf.Abs(this.facingSpeed * spinTime - extraSpin), this.maxSpin) / 180;
 			}
 			else
 			{
-				num = Mathf.Min((int)Mathf.Abs(this.facingSpeed * num2 - num4), 1440) / 180;
+				spins = Mathf.Min((int)Mathf.Abs(this.facingSpeed * spinTime - extraSpin), 1440) / 180;
 			}
-			// num2 is airTime − 0.25. For an airTime of 0.25 or less there is no time left to
+			// spinTime is airTime − 0.25. For an airTime of 0.25 or less there is no time left to
 			// spin, so no spin is set.
-			if (num2 > 0f)
+			if (spinTime > 0f)
 			{
-				this.facingSpeed = ((float)num * 180f + num4) / num2;
+				this.facingSpeed = (spins * 180f + extraSpin) / spinTime;
 			}
 			else
 			{
-				num = 0;
+				spins = 0;
 				this.facingSpeed = 0f;
 			}
-			this.idealSpins = (float)num;
+			this.idealSpins = spins;
 			GeneratedPlugin.DebugLog(string.Concat(new object[]
 			{
 				"air time ",
@@ -1699,13 +1694,13 @@ public class Jumping : MonoBehaviour
 				" flipRate ",
 				this.flipRate,
 				" extraFlip ",
-				num3,
+				extraFlip,
 				" extra spin ",
-				num4,
+				extraSpin,
 				" flips ",
 				this.flips,
 				" spins ",
-				num,
+				spins,
 				" timeinair ",
 				this.skater.timeInAir,
 				" swipe ",
@@ -1763,26 +1758,26 @@ public class Jumping : MonoBehaviour
 			}
 			// The sideways axis is perpendicular to travel on the horizontal plane. When moving
 			// almost straight up or down, the predicted landing direction stands in for velocity.
-			Vector3 vector = Vector3.Cross(this.velocity.normalized, Vector3.up);
-			if (vector.magnitude < 0.1f)
+			Vector3 side = Vector3.Cross(this.velocity.normalized, Vector3.up);
+			if (side.magnitude < 0.1f)
 			{
-				vector = Vector3.Cross(this.landForward, Vector3.up);
+				side = Vector3.Cross(this.landForward, Vector3.up);
 			}
-			vector.Normalize();
-			bool flag = false;
-			bool flag2 = false;
+			side.Normalize();
+			bool tiltRight = false;
+			bool tiltLeft = false;
 			// Device tilt past ±0.3 g on the y axis, or the D/A keys, pushes the rider sideways.
 			// Each side is edge-triggered by blowRight or blowLeft, so the push happens once per
 			// hold.
 			if (Input.acceleration.y < -0.3f)
 			{
-				flag = true;
+				tiltRight = true;
 			}
 			else if (Input.acceleration.y > 0.3f)
 			{
-				flag2 = true;
+				tiltLeft = true;
 			}
-			if (flag || Input.GetKey(KeyCode.D))
+			if (tiltRight || Input.GetKey(KeyCode.D))
 			{
 				if (!this.blowRight)
 				{
@@ -1791,54 +1786,54 @@ public class Jumping : MonoBehaviour
 					// the original heading. The vertical part is kept live.
 					this.unblownVel = this.velocity;
 					this.unblownVel.y = 0f;
-					float y = this.velocity.y;
-					Vector3 vector2 = this.unblownVel;
-					float magnitude = vector2.magnitude;
+					float velY = this.velocity.y;
+					Vector3 flatVel = this.unblownVel;
+					float flatSpeed = flatVel.magnitude;
 					if (this.skater.speed < 100f)
 					{
-						vector2 += Util.ProjectOntoPlane(-vector, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * vector2.magnitude;
+						flatVel += Util.ProjectOntoPlane(-side, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * flatVel.magnitude;
 						// The push changes only direction: horizontal speed is renormalised to its
 						// value before the push.
-						vector2 = vector2.normalized * magnitude;
-						this.velocity = vector2 + Vector3.up * y;
-						bool flag3 = this.TrajectoryPrediction(false, Vector3.zero);
+						flatVel = flatVel.normalized * flatSpeed;
+						this.velocity = flatVel + Vector3.up * velY;
+						this.TrajectoryPrediction(false, Vector3.zero);
 					}
 				}
 			}
 			else if (this.blowRight)
 			{
 				this.blowRight = false;
-				float y2 = this.velocity.y;
+				float velY = this.velocity.y;
 				// On release the saved horizontal velocity returns and the prediction is rerun to
 				// move the landing spot back.
-				this.velocity = this.unblownVel + Vector3.up * y2;
-				bool flag4 = this.TrajectoryPrediction(false, Vector3.zero);
+				this.velocity = this.unblownVel + Vector3.up * velY;
+				this.TrajectoryPrediction(false, Vector3.zero);
 			}
-			if (flag2 || Input.GetKey(KeyCode.A))
+			if (tiltLeft || Input.GetKey(KeyCode.A))
 			{
 				if (!this.blowLeft)
 				{
 					this.blowLeft = true;
 					this.unblownVel = this.velocity;
 					this.unblownVel.y = 0f;
-					float y3 = this.velocity.y;
-					Vector3 vector3 = this.unblownVel;
-					float magnitude2 = vector3.magnitude;
+					float velY = this.velocity.y;
+					Vector3 flatVel = this.unblownVel;
+					float flatSpeed = flatVel.magnitude;
 					if (this.skater.speed < 100f)
 					{
-						vector3 += Util.ProjectOntoPlane(vector, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * vector3.magnitude;
-						vector3 = vector3.normalized * magnitude2;
-						this.velocity = vector3 + Vector3.up * y3;
+						flatVel += Util.ProjectOntoPlane(side, Vector3.up) * this.skater.stats.GetAirControlVelBoost() * flatVel.magnitude;
+						flatVel = flatVel.normalized * flatSpeed;
+						this.velocity = flatVel + Vector3.up * velY;
 					}
-					bool flag5 = this.TrajectoryPrediction(false, Vector3.zero);
+					this.TrajectoryPrediction(false, Vector3.zero);
 				}
 			}
 			else if (this.blowLeft)
 			{
 				this.blowLeft = false;
-				float y4 = this.velocity.y;
-				this.velocity = this.unblownVel + Vector3.up * y4;
-				bool flag6 = this.TrajectoryPrediction(false, Vector3.zero);
+				float velY = this.velocity.y;
+				this.velocity = this.unblownVel + Vector3.up * velY;
+				this.TrajectoryPrediction(false, Vector3.zero);
 			}
 		}
 	}
@@ -1897,57 +1892,57 @@ public class Jumping : MonoBehaviour
 		this.timeInTransfer += dT;
 		if (this.acidDrop)
 		{
-			Vector3 b = this.landPos - this.skater.myTransform.position;
-			b.y = 0f;
-			if (Vector3.Dot(b, this.velocity) >= 0f)
+			Vector3 toLand = this.landPos - this.skater.myTransform.position;
+			toLand.y = 0f;
+			if (Vector3.Dot(toLand, this.velocity) >= 0f)
 			{
-				Vector3 velocity = this.velocity;
-				velocity.y = 0f;
-				float magnitude = velocity.magnitude;
-				float num = this.transferTime - this.timeInTransfer;
-				float d = num * magnitude;
+				Vector3 flatVel = this.velocity;
+				flatVel.y = 0f;
+				float flatSpeed = flatVel.magnitude;
+				float timeLeft = this.transferTime - this.timeInTransfer;
+				float distLeft = timeLeft * flatSpeed;
 				// Scales horizontal speed so the remaining distance is covered 10% early. When the
-				// remaining time reaches zero, d is 0 and the division produces infinity or NaN.
-				float num2 = 1.1f * b.magnitude / d;
-				b.Normalize();
-				b *= magnitude * num2;
-				Vector3 velocity2 = this.velocity;
-				velocity2.x = b.x;
-				velocity2.z = b.z;
-				this.velocity = velocity2;
+				// remaining time reaches zero, distLeft is 0 and the division produces infinity or NaN.
+				float speedScale = 1.1f * toLand.magnitude / distLeft;
+				toLand.Normalize();
+				toLand *= flatSpeed * speedScale;
+				Vector3 newVel = this.velocity;
+				newVel.x = toLand.x;
+				newVel.z = toLand.z;
+				this.velocity = newVel;
 			}
 			else
 			{
 				// Once past the target, the rider is slowed to half horizontal speed and that
 				// speed is added to the downward fall.
-				Vector3 velocity3 = this.velocity / 2f;
-				velocity3.y = 0f;
-				velocity3.y = this.velocity.y - velocity3.magnitude;
-				this.velocity = velocity3;
+				Vector3 newVel = this.velocity / 2f;
+				newVel.y = 0f;
+				newVel.y = this.velocity.y - newVel.magnitude;
+				this.velocity = newVel;
 			}
 		}
 	}
 
 	private void ConvertVelocityToVertical()
 	{
-		Vector3 vector = this.velocity;
+		Vector3 alongWall = this.velocity;
 		// Averages the first two wheels' ground normals; with only two wheels the first is used
 		// alone. The board must have at least two wheels or the indexing throws.
-		Vector3 a = (this.board.wheel[0].groundNorm + this.board.wheel[1].groundNorm) / 2f;
+		Vector3 wallNormal = (this.board.wheel[0].groundNorm + this.board.wheel[1].groundNorm) / 2f;
 		if (this.board.wheel.Length == 2)
 		{
-			a = this.board.wheel[0].groundNorm;
+			wallNormal = this.board.wheel[0].groundNorm;
 		}
-		a.y = 0f;
-		a.Normalize();
+		wallNormal.y = 0f;
+		wallNormal.Normalize();
 		// Nudges the rider 0.01 units off the ramp wall horizontally so the next frame does not
 		// start in contact with it.
-		this.skater.myTransform.position += 0.01f * a;
+		this.skater.myTransform.position += 0.01f * wallNormal;
 		// Removes the velocity part going into or out of the wall, leaving motion along the wall
 		// and straight up, so the rider goes straight up and comes back down onto the ramp.
-		vector = Util.ProjectOntoPlane(this.velocity, a);
-		float magnitude = vector.magnitude;
-		this.velocity = vector.normalized * magnitude;
+		alongWall = Util.ProjectOntoPlane(this.velocity, wallNormal);
+		float speed = alongWall.magnitude;
+		this.velocity = alongWall.normalized * speed;
 		this.skater.velNorm = this.velocity.normalized;
 	}
 
@@ -1956,14 +1951,14 @@ public class Jumping : MonoBehaviour
 		this.transferOut = false;
 		this.acidDrop = false;
 		// Time to the apex is −vy/g, with g negative. With vy 10 and g −20, that is 0.5 s.
-		float num = -this.velocity.y / this.originalGravity;
+		float timeToApex = -this.velocity.y / this.originalGravity;
 		// Displacement to the apex: v·t + ½·g·t². The apex point is used to look for the far edge
 		// of a transfer.
-		Vector3 a = num * this.velocity + 0.5f * num * num * this.originalGravity * Vector3.up;
-		Vector3 c = this.skater.myTransform.position + a;
+		Vector3 toApex = timeToApex * this.velocity + 0.5f * timeToApex * timeToApex * this.originalGravity * Vector3.up;
+		Vector3 apex = this.skater.myTransform.position + toApex;
 		if (this.debug)
 		{
-			Util.DrawCross(c, Color.cyan);
+			Util.DrawCross(apex, Color.cyan);
 		}
 		if (this.skater.iLeftUp && this.vertJumpLaunch)
 		{
@@ -1976,21 +1971,21 @@ public class Jumping : MonoBehaviour
 			a2.Normalize();
 			if (this.debug)
 			{
-				GeneratedPlugin.DebugLog("Transfer Over apex " + c + " vel " + this.velocity);
+				GeneratedPlugin.DebugLog("Transfer Over apex " + apex + " vel " + this.velocity);
 			}
-			if (this.DetectFarEdge2(this.skater.myTransform.position, c, out this.landPos, out this.landNorm))
+			if (this.DetectFarEdge2(this.skater.myTransform.position, apex, out this.landPos, out this.landNorm))
 			{
 				// Total transfer time is the rise to the apex plus the fall from apex height to
 				// the landing height: t = √(2·h/|g|).
-				this.transferTime = num + Mathf.Sqrt(2f * (c.y - this.landPos.y) / -this.originalGravity);
+				this.transferTime = timeToApex + Mathf.Sqrt(2f * (apex.y - this.landPos.y) / -this.originalGravity);
 				this.timeInTransfer = 0f;
 				// Moves the landing point back by half the board length so the board lands fully
 				// on the deck.
 				this.landPos -= this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
 				this.landForward = this.skater.velNorm;
 				this.landForward.y *= -1f;
-				Vector3 vector2 = Vector3.Cross(this.landNorm, this.landForward);
-				this.landForward = Vector3.Cross(vector2, this.landNorm);
+				Vector3 landRight = Vector3.Cross(this.landNorm, this.landForward);
+				this.landForward = Vector3.Cross(landRight, this.landNorm);
 				if (this.debug)
 				{
 					Util.DrawCross(this.landPos, Color.blue);
@@ -1999,20 +1994,19 @@ public class Jumping : MonoBehaviour
 			}
 			if (this.debug)
 			{
-				GeneratedPlugin.DebugLog("timeToApex " + num);
+				GeneratedPlugin.DebugLog("timeToApex " + timeToApex);
 			}
 			this.acidDrop = false;
 		}
 		else
 		{
-			bool flag = this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f);
 			// A landing surface steeper than about 30° (normal y < 0.86) counts as landing back in
 			// the same ramp, not a transfer.
-			if (flag && this.landNorm.y < 0.86f)
+			if (this.TrajectoryPrediction(false, this.board.groundNormal * 0.1f) && this.landNorm.y < 0.86f)
 			{
 				this.vertAirBack = true;
-				Vector3 b = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
-				this.landPos += b;
+				Vector3 boardOffset = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up);
+				this.landPos += boardOffset;
 				return;
 			}
 		}
@@ -2020,34 +2014,34 @@ public class Jumping : MonoBehaviour
 		this.transferOut = true;
 		// Falling through to here means a transfer out, timed as a symmetric arc of twice the time
 		// to the apex.
-		this.transferTime = num * 2f;
+		this.transferTime = timeToApex * 2f;
 	}
 
 	private bool DetectPipeTopEdge(Vector3 startPos, Vector3 probeAt, Vector3 probeUp, out Vector3 edgePos, out Vector3 edgeNorm)
 	{
 		edgePos = Vector3.zero;
 		edgeNorm = Vector3.zero;
-		float num = probeAt.magnitude;
-		float num2 = num * 0.1f;
-		num2 = Mathf.Max(1f, num2);
+		float probeLength = probeAt.magnitude;
+		float parallelDist = probeLength * 0.1f;
+		parallelDist = Mathf.Max(1f, parallelDist);
 		this.probeDown.origin = startPos - probeUp * 0.25f;
 		this.probeDown.direction = probeAt.normalized;
-		if (Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+		if (Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645))
 		{
 			if (this.hit.normal.y > 0.86)
 			{
 				// Shortens the probe to just past the first flat hit, projected back along the
 				// parallel probe's offset, so the parallel and cross probes reach exactly the lip.
-				num = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, probeUp) * num2 + this.edgeDownSeek;
+				probeLength = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, probeUp) * parallelDist + this.edgeDownSeek;
 				if (this.bDebugLines)
 				{
 					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + probeAt, Color.cyan);
 				}
-				this.probeParallel.origin = startPos + probeUp * num2;
+				this.probeParallel.origin = startPos + probeUp * parallelDist;
 				this.probeParallel.direction = this.probeDown.direction;
 				// A hit on the raised parallel probe means solid geometry continues above the lip,
 				// so no edge is reported.
-				if (Physics.Raycast(this.probeParallel, out this.hit1, num, -16645))
+				if (Physics.Raycast(this.probeParallel, out this.hit1, probeLength, -16645))
 				{
 					if (this.debug)
 					{
@@ -2056,30 +2050,30 @@ public class Jumping : MonoBehaviour
 							"DetectPipeTopEdge -- Paralell probe hit probeUp ",
 							probeUp,
 							" dsit ",
-							num2
+							parallelDist
 						}));
 					}
 					if (this.bDebugLines)
 					{
-						Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * num, Color.yellow);
+						Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * probeLength, Color.yellow);
 					}
 					return false;
 				}
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * num, Color.red);
+					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + this.probeParallel.direction * probeLength, Color.red);
 				}
-				this.probeAcross.origin = this.probeParallel.origin + this.probeParallel.direction * num;
-				Vector3 a = this.hit.point - this.hit.normal * this.edgeDownSeek;
-				Vector3 b = this.probeParallel.origin + this.probeParallel.direction * num;
-				this.probeAcross.direction = a - b;
+				this.probeAcross.origin = this.probeParallel.origin + this.probeParallel.direction * probeLength;
+				Vector3 crossTarget = this.hit.point - this.hit.normal * this.edgeDownSeek;
+				Vector3 parallelEnd = this.probeParallel.origin + this.probeParallel.direction * probeLength;
+				this.probeAcross.direction = crossTarget - parallelEnd;
 				// The cross probe must hit a steep face (normal y < 0.5) to count as the pipe's
 				// edge.
-				if (Physics.Raycast(this.probeAcross, out this.hit1, (a - b).magnitude, -16645) && this.hit1.normal.y < 0.5f)
+				if (Physics.Raycast(this.probeAcross, out this.hit1, (crossTarget - parallelEnd).magnitude, -16645) && this.hit1.normal.y < 0.5f)
 				{
 					if (this.bDebugLines)
 					{
-						Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (a - b).magnitude, Color.yellow);
+						Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (crossTarget - parallelEnd).magnitude, Color.yellow);
 					}
 					edgePos = this.hit1.point;
 					edgeNorm = this.hit1.normal;
@@ -2087,7 +2081,7 @@ public class Jumping : MonoBehaviour
 				}
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (a - b).magnitude, Color.green);
+					Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin + this.probeAcross.direction * (crossTarget - parallelEnd).magnitude, Color.green);
 				}
 				if (this.debug)
 				{
@@ -2107,7 +2101,7 @@ public class Jumping : MonoBehaviour
 				"DetectPipeTopEdge -- probeDown missed probeUp ",
 				probeUp,
 				" dsit ",
-				num2
+				parallelDist
 			}));
 		}
 		return false;
@@ -2118,7 +2112,7 @@ public class Jumping : MonoBehaviour
 		edgePos = Vector3.zero;
 		edgeNorm = Vector3.zero;
 		// Probe length reaches from apex height to 1 unit below the start height.
-		float num = apex.y - startPos.y + 1f;
+		float probeLength = apex.y - startPos.y + 1f;
 		startPos.y = apex.y;
 		this.probeDown.origin = startPos;
 		this.probeDown.direction = Vector3.down;
@@ -2128,11 +2122,11 @@ public class Jumping : MonoBehaviour
 		step = step.normalized / 4f;
 		for (int i = 0; i < 8; i++)
 		{
-			if (Physics.Raycast(this.probeDown, out this.hit, num, -16645) && this.hit.normal.y > 0.86)
+			if (Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645) && this.hit.normal.y > 0.86)
 			{
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.cyan);
+					Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.cyan);
 				}
 				if (Physics.Raycast(this.probeDown.origin, step.normalized, step.magnitude, -16645))
 				{
@@ -2143,19 +2137,19 @@ public class Jumping : MonoBehaviour
 				step *= 1.1f;
 				if (this.acidDrop)
 				{
-					float searchDistance = num / 1.5f;
+					float searchDistance = probeLength / 1.5f;
 					this.probeDown.origin += step;
-					num = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
+					probeLength = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
 					float stepCount = Mathf.Min(searchDistance / step.magnitude, 64f);
 					for (int j = 0; j < (int)stepCount; j++)
 					{
-						if (!Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+						if (!Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645))
 						{
 							if (this.bDebugLines)
 							{
-								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.red);
 							}
-							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * num;
+							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * probeLength;
 							this.probeAcross.direction = -step;
 							if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.5f)
 							{
@@ -2183,14 +2177,14 @@ public class Jumping : MonoBehaviour
 				else
 				{
 					this.probeDown.origin -= step;
-					num = (this.hit.point - startPos).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
-					if (!Physics.Raycast(this.probeDown, out this.hit, num, -16645))
+					probeLength = (this.hit.point - startPos).magnitude - Vector3.Dot(this.hit.normal, step) + this.edgeDownSeek;
+					if (!Physics.Raycast(this.probeDown, out this.hit, probeLength, -16645))
 					{
 						if (this.bDebugLines)
 						{
-							Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+							Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.red);
 						}
-						this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * num;
+						this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * probeLength;
 						this.probeAcross.direction = step;
 						if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.5f)
 						{
@@ -2228,7 +2222,7 @@ public class Jumping : MonoBehaviour
 			}
 			if (this.bDebugLines)
 			{
-				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * num, Color.red);
+				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * probeLength, Color.red);
 			}
 			this.probeDown.origin += step;
 		}
@@ -2243,21 +2237,21 @@ public class Jumping : MonoBehaviour
 	{
 		edgePos = Vector3.zero;
 		edgeNorm = Vector3.zero;
-		float num = apex.y - startPos.y + 1f;
+		float probeLength = apex.y - startPos.y + 1f;
 		startPos.y = apex.y;
 		this.probeDown.origin = startPos;
 		this.probeDown.direction = Vector3.down;
-		float num2 = 0.5f;
-		Vector3 a = -this.skater.myTransform.up;
-		a.y = 0f;
-		a = a.normalized * num2;
+		float stepLength = 0.5f;
+		Vector3 step = -this.skater.myTransform.up;
+		step.y = 0f;
+		step = step.normalized * stepLength;
 		// The number of 0.5-unit samples grows with apex height. For an apex 4 units up that is (4
 		// + 1) / 0.5 = 10.
-		int num3 = (int)(num / num2);
-		bool flag = false;
-		for (int i = 0; i < num3; i++)
+		int sampleCount = (int)(probeLength / stepLength);
+		bool found = false;
+		for (int i = 0; i < sampleCount; i++)
 		{
-			this.probeDown.origin = startPos + a * (float)i;
+			this.probeDown.origin = startPos + step * i;
 			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
 				if (this.bDebugLines)
@@ -2272,7 +2266,7 @@ public class Jumping : MonoBehaviour
 			{
 				if (Vector3.Dot(Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up).normalized, Util.ProjectOntoPlane(this.hit.normal, Vector3.up).normalized) < -0.5f)
 				{
-					flag = true;
+					found = true;
 					edgePos = this.hit.point;
 					edgeNorm = this.hit.normal;
 					if (this.bDebugLines)
@@ -2296,14 +2290,14 @@ public class Jumping : MonoBehaviour
 				// so one half-step back is retried to catch the wall lip.
 				if (this.hit.point.y < this.skater.myTransform.position.y - 1f)
 				{
-					this.probeDown.origin -= a * 0.5f;
+					this.probeDown.origin -= step * 0.5f;
 					if (Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 					{
 						if (this.hit.normal.y < 0.5)
 						{
 							if (Vector3.Dot(Util.ProjectOntoPlane(this.skater.myTransform.up, Vector3.up).normalized, Util.ProjectOntoPlane(this.hit.normal, Vector3.up).normalized) < -0.5f)
 							{
-								flag = true;
+								found = true;
 								edgePos = this.hit.point;
 								edgeNorm = this.hit.normal;
 								if (this.bDebugLines)
@@ -2333,25 +2327,25 @@ public class Jumping : MonoBehaviour
 				}
 			}
 		}
-		if (!flag)
+		if (!found)
 		{
 			return false;
 		}
-		bool flag2 = true;
-		int num4 = 0;
+		bool stepBack = true;
+		int refineStep = 0;
 		// Bisection refinement over four halving steps (0.25, 0.125 and so on, times 0.5 units).
 		// Each steeper hit on the right facing wins and keeps the search moving the same way; a
 		// miss reverses it.
-		while (num4 < 4)
+		while (refineStep < 4)
 		{
-			num4++;
-			if (flag2)
+			refineStep++;
+			if (stepBack)
 			{
-				this.probeDown.origin -= a * Mathf.Pow(0.5f, (float)num4);
+				this.probeDown.origin -= step * Mathf.Pow(0.5f, refineStep);
 			}
 			else
 			{
-				this.probeDown.origin += a * Mathf.Pow(0.5f, (float)num4);
+				this.probeDown.origin += step * Mathf.Pow(0.5f, refineStep);
 			}
 			if (Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
@@ -2370,12 +2364,12 @@ public class Jumping : MonoBehaviour
 					{
 						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.grey);
 					}
-					flag2 = !flag2;
+					stepBack = !stepBack;
 				}
 			}
 			else
 			{
-				flag2 = !flag2;
+				stepBack = !stepBack;
 			}
 		}
 		return true;
@@ -2384,17 +2378,17 @@ public class Jumping : MonoBehaviour
 	public void LookForDrop()
 	{
 		// Up to 4 coarse probes, then 3 refinement steps.
-		int num = 4;
-		int num2 = 1;
-		float num3 = this.acidDropPredictTime;
-		bool flag = false;
-		Vector3 velocity = this.velocity;
-		velocity.y = 0f;
+		int probeCount = 4;
+		int probeIndex = 1;
+		float predictTime = this.acidDropPredictTime;
+		bool found = false;
+		Vector3 flatVel = this.velocity;
+		flatVel.y = 0f;
 		// The first probe is where horizontal travel puts the rider after acidDropPredictTime.
 		// Further probes step out in quarters of that time.
-		this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+		this.probeDown.origin = this.skater.myTransform.position + flatVel * predictTime;
 		this.probeDown.direction = Vector3.down;
-		Vector3 b = this.lastGroundPos;
+		Vector3 lastFlatGround = this.lastGroundPos;
 		if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 		{
 			if (this.debug)
@@ -2403,19 +2397,19 @@ public class Jumping : MonoBehaviour
 			}
 			if (this.debug)
 			{
-				GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+				GeneratedPlugin.DebugLog("Drop probe failed no collision " + probeIndex);
 			}
 			return;
 		}
 		// A candidate is steeper than 45°, faces along the direction of travel (a downslope) and
 		// is rideable.
-		if (this.hit.normal.y < 0.707f && Vector3.Dot(velocity, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
+		if (this.hit.normal.y < 0.707f && Vector3.Dot(flatVel, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
 		{
 			if (this.debug)
 			{
 				Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.red);
 			}
-			flag = true;
+			found = true;
 			this.landPos = this.hit.point;
 			this.landNorm = this.hit.normal;
 		}
@@ -2425,15 +2419,15 @@ public class Jumping : MonoBehaviour
 			{
 				Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
 			}
-			// b tracks the last flat ground seen before the drop and serves as the height base for
+			// lastFlatGround tracks the last flat ground seen before the drop and serves as the height base for
 			// reach.
-			b = this.hit.point;
+			lastFlatGround = this.hit.point;
 		}
-		bool flag2 = false;
-		while (!flag && num2 < num)
+		bool moveLater = false;
+		while (!found && probeIndex < probeCount)
 		{
-			num3 += this.acidDropPredictTime / (float)num;
-			this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+			predictTime += this.acidDropPredictTime / probeCount;
+			this.probeDown.origin = this.skater.myTransform.position + flatVel * predictTime;
 			this.probeDown.direction = Vector3.down;
 			if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 			{
@@ -2443,11 +2437,11 @@ public class Jumping : MonoBehaviour
 				}
 				if (this.debug)
 				{
-					GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+					GeneratedPlugin.DebugLog("Drop probe failed no collision " + probeIndex);
 				}
 				break;
 			}
-			if (this.hit.normal.y < 0.707f && Vector3.Dot(velocity, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
+			if (this.hit.normal.y < 0.707f && Vector3.Dot(flatVel, this.hit.normal) > 0f && !TagComponent.IsNoRide(this.hit.collider.gameObject))
 			{
 				if (this.debug)
 				{
@@ -2455,7 +2449,7 @@ public class Jumping : MonoBehaviour
 				}
 				this.landPos = this.hit.point;
 				this.landNorm = this.hit.normal;
-				flag = true;
+				found = true;
 			}
 			else
 			{
@@ -2463,26 +2457,26 @@ public class Jumping : MonoBehaviour
 				{
 					Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
 				}
-				b = this.hit.point;
+				lastFlatGround = this.hit.point;
 			}
-			num2++;
+			probeIndex++;
 		}
-		if (flag)
+		if (found)
 		{
-			num2 = 1;
-			while (num2 < num)
+			probeIndex = 1;
+			while (probeIndex < probeCount)
 			{
-				if (flag2)
+				if (moveLater)
 				{
 					// Binary search back toward the drop's start: hits that are still steep move
 					// the time earlier, and a flat hit moves it later.
-					num3 += this.acidDropPredictTime / (float)num * Mathf.Pow(0.5f, (float)num2);
+					predictTime += this.acidDropPredictTime / probeCount * Mathf.Pow(0.5f, probeIndex);
 				}
 				else
 				{
-					num3 -= this.acidDropPredictTime / (float)num * Mathf.Pow(0.5f, (float)num2);
+					predictTime -= this.acidDropPredictTime / probeCount * Mathf.Pow(0.5f, probeIndex);
 				}
-				this.probeDown.origin = this.skater.myTransform.position + velocity * num3;
+				this.probeDown.origin = this.skater.myTransform.position + flatVel * predictTime;
 				this.probeDown.direction = Vector3.down;
 				if (!Physics.Raycast(this.probeDown, out this.hit, 100f, -16645))
 				{
@@ -2492,17 +2486,17 @@ public class Jumping : MonoBehaviour
 					}
 					if (this.debug)
 					{
-						GeneratedPlugin.DebugLog("Drop probe failed no collision " + num2);
+						GeneratedPlugin.DebugLog("Drop probe failed no collision " + probeIndex);
 					}
 					break;
 				}
-				if (this.hit.normal.y < this.landNorm.y && Vector3.Dot(velocity, this.hit.normal) > 0f)
+				if (this.hit.normal.y < this.landNorm.y && Vector3.Dot(flatVel, this.hit.normal) > 0f)
 				{
 					if (this.debug)
 					{
 						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.red);
 					}
-					flag2 = false;
+					moveLater = false;
 					this.landPos = this.hit.point;
 					this.landNorm = this.hit.normal;
 				}
@@ -2512,71 +2506,71 @@ public class Jumping : MonoBehaviour
 					{
 						Debug.DrawLine(this.probeDown.origin, this.hit.point, Color.blue);
 					}
-					flag2 = true;
-					b = this.hit.point;
+					moveLater = true;
+					lastFlatGround = this.hit.point;
 				}
-				num2++;
+				probeIndex++;
 			}
 		}
-		Vector3 a = this.landPos - this.skater.myTransform.position;
-		if (flag)
+		Vector3 toLand = this.landPos - this.skater.myTransform.position;
+		if (found)
 		{
-			float num4 = this.skater.myTransform.position.y - b.y;
-			float d = -this.velocity.y / this.gravity;
+			float dropHeight = this.skater.myTransform.position.y - lastFlatGround.y;
+			float timeToApex = -this.velocity.y / this.gravity;
 			// Rough reach estimate: drop height plus vy·(−vy/g). If the drop is further
 			// horizontally than this, the probe rejects it.
-			float num5 = num4 + d * this.velocity.y;
-			a.y = 0f;
-			if (a.magnitude > num5)
+			float reach = dropHeight + timeToApex * this.velocity.y;
+			toLand.y = 0f;
+			if (toLand.magnitude > reach)
 			{
-				flag = false;
+				found = false;
 				if (this.debug)
 				{
 					GeneratedPlugin.DebugLog(string.Concat(new object[]
 					{
 						"Drop probe failed -- further than high ",
-						a.magnitude,
+						toLand.magnitude,
 						" ",
-						num5,
+						reach,
 						" ",
-						num5
+						reach
 					}));
 				}
 			}
 			else
 			{
-				float num6 = this.skater.myTransform.position.y - this.landPos.y;
+				float heightAboveLand = this.skater.myTransform.position.y - this.landPos.y;
 				// The discriminant of y(t) = vy·t + ½g·t² − h. Negative means the rider never
 				// falls to the landing height.
-				float num7 = this.velocity.y * this.velocity.y - 2f * this.gravity * num6;
-				if (num7 < 0f)
+				float discriminant = this.velocity.y * this.velocity.y - 2f * this.gravity * heightAboveLand;
+				if (discriminant < 0f)
 				{
-					flag = false;
+					found = false;
 				}
 				else
 				{
-					this.transferTime = (-this.velocity.y - Mathf.Sqrt(num7)) / this.gravity;
-					Vector3 vector = this.velocity * this.transferTime;
-					vector.y = 0f;
+					this.transferTime = (-this.velocity.y - Mathf.Sqrt(discriminant)) / this.gravity;
+					Vector3 travel = this.velocity * this.transferTime;
+					travel.y = 0f;
 					// The drop is only taken when the needed horizontal distance is between
 					// acidDropVelModTolerance of and all of what current speed covers, so the
 					// velocity override stays at most a small slowdown.
-					if (a.magnitude < vector.magnitude * this.acidDropVelModTolerance || a.magnitude > vector.magnitude)
+					if (toLand.magnitude < travel.magnitude * this.acidDropVelModTolerance || toLand.magnitude > travel.magnitude)
 					{
-						flag = false;
+						found = false;
 					}
 					else
 					{
 						// Sets horizontal velocity to land exactly on landPos in transferTime,
 						// keeping vertical velocity.
-						Vector3 velocity2 = a / this.transferTime;
-						velocity2.y = this.velocity.y;
-						this.velocity = velocity2;
+						Vector3 newVel = toLand / this.transferTime;
+						newVel.y = this.velocity.y;
+						this.velocity = newVel;
 					}
 				}
 			}
 		}
-		if (flag)
+		if (found)
 		{
 			this.acidDrop = true;
 			this.transferOut = false;
@@ -2584,12 +2578,12 @@ public class Jumping : MonoBehaviour
 			{
 				Util.DrawCross(this.landPos, Color.magenta);
 			}
-			Vector3 lhs = Vector3.Cross(this.landNorm, Vector3.up);
+			Vector3 acrossSlope = Vector3.Cross(this.landNorm, Vector3.up);
 			// landForward is the downhill direction of the landing slope.
-			this.landForward = Vector3.Cross(this.landNorm, lhs);
+			this.landForward = Vector3.Cross(this.landNorm, acrossSlope);
 			this.landForward.Normalize();
-			Vector3 b2 = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.landNorm, Vector3.up);
-			this.landPos += b2;
+			Vector3 boardOffset = this.board.boxSize.z / 2f * Util.ProjectOntoPlane(this.landNorm, Vector3.up);
+			this.landPos += boardOffset;
 			if (this.debug)
 			{
 				GeneratedPlugin.DebugLog(string.Concat(new object[]
@@ -2599,7 +2593,7 @@ public class Jumping : MonoBehaviour
 					" velY ",
 					this.velocity.y,
 					" y ",
-					a.y,
+					toLand.y,
 					"gravity ",
 					this.gravity
 				}));
@@ -2634,12 +2628,12 @@ public class Jumping : MonoBehaviour
 
 	private void LookForDropDEPRACATED()
 	{
-		Vector3 vector = this.skater.myTransform.position;
-		Vector3 vector2 = this.velocity;
-		vector2.y = 0f;
-		Vector3 b = vector2 / 5f;
+		Vector3 startPos = this.skater.myTransform.position;
+		Vector3 flatVel = this.velocity;
+		flatVel.y = 0f;
+		Vector3 step = flatVel / 5f;
 		float maxDistance = 100f;
-		this.probeDown.origin = vector;
+		this.probeDown.origin = startPos;
 		this.probeDown.direction = Vector3.down;
 		for (int i = 0; i < 10; i++)
 		{
@@ -2647,23 +2641,23 @@ public class Jumping : MonoBehaviour
 			{
 				if (this.hit.normal.y > 0.86)
 				{
-					this.probeDown.origin += b;
-					maxDistance = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, b) + 0.5f;
+					this.probeDown.origin += step;
+					maxDistance = (this.hit.point - this.probeDown.origin).magnitude - Vector3.Dot(this.hit.normal, step) + 0.5f;
 					for (i = 0; i < 10; i++)
 					{
-						this.probeParallel.origin = this.probeDown.origin - b;
-						this.probeParallel.direction = b;
+						this.probeParallel.origin = this.probeDown.origin - step;
+						this.probeParallel.direction = step;
 						if (Physics.Raycast(this.probeParallel, 1f, -16645))
 						{
 							if (this.debug)
 							{
-								Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.red);
+								Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.red);
 							}
 							return;
 						}
 						if (this.debug)
 						{
-							Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.green);
+							Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.green);
 						}
 						if (!Physics.Raycast(this.probeDown, out this.hit, maxDistance, -16645))
 						{
@@ -2672,27 +2666,27 @@ public class Jumping : MonoBehaviour
 								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.red);
 							}
 							this.probeAcross.origin = this.probeDown.origin + this.probeDown.direction * maxDistance;
-							this.probeAcross.direction = -b;
-							if (Physics.Raycast(this.probeAcross, out this.hit1, b.magnitude, -16645) && this.hit1.normal.y < 0.86f)
+							this.probeAcross.direction = -step;
+							if (Physics.Raycast(this.probeAcross, out this.hit1, step.magnitude, -16645) && this.hit1.normal.y < 0.86f)
 							{
 								if (this.debug)
 								{
-									Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - b, Color.yellow);
+									Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - step, Color.yellow);
 								}
 								this.landPos = this.hit1.point;
 								this.landNorm = this.hit1.normal;
-								Vector3 lhs = Vector3.Cross(Vector3.down, this.landNorm);
-								this.landForward = Vector3.Cross(this.landNorm, lhs);
-								float d = this.landPos.y - base.transform.position.y;
-								float d2 = this.velocity.y / this.gravity + Mathf.Sqrt(this.velocity.y * this.velocity.y / (this.gravity * this.gravity) + 2f * d / this.gravity);
-								this.transferTime = d2 + this.timeInTransfer;
+								Vector3 acrossSlope = Vector3.Cross(Vector3.down, this.landNorm);
+								this.landForward = Vector3.Cross(this.landNorm, acrossSlope);
+								float heightDiff = this.landPos.y - base.transform.position.y;
+								float fallTime = this.velocity.y / this.gravity + Mathf.Sqrt(this.velocity.y * this.velocity.y / (this.gravity * this.gravity) + 2f * heightDiff / this.gravity);
+								this.transferTime = fallTime + this.timeInTransfer;
 								this.acidDrop = true;
 								this.transferOut = false;
 								return;
 							}
 							if (this.debug)
 							{
-								Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - b, Color.green);
+								Debug.DrawLine(this.probeAcross.origin, this.probeAcross.origin - step, Color.green);
 							}
 							if (this.debug)
 							{
@@ -2706,7 +2700,7 @@ public class Jumping : MonoBehaviour
 							{
 								Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.yellow);
 							}
-							this.probeDown.origin += b;
+							this.probeDown.origin += step;
 						}
 					}
 					return;
@@ -2717,20 +2711,20 @@ public class Jumping : MonoBehaviour
 				Debug.DrawLine(this.probeDown.origin, this.probeDown.origin + this.probeDown.direction * maxDistance, Color.red);
 			}
 			this.probeParallel.origin = this.probeDown.origin;
-			this.probeParallel.direction = b;
+			this.probeParallel.direction = step;
 			if (Physics.Raycast(this.probeParallel, 1f, -16645))
 			{
 				if (this.debug)
 				{
-					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.red);
+					Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.red);
 				}
 				return;
 			}
 			if (this.debug)
 			{
-				Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + b, Color.green);
+				Debug.DrawLine(this.probeParallel.origin, this.probeParallel.origin + step, Color.green);
 			}
-			this.probeDown.origin += b;
+			this.probeDown.origin += step;
 		}
 	}
 
@@ -2738,47 +2732,47 @@ public class Jumping : MonoBehaviour
 	{
 		if (this.velocity.y <= 0f)
 		{
-			Vector3 vector = this.velocity;
+			Vector3 vel = this.velocity;
 			Vector3 origin = this.skater.myTransform.position - this.skater.myTransform.up * 0.25f;
-			float magnitude = vector.magnitude;
+			float distance = vel.magnitude;
 			RaycastHit raycastHit;
 			// The raised probe sits at max(1, 20% of distance) above the path, to see over a lip.
-			float d = 0.2f;
+			float riseFraction = 0.2f;
 			if (this.bDebugLines)
 			{
-				Debug.DrawLine(origin, origin + vector, Color.cyan);
+				Debug.DrawLine(origin, origin + vel, Color.cyan);
 			}
-			if (Physics.Raycast(origin, vector.normalized, out raycastHit, magnitude, -16645) && raycastHit.normal.y > 0.9f)
+			if (Physics.Raycast(origin, vel.normalized, out raycastHit, distance, -16645) && raycastHit.normal.y > 0.9f)
 			{
-				magnitude = (raycastHit.point - origin).magnitude + 0.05f;
-				float num = Mathf.Max(1f, magnitude * d);
-				Vector3 vector2 = origin + magnitude * vector.normalized + base.transform.up * num;
+				distance = (raycastHit.point - origin).magnitude + 0.05f;
+				float rise = Mathf.Max(1f, distance * riseFraction);
+				Vector3 raisedEnd = origin + distance * vel.normalized + base.transform.up * rise;
 				if (this.bDebugLines)
 				{
-					Debug.DrawLine(origin + base.transform.up * num, vector2, Color.cyan);
+					Debug.DrawLine(origin + base.transform.up * rise, raisedEnd, Color.cyan);
 				}
-				if (!Physics.Raycast(origin + this.skater.myTransform.up * num, vector.normalized, magnitude, -16645))
+				if (!Physics.Raycast(origin + this.skater.myTransform.up * rise, vel.normalized, distance, -16645))
 				{
 					if (this.bDebugLines)
 					{
-						Debug.DrawLine(vector2, vector2 - this.skater.myTransform.up * num, Color.cyan);
+						Debug.DrawLine(raisedEnd, raisedEnd - this.skater.myTransform.up * rise, Color.cyan);
 					}
-					if (Physics.Raycast(vector2, -this.skater.myTransform.up, out raycastHit, num, -261) && raycastHit.normal.y < 0.5f)
+					if (Physics.Raycast(raisedEnd, -this.skater.myTransform.up, out raycastHit, rise, -261) && raycastHit.normal.y < 0.5f)
 					{
-						float magnitude2 = this.velocity.magnitude;
+						float speed = this.velocity.magnitude;
 						Vector3 point = raycastHit.point;
-						Vector3 vector3 = magnitude2 * (point + this.skater.myTransform.up * 0.1f - this.skater.myTransform.position).normalized;
+						Vector3 newVel = speed * (point + this.skater.myTransform.up * 0.1f - this.skater.myTransform.position).normalized;
 						// Redirection is limited to under 30° so the correction toward the pipe
 						// edge never reverses the rider.
-						if (Mathf.Abs(Util.ClampAngle180(Vector3.Angle(this.velocity, vector3))) < 30f)
+						if (Mathf.Abs(Util.ClampAngle180(Vector3.Angle(this.velocity, newVel))) < 30f)
 						{
-							this.velocity = vector3;
+							this.velocity = newVel;
 							GeneratedPlugin.DebugLog(string.Concat(new object[]
 							{
 								"Align with pipe vel ",
 								this.velocity,
 								" distance ",
-								magnitude
+								distance
 							}));
 						}
 						else
@@ -2788,7 +2782,7 @@ public class Jumping : MonoBehaviour
 								"Align failed -- > 30 ",
 								this.velocity,
 								" distance ",
-								magnitude
+								distance
 							}));
 						}
 					}
