@@ -125,10 +125,7 @@ public class BundleDirectory
 		{
 			if (bundleList[i].name == bundle)
 			{
-				// When keepOrigVerNum is false, the old entry in bundleList stays, so bundleList
-				// and bundles then hold different objects for this name.
-				if (keepOrigVerNum)
-					bundleList[i] = set;
+				bundleList[i] = set;
 				found = true;
 			}
 		}
