@@ -584,11 +584,15 @@ public class GameManager : MonoBehaviour
 			{
 				// The device is kept awake during a run.
 				Screen.sleepTimeout = SleepTimeout.NeverSleep;
-				time = 0f;
-				GameSounds.PlayClip(GameSounds.instance.runStart);
-				AnalyticsManager.LevelStart();
-				AnalyticsManager.SessionEvent("Run", Util.GetEnglishString(activeLevel.nameEntry));
-				AnalyticsManager.LevelEvent("Run", Util.GetEnglishString(activeLevel.nameEntry));
+				// Coming back from a pause goes on with the same run.
+				if (lastState != GameState.Resuming)
+				{
+					time = 0f;
+					GameSounds.PlayClip(GameSounds.instance.runStart);
+					AnalyticsManager.LevelStart();
+					AnalyticsManager.SessionEvent("Run", Util.GetEnglishString(activeLevel.nameEntry));
+					AnalyticsManager.LevelEvent("Run", Util.GetEnglishString(activeLevel.nameEntry));
+				}
 				// Skaters are held until now, so movement starts only when warm-up ends.
 				skater.ready = true;
 				if (isReplayChallenge && replaySkater != null) replaySkater.ready = true;
@@ -880,6 +884,10 @@ public class GameManager : MonoBehaviour
 						nextState = GameState.InitializeGameplay;
 					}
 				} break;
+				case GameState.Resuming:
+				{
+					nextState = GameState.Gameplay;
+				} break;
 				case GameState.Gameplay:
 				{
 					time += Time.deltaTime;
@@ -940,12 +948,12 @@ public class GameManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Gameplay code should treat restart, tutorial pauses and leaving gameplay as paused, not just
+	/// Gameplay code should treat resuming, restart, tutorial pauses and leaving gameplay as paused, not just
 	/// the Paused state.
 	/// </summary>
 	public bool IsPaused()
 	{
-		return state == GameState.Paused || state == GameState.Restart ||
+		return state == GameState.Paused || state == GameState.Resuming || state == GameState.Restart ||
 			(state == GameState.Gameplay && isTutorialPaused) || state == GameState.GameplayToLoading;
 	}
 	
@@ -984,13 +992,13 @@ public class GameManager : MonoBehaviour
 	public void UnPauseGame()
 	{
 		if (state == GameState.Paused)
-			nextState = GameState.Gameplay;
+			nextState = GameState.Resuming;
 	}
 	
 	public void ResumeGame()
 	{
 		if (state == GameState.Paused)
-			nextState = GameState.Gameplay;
+			nextState = GameState.Resuming;
 	}
 	
 	public void RestartGame()

@@ -96,6 +96,8 @@ public class RunTests
 	{
 		Play();
 		Skater s = Ride();
+		PlayerLoop.Run(30);
+		float time = GameManager.instance.time;
 		GameManager.instance.AddScore(100f, GoalTrickLimitation.NoLimitation);
 		Harness.Tap(GUIHudScreen.instance.button_pause);
 		Assert.True(GUIPauseScreen.instance.gameObject.activeInHierarchy);
@@ -105,8 +107,11 @@ public class RunTests
 		PlayerLoop.Run(10);
 		Assert.Equal(at, s.transform.position);
 		Harness.Tap(GUIPauseScreen.instance.button_resume);
+		Assert.True(GameManager.instance.IsPaused(), "resuming");
+		PlayerLoop.Run(2);
 		Assert.True(GameManager.instance.IsGameplay());
 		Assert.False(GUIPauseScreen.instance.gameObject.activeInHierarchy);
+		Assert.True(GameManager.instance.time > time, "the run's time goes on after the pause");
 
 		Harness.Tap(GUIHudScreen.instance.button_pause);
 		Harness.Tap(GUIPauseScreen.instance.button_retry);
