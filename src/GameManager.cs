@@ -1690,13 +1690,13 @@ public class GameManager : MonoBehaviour
 				{
 					GeneratedPlugin.DebugLog((object)"query succeeded with results!");
 					List<ActorReplayObject> aroList = ParseInterface.ConvertArrayListToObjectList<ActorReplayObject>(queryResponse.results);
-					if (aroList != null)
+					if (aroList != null && aroList.Count > 0)
 					{
 						GeneratedPlugin.DebugLog((object)("aroList is not null, " + aroList.Count + " messages found"));
 						// Only the first result is used.
 						replayData = ParseInboxMessageInterface.instance.FromHash(aroList[0].messageData);
 					} else {
-						GeneratedPlugin.DebugLog((object)"aroList is null, no messages found");
+						GeneratedPlugin.DebugLog((object)"aroList is null or empty, no messages found");
 					}
 				} else {
 					GeneratedPlugin.DebugLogError((object)"query succeeded but there is no results");

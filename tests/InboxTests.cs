@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -81,7 +83,15 @@ public class InboxTests
 		Assert.True(Harness.RunUntil(() => LoginParseFriendsMessages.instance.loginInitialized, 100));
 		GUIInboxScreen.instance.SetEnabled(true);
 		PlayerLoop.Run(2);
+		// The replay is gone from the server: the download offers a retry, which finds it once it is back.
+		var replays = Harness.parse.classes["ActorReplayObject"];
+		lock (Harness.parse.classes)
+			Harness.parse.classes["ActorReplayObject"] = new List<JObject>();
 		GUIInboxScreen.instance.ClickedCallback(Row(Index("InboxReplayElement"), "button_custom"));
+		Assert.True(Harness.RunUntil(() => Online.Button("TwoButtonDialog", "ok_button") != null, 300), "retry offered");
+		lock (Harness.parse.classes)
+			Harness.parse.classes["ActorReplayObject"] = replays;
+		Harness.Tap(Online.Button("TwoButtonDialog", "ok_button"));
 		Assert.True(Harness.RunUntil(() => Online.State() == GameState.Gameplay, 3000), "race starts");
 		Assert.True(GameManager.isReplayChallenge);
 		Assert.Equal(score, GameManager.replayScore);
